@@ -1,0 +1,15 @@
+using Microsoft.Extensions.Hosting;
+
+namespace AMOService.Worker
+{
+    /// <summary>
+    /// Hosted worker of the AMOffice service.
+    /// </summary>
+    public class WorkerDailyTimer : BackgroundService
+    {
+        protected override Task ExecuteAsync(CancellationToken stoppingToken)
+        {
+            return Task.CompletedTask;
+        }
+    }
+}

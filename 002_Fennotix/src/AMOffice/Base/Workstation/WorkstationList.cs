@@ -1,0 +1,9 @@
+namespace Fennotix.AMOffice.Base.Workstation
+{
+    /// <summary>
+    /// The workstations registered with the server.
+    /// </summary>
+    public class WorkstationList
+    {
+    }
+}

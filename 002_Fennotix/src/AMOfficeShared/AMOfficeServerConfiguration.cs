@@ -1,0 +1,109 @@
+using System.Reflection;
+using System.Xml.Linq;
+
+namespace AMOfficeShared
+{
+    /// <summary>
+    /// The server settings of AMOServer.config (appSettings key/value entries). The file lies
+    /// beside the executable; the environment variable AMOFFICE_CONFIG may name another file.
+    /// </summary>
+    public class AMOfficeServerConfiguration
+    {
+        #region Fields
+
+        private readonly Dictionary<string, string> _Settings = new Dictionary<string, string>();
+
+        #endregion
+
+        #region Constructor
+
+        /// <summary>
+        /// Reads the settings file. The server passes isServer true, the CLI false.
+        /// </summary>
+        public AMOfficeServerConfiguration(bool isServer)
+        {
+            foreach (XElement add in XDocument.Load(ConfigFile).Descendants("appSettings").Elements("add"))
+            {
+                _Settings[(string)add.Attribute("key")] = (string)add.Attribute("value") ?? string.Empty;
+            }
+        }
+
+        #endregion
+
+        #region Properties
+
+        /// <summary>
+        /// Path of the settings file in use.
+        /// </summary>
+        public static string ConfigFile
+        {
+            get
+            {
+                return Environment.GetEnvironmentVariable("AMOFFICE_CONFIG") is string file && file.Length > 0
+                    ? file
+                    : Path.Combine(AppContext.BaseDirectory, "AMOServer.config");
+            }
+        }
+
+        /// <summary>
+        /// Port of the gRPC service.
+        /// </summary>
+        public int Port
+        {
+            get { return int.Parse(GetValue("Port")); }
+        }
+
+        /// <summary>
+        /// Minutes between two update checks.
+        /// </summary>
+        public int UpdateIntervalInMinutes
+        {
+            get { return int.Parse(GetValue("UpdateIntervalInMinutes")); }
+        }
+
+        public string CustomerNo
+        {
+            get { return GetValue("CustomerNo"); }
+        }
+
+        /// <summary>
+        /// Version of the installed AMOffice server programs.
+        /// </summary>
+        public string AMOVersion
+        {
+            get { return Assembly.GetExecutingAssembly().GetName().Version.ToString(3); }
+        }
+
+        #endregion
+
+        #region Methods
+
+        /// <summary>
+        /// True when the settings file exists and can be read.
+        /// </summary>
+        public static bool IsReadable()
+        {
+            try
+            {
+                using (File.OpenRead(ConfigFile))
+                {
+                }
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// The value stored under the key, or "" when the key is missing.
+        /// </summary>
+        public string GetValue(string key)
+        {
+            return _Settings.TryGetValue(key, out string value) ? value : string.Empty;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,68 @@
+using System.Diagnostics;
+
+namespace AMOffice.Tests
+{
+    /// <summary>
+    /// Runs the built programs the way their users run them, with a settings file of the test's own.
+    /// </summary>
+    public static class Programs
+    {
+        public static readonly string Root = FindRoot();
+        static readonly string Configuration = AppContext.BaseDirectory.Contains("/Release/") ? "Release" : "Debug";
+        public static readonly string AmosDir = Path.Combine(Root, "003_part/bin", Configuration, "net10.0");
+        public static readonly string ServerDir = Path.Combine(Root, "001_VallaVo/bin", Configuration, "net10.0");
+
+        static string FindRoot()
+        {
+            string dir = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "AMOffice.sln")))
+            {
+                dir = Path.GetDirectoryName(dir);
+            }
+            return dir;
+        }
+
+        /// <summary>
+        /// A copy of the shipped settings file with the given keys changed.
+        /// </summary>
+        public static string Config(params (string Key, string Value)[] settings)
+        {
+            string text = File.ReadAllText(Path.Combine(Root, "002_Fennotix/AMOServer.config"));
+            foreach (var (key, value) in settings)
+            {
+                text = System.Text.RegularExpressions.Regex.Replace(text, $"key=\"{key}\" value=\"[^\"]*\"", $"key=\"{key}\" value=\"{value}\"");
+            }
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, text);
+            return file;
+        }
+
+        public static ProcessStartInfo StartInfo(string dir, string dll, string config, params string[] args)
+        {
+            ProcessStartInfo psi = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = dir };
+            psi.ArgumentList.Add(Path.Combine(dir, dll));
+            foreach (string arg in args)
+            {
+                psi.ArgumentList.Add(arg);
+            }
+            psi.Environment["AMOFFICE_CONFIG"] = config;
+            return psi;
+        }
+
+        /// <summary>
+        /// Runs amos to its end and returns what it printed.
+        /// </summary>
+        public static string AmosWithConfig(string config, params string[] args)
+        {
+            using Process p = Process.Start(StartInfo(AmosDir, "amos.dll", config, args));
+            string output = p.StandardOutput.ReadToEnd() + p.StandardError.ReadToEnd();
+            p.WaitForExit();
+            return output;
+        }
+
+        public static string Amos(params string[] args)
+        {
+            return AmosWithConfig(Config(), args);
+        }
+    }
+}

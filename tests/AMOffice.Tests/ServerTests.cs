@@ -1,0 +1,25 @@
+using System.Diagnostics;
+using Xunit;
+
+namespace AMOffice.Tests
+{
+    public class ServerTests
+    {
+        [Fact]
+        public void StartsLogsAndStopsOnSigterm()
+        {
+            string log = Path.Combine(Programs.ServerDir, "logs/AMOService.log");
+            int before = File.Exists(log) ? File.ReadAllLines(log).Length : 0;
+            using Process server = Process.Start(Programs.StartInfo(Programs.ServerDir, "VallaVo.dll", Programs.Config()));
+            for (int i = 0; i < 100 && !(File.Exists(log) && File.ReadAllLines(log).Skip(before).Any(l => l.EndsWith("AMOService started"))); i++)
+            {
+                Thread.Sleep(100);
+            }
+            Process.Start("kill", ["-TERM", server.Id.ToString()]).WaitForExit();
+            Assert.True(server.WaitForExit(10000));
+            string[] lines = File.ReadAllLines(log).Skip(before).ToArray();
+            Assert.Contains(lines, l => l.EndsWith("AMOService started"));
+            Assert.Contains(lines, l => l.EndsWith("AMOService stopped"));
+        }
+    }
+}
