@@ -67,6 +67,43 @@ namespace AMOfficeShared
         }
 
         /// <summary>
+        /// Port of the PostgreSQL server.
+        /// </summary>
+        public int DBPort
+        {
+            get { return int.Parse(GetValue("DBPort")); }
+        }
+
+        /// <summary>
+        /// Name of the AMOffice database.
+        /// </summary>
+        public string DBName
+        {
+            get { return GetValue("DBName"); }
+        }
+
+        /// <summary>
+        /// Database role the programs connect as.
+        /// </summary>
+        public string DBUser
+        {
+            get { return GetValue("DBUser"); }
+        }
+
+        public string DBPassword
+        {
+            get { return GetValue("DBPassword"); }
+        }
+
+        /// <summary>
+        /// Folder the server is installed in; its log lies in logs/ there.
+        /// </summary>
+        public string ServerDirectory
+        {
+            get { return GetValue("ServerDirectory"); }
+        }
+
+        /// <summary>
         /// Version of the installed AMOffice server programs.
         /// </summary>
         public string AMOVersion
