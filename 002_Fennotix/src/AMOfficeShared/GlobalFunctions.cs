@@ -25,6 +25,19 @@ namespace AMOfficeShared
 
         #endregion
 
+        #region Dates
+
+        /// <summary>
+        /// True when the value holds a real date: not null and after 1900-01-01, so the
+        /// DateTime.MinValue that stands for "not set" is not valid.
+        /// </summary>
+        public static bool IsValidDate(DateTime? date)
+        {
+            return date.HasValue && date.Value > new DateTime(1900, 1, 1);
+        }
+
+        #endregion
+
         #region Environment
 
         /// <summary>

@@ -1,5 +1,8 @@
 using AMOfficeShared;
+using Fennotix.Service;
+using Grpc.Core;
 using Microsoft.Extensions.Hosting;
+using VallaVo;
 
 namespace AMOService.Worker
 {
@@ -8,8 +11,26 @@ namespace AMOService.Worker
     /// </summary>
     public class WorkerService : BackgroundService
     {
+        #region Fields
+
+        private Server _Server;
+
+        #endregion
+
+        /// <summary>
+        /// Serves the gRPC service on the port of the settings file. The server is running when
+        /// this returns, before the workers registered after this one start.
+        /// </summary>
         public override Task StartAsync(CancellationToken cancellationToken)
         {
+            Globals.Port = Globals.ServerConfig.Port;
+            _Server = new Server
+            {
+                Services = { AMOgRPCService.BindService(new AMOgRPCServiceImpl()) },
+                Ports = { new ServerPort("0.0.0.0", Globals.Port, ServerCredentials.Insecure) }
+            };
+            _Server.Start();
+            Logging.AMOLogger?.Info("gRPC service listens on port {0}", Globals.Port);
             Logging.AMOLogger?.Info("AMOService started");
             return base.StartAsync(cancellationToken);
         }
@@ -22,6 +43,7 @@ namespace AMOService.Worker
         public override async Task StopAsync(CancellationToken cancellationToken)
         {
             await base.StopAsync(cancellationToken);
+            await _Server.ShutdownAsync();
             Logging.AMOLogger?.Info("AMOService stopped");
         }
     }
