@@ -41,7 +41,8 @@ class Program
         { "We", 8 },
         { "Do", 16 },
         { "Th", 16 },
-        { "Fr", 32 }
+        { "Fr", 32 },
+        { "Sa", 64 }
     };
 
     /// <summary>
@@ -341,10 +342,10 @@ class Program
                             {
                                 if (DictWeekdays.TryGetValue(weekday.Trim(), out var value))
                                 {
-                                    // Bit values are added to the starting -1. For example,
-                                    // "Mo,Fr" gives -1 + 2 + 32 = 33. A name that is repeated is
-                                    // added again, so "Mo,Mo" gives 3.
-                                    weekdays += value;
+                                    // Bit values are ORed into the mask, which starts from 0
+                                    // at the first name (-1 only marks "no valid list"). For
+                                    // example, "Mo,Fr" gives 2 | 32 = 34, and "Mo,Mo" gives 2.
+                                    weekdays = (weekdays == -1 ? 0 : weekdays) | value;
                                 }
                                 else
                                 {

@@ -12,6 +12,7 @@ namespace AMOfficeShared
         #region Fields
 
         private readonly Dictionary<string, string> _Settings = new Dictionary<string, string>();
+        private readonly string _File = ConfigFile;
 
         #endregion
 
@@ -22,7 +23,7 @@ namespace AMOfficeShared
         /// </summary>
         public AMOfficeServerConfiguration(bool isServer)
         {
-            foreach (XElement add in XDocument.Load(ConfigFile).Descendants("appSettings").Elements("add"))
+            foreach (XElement add in XDocument.Load(_File).Descendants("appSettings").Elements("add"))
             {
                 _Settings[(string)add.Attribute("key")] = (string)add.Attribute("value") ?? string.Empty;
             }
@@ -43,6 +44,14 @@ namespace AMOfficeShared
                     ? file
                     : Path.Combine(AppContext.BaseDirectory, "AMOServer.config");
             }
+        }
+
+        /// <summary>
+        /// The keys of the settings file, in file order.
+        /// </summary>
+        public IEnumerable<string> Keys
+        {
+            get { return _Settings.Keys; }
         }
 
         /// <summary>
@@ -134,11 +143,13 @@ namespace AMOfficeShared
         }
 
         /// <summary>
-        /// The value stored under the key, or "" when the key is missing.
+        /// The value stored under the key, or "" when the key is missing. A value that
+        /// encryptsettings encrypted is returned decrypted.
         /// </summary>
         public string GetValue(string key)
         {
-            return _Settings.TryGetValue(key, out string value) ? value : string.Empty;
+            string value = _Settings.TryGetValue(key, out string stored) ? stored : string.Empty;
+            return SettingsHelper.IsProtected(value) ? SettingsHelper.Unprotect(value, _File) : value;
         }
 
         #endregion
