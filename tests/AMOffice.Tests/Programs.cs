@@ -46,6 +46,7 @@ namespace AMOffice.Tests
                 psi.ArgumentList.Add(arg);
             }
             psi.Environment["AMOFFICE_CONFIG"] = config;
+            psi.Environment["PATH"] = Path.Combine(Root, "stubs") + ":" + Environment.GetEnvironmentVariable("PATH");
             return psi;
         }
 

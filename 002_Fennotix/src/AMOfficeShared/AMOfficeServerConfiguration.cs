@@ -141,6 +141,16 @@ namespace AMOfficeShared
             return _Settings.TryGetValue(key, out string value) ? value : string.Empty;
         }
 
+        /// <summary>
+        /// Stores the value under the key in the settings file.
+        /// </summary>
+        public static void SetValue(string key, string value)
+        {
+            XDocument document = XDocument.Load(ConfigFile);
+            document.Descendants("appSettings").Elements("add").First(add => (string)add.Attribute("key") == key).SetAttributeValue("value", value);
+            document.Save(ConfigFile);
+        }
+
         #endregion
     }
 }

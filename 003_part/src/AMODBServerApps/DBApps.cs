@@ -2,7 +2,6 @@ using System.ComponentModel;
 
 namespace AMODBServerApps
 {
-    public static class DBCreator { public static void Create(BackgroundWorker bw) { throw new NotImplementedException(); } }
     public static class DBBackup { public static void Backup(BackgroundWorker bw, string targetFile) { throw new NotImplementedException(); } }
     public static class DBRestore { public static void Restore(BackgroundWorker bw, string backupFile) { throw new NotImplementedException(); } }
     public class DBCleanup

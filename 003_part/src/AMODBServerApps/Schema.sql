@@ -1,0 +1,433 @@
+-- Schema of the AMOffice database, run by DBCreator (amos dbcreate --force) on a new, empty
+-- database. Names are unquoted, so PostgreSQL folds the program's mixed-case names to lower case.
+-- Flags the program reads as "True"/"False" are boolean.
+
+-- The program's SQL compares some flags with 0/1 (Document.Invalid = 0).
+CREATE FUNCTION bool_eq_int(boolean, integer) RETURNS boolean AS 'SELECT $1 = ($2 <> 0)' LANGUAGE sql IMMUTABLE;
+CREATE OPERATOR = (LEFTARG = boolean, RIGHTARG = integer, FUNCTION = bool_eq_int);
+
+-- ---------------------------------------------------------------------------------------------
+-- AMOffice
+-- ---------------------------------------------------------------------------------------------
+
+CREATE TABLE Customer (
+    id serial PRIMARY KEY,
+    firstname text,
+    lastname text,
+    customer_no text,
+    street text,
+    postalcode text,
+    city text,
+    country text
+);
+
+CREATE TABLE OperationTime (
+    id serial PRIMARY KEY,
+    guid uuid,
+    dated timestamp,
+    hour integer,
+    minute integer,
+    landings integer,
+    cycle1 real,
+    cycle2 real,
+    cycle3 real,
+    cycle4 real,
+    counter1 real,
+    counter2 real,
+    counter3 real,
+    counter4 real,
+    CreatedBy integer,
+    EditedBy integer,
+    WasAnnualInspection boolean,
+    LastEditDate timestamp,
+    CreationDate timestamp,
+    CreatorName text
+);
+
+CREATE TABLE Aircraft (
+    Id serial PRIMARY KEY,
+    Registration text,
+    Comment text,
+    CustomerId integer,
+    MaintenanceProgram text,
+    MaintenanceProgIssue text,
+    MaintenanceProgDate timestamp,
+    OpTimeId integer,
+    OpTimeAtAiId integer,
+    OpTimeSinceMoId integer,
+    OpTimeSinceAiId integer,
+    Cy1Name text, Cy2Name text, Cy3Name text, Cy4Name text,
+    Co1Name text, Co2Name text, Co3Name text, Co4Name text,
+    Cy1Unit text, Cy2Unit text, Cy3Unit text, Cy4Unit text,
+    Co1Unit text, Co2Unit text, Co3Unit text, Co4Unit text,
+    GlobalWarningLimitId integer,
+    Guid uuid,
+    CreatedBy integer,
+    EditedBy integer,
+    CreatorName text,
+    EditorName text,
+    ShowNumericTimeFormat boolean,
+    AutocheckTCDSNo boolean,
+    CreationDate timestamp,
+    LastEditDate timestamp,
+    IsPattern boolean,
+    IsInCAMO boolean,
+    OnlineAircraftId integer,
+    AutomaticTransferOnlineLogbookTimes boolean,
+    StatusOverviewId integer,
+    ConstructionTypeId integer,
+    IsDeactivated boolean,
+    HasOpenItemList boolean,
+    AutocheckManuals boolean,
+    AutoCheckManufacturer boolean,
+    EASA15bWarnLimit integer,
+    AcceptManualFromDevice boolean,
+    FixedDateWarnLimit integer,
+    AcceptTCDSFromDevice boolean,
+    IsImported boolean,
+    IsOriginal boolean,
+    IsLimitedEdition text,
+    NoOfPrintout text,
+    OnlineAircraftRegistration text,
+    is_visible_for_all_users boolean,
+    CountMaturedPositions integer,
+    CountWarnedPositions integer,
+    LastMaturedPosCheck timestamp,
+    ExportedBy text
+);
+
+CREATE TABLE AircraftPosition (
+    id serial PRIMARY KEY,
+    AircraftId integer,
+    TreePosition integer,
+    ParentId integer,
+    PositionType integer,
+    DeviceId integer,
+    Model text,
+    Description text,
+    SerialNo text,
+    PartNo text,
+    Manufacturer text,
+    YearOfConstruction integer,
+    TcdsNo text,
+    TcdsRev integer,
+    ATANo text,
+    Comment text,
+    DeactivateYearOfConstructionAtADOverview boolean,
+    DeactivateSerialNoAtADOverview boolean,
+    DeactivateOverallOpTimeCalculation boolean,
+    IsDemounted boolean,
+    EditedBy integer,
+    guid uuid,
+    RemovalOperationTimeID integer,
+    OverallOperationTimeID integer,
+    OpTimeSinceMOId integer,
+    IsSpecialFolder integer,
+    MaintenanceManual text,
+    MaintenanceManualDate timestamp,
+    MaintenanceManualWebsite text,
+    IgnoreMaturityByCustomerWish boolean,
+    CertificateNo text,
+    HasTotalOperationTime boolean,
+    InstallationDate timestamp,
+    SerialNoPrintout text,
+    IsImported boolean,
+    ConsiderInADSBOverview boolean,
+    ConsiderInWorkReport boolean,
+    ConsiderInOperationTimeOverview boolean,
+    ConsiderInMMReport boolean,
+    maintenance_manual_show_on_footer boolean,
+    CreatorName text
+);
+
+CREATE TABLE Device (
+    id serial PRIMARY KEY,
+    guid uuid,
+    type integer,
+    name text,
+    parent_id integer,
+    ata_no text,
+    is_fixed boolean,
+    tcds_number text,
+    tcds_revision integer,
+    tcds_date timestamp,
+    tcds_old text,
+    MaintenanceManual text,
+    CreationDate timestamp,
+    LastEditDate timestamp,
+    MaintenanceManualDate timestamp,
+    MaintenanceManualWebsite text,
+    ImportantMessageDE text,
+    ImportantMessageEN text
+);
+
+CREATE TABLE AircraftOpTimeRevision (
+    Id serial PRIMARY KEY,
+    aircraft_id integer,
+    guid uuid,
+    CreationDate timestamp,
+    CreatorName text,
+    Dated timestamp,
+    Hours integer,
+    Minutes integer,
+    Landings integer,
+    Cycle1 real,
+    WasAnnualInspection boolean,
+    FromOnlineLogbook boolean
+);
+
+CREATE TABLE FormHeader (
+    id serial PRIMARY KEY,
+    AircraftId integer,
+    IsVisible integer,
+    TypeId integer,
+    Guid uuid,
+    referencedid integer,
+    CoversheetHeader text
+);
+
+CREATE TABLE Join_Form_AircraftPosition (
+    Id serial PRIMARY KEY,
+    FormHeaderId integer,
+    AircraftPositionId integer,
+    Position integer,
+    guid uuid,
+    dated timestamp,
+    hour integer,
+    minute integer,
+    landings integer,
+    SerialNo text,
+    PartNo text
+);
+
+CREATE TABLE Join_User_Stamp (
+    guid uuid PRIMARY KEY,
+    user_guid uuid,
+    stamp_no text,
+    comment text
+);
+
+CREATE TABLE AircraftBinaryData (
+    Id serial PRIMARY KEY,
+    AircraftId integer,
+    aircraft_position_id integer,
+    type integer
+);
+
+CREATE TABLE SchedulerAppointments (
+    Id serial PRIMARY KEY,
+    StartTime timestamp,
+    EndTime timestamp,
+    AllDay boolean,
+    Subject text,
+    Location text,
+    Description text,
+    Status integer,
+    Label integer,
+    ResourceId integer,
+    ReminderInfo text,
+    Guid uuid,
+    LastEditDate timestamp,
+    IsDone boolean,
+    Info text,
+    CustomerGuid uuid,
+    FormHeaderGuid uuid
+);
+
+CREATE TABLE OpenItemList (
+    id serial PRIMARY KEY,
+    AircraftId integer
+);
+
+CREATE TABLE ADSBOverviewPosition (
+    id serial PRIMARY KEY,
+    ADSBOverviewId integer,
+    OriginalPositionId integer,
+    Type integer,
+    Description text,
+    DeviceId integer,
+    IsDemounted integer
+);
+
+CREATE SCHEMA erp;
+
+CREATE TABLE erp.join_article_aircraft_object (
+    id serial PRIMARY KEY,
+    aircraft_object_id integer
+);
+
+CREATE TABLE Join_AircraftPosition_Document (
+    id serial PRIMARY KEY,
+    AircraftPositionGuid uuid
+);
+
+CREATE TABLE Document_Type (
+    id serial PRIMARY KEY,
+    shortcut text,
+    shortcut_en text
+);
+
+CREATE TABLE Document (
+    id serial PRIMARY KEY,
+    document_type_id integer,
+    description1 text,
+    description2 text,
+    release_date timestamp,
+    subject text,
+    compliance_text text,
+    comment text,
+    invalid boolean,
+    always_valid boolean,
+    creationdate timestamp,
+    lasteditdate timestamp,
+    deleted boolean,
+    language_id integer,
+    guid uuid,
+    PlannedTime real,
+    ATANo text,
+    CreatedBy integer,
+    CreatorName text
+);
+
+CREATE TABLE Fulltext (
+    id serial PRIMARY KEY,
+    document_id integer
+);
+
+CREATE TABLE Compliance (
+    id serial PRIMARY KEY,
+    Document_id integer
+);
+
+CREATE TABLE Join_Document_Device (
+    id serial PRIMARY KEY,
+    document_id integer,
+    device_id integer
+);
+
+-- ---------------------------------------------------------------------------------------------
+-- Time tracking (the tables of PRITEVIKTimetracking.Classes)
+-- ---------------------------------------------------------------------------------------------
+
+CREATE TABLE system_settings (
+    guid uuid PRIMARY KEY,
+    set_brueckentage_automatically boolean NOT NULL DEFAULT false,
+    brueckentage_as_company_vac boolean NOT NULL DEFAULT false,
+    company_vac_as_user_vac boolean NOT NULL DEFAULT false,
+    system_utc_timezone integer NOT NULL DEFAULT 0,
+    holidays_expire_at timestamptz,
+    show_fired_employees boolean NOT NULL DEFAULT false,
+    disable_stamping_in_software boolean NOT NULL DEFAULT false,
+    use_qr_code_for_stamping boolean NOT NULL DEFAULT false
+);
+
+CREATE TABLE work_time_model (
+    guid uuid PRIMARY KEY,
+    name_de text,
+    name_en text,
+    work_time_target integer NOT NULL DEFAULT 0,
+    break_time integer NOT NULL DEFAULT 0,
+    overtime_eligible boolean NOT NULL DEFAULT false,
+    max_balance integer NOT NULL DEFAULT 0,
+    core_work_time_begin timestamptz,
+    core_work_time_end timestamptz,
+    weekdays integer NOT NULL DEFAULT 0
+);
+
+CREATE TABLE employee (
+    guid uuid PRIMARY KEY,
+    stamp_card_number text,
+    telephone text,
+    is_trainee boolean NOT NULL DEFAULT false,
+    work_time_model_id uuid,
+    vac_days integer NOT NULL DEFAULT 0,
+    vac_days_per_year integer NOT NULL DEFAULT 0,
+    time_from_terminal integer NOT NULL DEFAULT 0,
+    work_time_balance integer NOT NULL DEFAULT 0,
+    pritevik_user_id uuid,
+    hiring_date date,
+    released_date date,
+    birth_date date,
+    hired_as text,
+    salary_type integer NOT NULL DEFAULT 0,
+    released boolean NOT NULL DEFAULT false,
+    remaining_vacation_per_year text,
+    vacation_expiry_date date
+);
+
+CREATE TABLE employee_group (
+    guid uuid PRIMARY KEY,
+    name text
+);
+
+CREATE TABLE join_employee_group (
+    employee_id uuid NOT NULL,
+    employee_group_id uuid NOT NULL,
+    PRIMARY KEY (employee_id, employee_group_id)
+);
+
+CREATE TABLE day_type (
+    guid uuid PRIMARY KEY,
+    name_de text,
+    name_en text,
+    description_de text,
+    description_en text,
+    order_by integer NOT NULL DEFAULT 0,
+    shortcut_de text,
+    shortcut_en text
+);
+
+CREATE TABLE day (
+    guid uuid PRIMARY KEY,
+    employee_id uuid,
+    day_type_id uuid,
+    work_time_model_id uuid,
+    active boolean NOT NULL DEFAULT true,
+    planned_work_begin timestamptz,
+    planned_work_end timestamptz,
+    date timestamptz,
+    work_time_balance_calced boolean NOT NULL DEFAULT false
+);
+
+CREATE TABLE time_clock_type (
+    guid uuid PRIMARY KEY,
+    name text
+);
+
+CREATE TABLE time_clock (
+    guid uuid PRIMARY KEY,
+    time_clock_type_id uuid,
+    ip_address text,
+    port integer NOT NULL DEFAULT 0,
+    active boolean NOT NULL DEFAULT false,
+    utc_timezone integer NOT NULL DEFAULT 0,
+    name text,
+    android_id text
+);
+
+CREATE TABLE assignment (
+    guid uuid PRIMARY KEY,
+    name text
+);
+
+CREATE TABLE join_assignment_day (
+    assignment_id uuid NOT NULL,
+    day_id uuid NOT NULL,
+    PRIMARY KEY (assignment_id, day_id)
+);
+
+CREATE TABLE stamp (
+    guid uuid PRIMARY KEY,
+    day_id uuid,
+    assignment_id uuid,
+    time_clock_id uuid,
+    employee_id uuid,
+    stamp_time timestamptz,
+    status integer NOT NULL DEFAULT 0
+);
+
+CREATE TABLE custom_holiday (
+    guid uuid PRIMARY KEY,
+    name text,
+    date date
+);
