@@ -152,6 +152,18 @@ namespace AMOfficeShared
             return SettingsHelper.IsProtected(value) ? SettingsHelper.Unprotect(value, _File) : value;
         }
 
+        /// <summary>
+        /// Stores the value under the key in the settings file, encrypted when the value stored
+        /// there was.
+        /// </summary>
+        public static void SetValue(string key, string value)
+        {
+            XDocument document = XDocument.Load(ConfigFile);
+            XElement add = document.Descendants("appSettings").Elements("add").First(add => (string)add.Attribute("key") == key);
+            add.SetAttributeValue("value", SettingsHelper.IsProtected((string)add.Attribute("value") ?? "") ? SettingsHelper.Protect(value, ConfigFile) : value);
+            document.Save(ConfigFile);
+        }
+
         #endregion
     }
 }
