@@ -113,6 +113,14 @@ namespace AMOfficeShared
         }
 
         /// <summary>
+        /// Address of the vendor's web server (licences, updates).
+        /// </summary>
+        public string WebserviceUrl
+        {
+            get { return GetValue("WebserviceUrl"); }
+        }
+
+        /// <summary>
         /// Version of the installed AMOffice server programs.
         /// </summary>
         public string AMOVersion

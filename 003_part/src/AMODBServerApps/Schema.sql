@@ -431,3 +431,13 @@ CREATE TABLE custom_holiday (
     name text,
     date date
 );
+
+-- ---------------------------------------------------------------------------------------------
+-- Workstations; a lock stays here while the service is stopped (amos unlock_all_workstations)
+-- ---------------------------------------------------------------------------------------------
+
+CREATE TABLE workstation (
+    id serial PRIMARY KEY,
+    name text,
+    is_locked boolean NOT NULL DEFAULT false
+);

@@ -116,7 +116,29 @@ namespace AMOServerCLI
                 bw.ReportProgress(-2, e.Message);
             }
         }
-        public static void UnlockAllWorkstations(BackgroundWorker bw, string systemPassword) { throw new NotImplementedException(); }
+
+        #region UnlockAllWorkstations
+
+        /// <summary>
+        /// Clears the workstation locks kept in the database and reports the workstations
+        /// unlocked. The caller has checked the system password and stopped the service, which
+        /// keeps its workstation list in memory.
+        /// </summary>
+        public static void UnlockAllWorkstations(BackgroundWorker bw, string systemPassword)
+        {
+            try
+            {
+                List<string[]> unlocked = DBSession.DatabaseConnector.GetRowsAsStringList("UPDATE workstation SET is_locked = false WHERE is_locked RETURNING name");
+                bw.ReportProgress(-1, unlocked.Count + " workstations unlocked" + (unlocked.Count > 0 ? ": " + string.Join(", ", unlocked.Select(row => row[0])) : ""));
+                bw.ReportProgress(-5);
+            }
+            catch (Exception e)
+            {
+                bw.ReportProgress(-2, e.Message);
+            }
+        }
+
+        #endregion
 
         #region ChangeAdminPassword
 
@@ -146,7 +168,37 @@ namespace AMOServerCLI
 
         #endregion
 
-        public static void SetNewLicense(string oldLicense, string newLicense, string licenseFilename, string licenseParam) { throw new NotImplementedException(); }
+        #region SetNewLicense
+
+        /// <summary>
+        /// Asks the vendor's licence server (WebserviceUrl) to replace the old licence key of the
+        /// customer with the new one; the licence file (base64) and its parameter go along when
+        /// given. A refusal is thrown with the server's text. Nothing is stored here.
+        /// </summary>
+        public static void SetNewLicense(string oldLicense, string newLicense, string licenseFilename, string licenseParam)
+        {
+            AMOfficeServerConfiguration config = new AMOfficeServerConfiguration(false);
+            Dictionary<string, string> form = new Dictionary<string, string>
+            {
+                { "customerNo", config.CustomerNo },
+                { "oldKey", oldLicense },
+                { "newKey", newLicense },
+                { "param", licenseParam },
+                { "licenseFile", licenseFilename.Length > 0 ? Convert.ToBase64String(File.ReadAllBytes(licenseFilename)) : "" }
+            };
+            using (HttpClient client = new HttpClient())
+            using (HttpResponseMessage response = client.PostAsync(config.WebserviceUrl.TrimEnd('/') + "/license", new FormUrlEncodedContent(form)).GetAwaiter().GetResult())
+            {
+                string answer = response.Content.ReadAsStringAsync().GetAwaiter().GetResult().Trim();
+                if (!response.IsSuccessStatusCode)
+                {
+                    throw new Exception(answer.Length > 0 ? answer : "The licence server answered " + (int)response.StatusCode + " " + response.ReasonPhrase);
+                }
+            }
+        }
+
+        #endregion
+
         /// <summary>
         /// Writes the cron entry of the automated backup: at startTime (H:mm:ss) on the weekdays of
         /// the mask (bit n is cron day n, So = 0) amos dbbackup writes name_timestamp.ext of
