@@ -1,0 +1,76 @@
+using System.ComponentModel;
+using System.Diagnostics;
+using AMOfficeDBConnector;
+using AMOfficeShared;
+
+namespace AMODBServerApps
+{
+    /// <summary>
+    /// Backs up the AMOffice database with pg_dump into one file of pg_dump's custom format, which
+    /// DBRestore reads back.
+    /// </summary>
+    public static class DBBackup
+    {
+        #region Backup
+
+        /// <summary>
+        /// Writes the backup of the database of the settings into targetFile. A failure is
+        /// reported with -2.
+        /// </summary>
+        public static void Backup(BackgroundWorker bw, string targetFile)
+        {
+            try
+            {
+                string dbName = new AMOfficeServerConfiguration(false).DBName;
+                bw.ReportProgress(-1, "Backing up database " + dbName + " to " + targetFile);
+                bw.ReportProgress(-25);
+                int exitCode = RunPgTool("pg_dump", out string output, "--format=custom", "--file=" + targetFile, dbName);
+                bw.ReportProgress(-9);
+                if (exitCode == 0)
+                {
+                    bw.ReportProgress(-5);
+                }
+                else
+                {
+                    bw.ReportProgress(-2, "pg_dump (exit code " + exitCode + "): " + output.Trim());
+                }
+            }
+            catch (Exception e)
+            {
+                bw.ReportProgress(-2, e.Message);
+            }
+        }
+
+        #endregion
+
+        #region RunPgTool
+
+        /// <summary>
+        /// Runs a PostgreSQL client program (found on PATH) with the connection of the settings;
+        /// the password goes through the environment. Returns its exit code and its output.
+        /// </summary>
+        public static int RunPgTool(string tool, out string output, params string[] args)
+        {
+            AMOfficeServerConfiguration config = new AMOfficeServerConfiguration(false);
+            ProcessStartInfo psi = new ProcessStartInfo(tool) { RedirectStandardOutput = true, RedirectStandardError = true };
+            psi.ArgumentList.Add("--host=" + DBSession.DatabaseHelper.Host);
+            psi.ArgumentList.Add("--port=" + config.DBPort);
+            psi.ArgumentList.Add("--username=" + config.DBUser);
+            psi.ArgumentList.Add("--no-password");
+            foreach (string arg in args)
+            {
+                psi.ArgumentList.Add(arg);
+            }
+            psi.Environment["PGPASSWORD"] = config.DBPassword;
+            using (Process p = Process.Start(psi))
+            {
+                Task<string> error = p.StandardError.ReadToEndAsync();
+                output = p.StandardOutput.ReadToEnd() + error.Result;
+                p.WaitForExit();
+                return p.ExitCode;
+            }
+        }
+
+        #endregion
+    }
+}
