@@ -40,8 +40,8 @@ namespace AMOffice.Tests
         [Fact]
         public void UnlockAllWorkstationsNeedsTheSystemPassword()
         {
-            string config = Programs.Config(("DBName", "amoffice_t5c"), ("ServerDirectory", Programs.ServerDir), ("Port", "50535"), ("SystemPassword", "s3cret"));
-            DatabaseConnector db = new DatabaseConnector(new DatabaseHelper("localhost"), false) { Database = "amoffice_t5c" };
+            string config = Programs.Config(("DBName", "amoffice_t5u"), ("ServerDirectory", Programs.ServerDir), ("Port", "50535"), ("SystemPassword", "s3cret"));
+            DatabaseConnector db = new DatabaseConnector(new DatabaseHelper("localhost"), false) { Database = "amoffice_t5u" };
             try
             {
                 Assert.Contains("Creating tables", Programs.AmosWithConfig(config, "dbcreate", "--force"));
