@@ -19,12 +19,21 @@ namespace AMODBServerApps
         /// </summary>
         public static void Backup(BackgroundWorker bw, string targetFile)
         {
+            string dbName = new AMOfficeServerConfiguration(false).DBName;
+            RunPgJob(bw, "Backing up database " + dbName + " to " + targetFile, "pg_dump", "--format=custom", "--file=" + targetFile, dbName);
+        }
+
+        /// <summary>
+        /// Reports the message, runs the PostgreSQL client program under the spinner and reports
+        /// success, or the failure with -2.
+        /// </summary>
+        public static void RunPgJob(BackgroundWorker bw, string message, string tool, params string[] args)
+        {
             try
             {
-                string dbName = new AMOfficeServerConfiguration(false).DBName;
-                bw.ReportProgress(-1, "Backing up database " + dbName + " to " + targetFile);
+                bw.ReportProgress(-1, message);
                 bw.ReportProgress(-25);
-                int exitCode = RunPgTool("pg_dump", out string output, "--format=custom", "--file=" + targetFile, dbName);
+                int exitCode = RunPgTool(tool, out string output, args);
                 bw.ReportProgress(-9);
                 if (exitCode == 0)
                 {
@@ -32,7 +41,7 @@ namespace AMODBServerApps
                 }
                 else
                 {
-                    bw.ReportProgress(-2, "pg_dump (exit code " + exitCode + "): " + output.Trim());
+                    bw.ReportProgress(-2, tool + " (exit code " + exitCode + "): " + output.Trim());
                 }
             }
             catch (Exception e)

@@ -17,26 +17,8 @@ namespace AMODBServerApps
         /// </summary>
         public static void Restore(BackgroundWorker bw, string backupFile)
         {
-            try
-            {
-                string dbName = new AMOfficeServerConfiguration(false).DBName;
-                bw.ReportProgress(-1, "Restoring database " + dbName + " from " + backupFile);
-                bw.ReportProgress(-25);
-                int exitCode = DBBackup.RunPgTool("pg_restore", out string output, "--clean", "--if-exists", "--single-transaction", "--dbname=" + dbName, backupFile);
-                bw.ReportProgress(-9);
-                if (exitCode == 0)
-                {
-                    bw.ReportProgress(-5);
-                }
-                else
-                {
-                    bw.ReportProgress(-2, "pg_restore (exit code " + exitCode + "): " + output.Trim());
-                }
-            }
-            catch (Exception e)
-            {
-                bw.ReportProgress(-2, e.Message);
-            }
+            string dbName = new AMOfficeServerConfiguration(false).DBName;
+            DBBackup.RunPgJob(bw, "Restoring database " + dbName + " from " + backupFile, "pg_restore", "--clean", "--if-exists", "--single-transaction", "--dbname=" + dbName, backupFile);
         }
 
         #endregion
