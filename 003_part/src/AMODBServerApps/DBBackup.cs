@@ -2,6 +2,7 @@ using System.ComponentModel;
 using System.Diagnostics;
 using AMOfficeDBConnector;
 using AMOfficeShared;
+using AMOServerCLI;
 
 namespace AMODBServerApps
 {
@@ -61,7 +62,7 @@ namespace AMODBServerApps
         public static int RunPgTool(string tool, out string output, params string[] args)
         {
             AMOfficeServerConfiguration config = new AMOfficeServerConfiguration(false);
-            ProcessStartInfo psi = new ProcessStartInfo(tool) { RedirectStandardOutput = true, RedirectStandardError = true };
+            ProcessStartInfo psi = new ProcessStartInfo(tool);
             psi.ArgumentList.Add("--host=" + DBSession.DatabaseHelper.Host);
             psi.ArgumentList.Add("--port=" + config.DBPort);
             psi.ArgumentList.Add("--username=" + config.DBUser);
@@ -71,13 +72,7 @@ namespace AMODBServerApps
                 psi.ArgumentList.Add(arg);
             }
             psi.Environment["PGPASSWORD"] = config.DBPassword;
-            using (Process p = Process.Start(psi))
-            {
-                Task<string> error = p.StandardError.ReadToEndAsync();
-                output = p.StandardOutput.ReadToEnd() + error.Result;
-                p.WaitForExit();
-                return p.ExitCode;
-            }
+            return ServerService.RunProcess(psi, out output);
         }
 
         #endregion

@@ -83,12 +83,21 @@ namespace AMOServerCLI
         /// </summary>
         private static int Systemctl(string command, out string output)
         {
-            ProcessStartInfo psi = new ProcessStartInfo("systemctl") { RedirectStandardOutput = true, RedirectStandardError = true };
-            psi.ArgumentList.Add(command);
-            psi.ArgumentList.Add(UNIT_NAME);
+            return RunProcess(new ProcessStartInfo("systemctl") { ArgumentList = { command, UNIT_NAME } }, out output);
+        }
+
+        /// <summary>
+        /// Runs the program to its end and returns its exit code, with its output and error
+        /// output together.
+        /// </summary>
+        internal static int RunProcess(ProcessStartInfo psi, out string output)
+        {
+            psi.RedirectStandardOutput = true;
+            psi.RedirectStandardError = true;
             using (Process p = Process.Start(psi))
             {
-                output = p.StandardOutput.ReadToEnd() + p.StandardError.ReadToEnd();
+                Task<string> error = p.StandardError.ReadToEndAsync();
+                output = p.StandardOutput.ReadToEnd() + error.Result;
                 p.WaitForExit();
                 return p.ExitCode;
             }
