@@ -441,3 +441,21 @@ CREATE TABLE workstation (
     name text,
     is_locked boolean NOT NULL DEFAULT false
 );
+
+-- ---------------------------------------------------------------------------------------------
+-- Users: the login of the program and of the server, the user an employee links to
+-- (employee.pritevik_user_id = amo_user.guid) and the server's user lists
+-- ---------------------------------------------------------------------------------------------
+
+CREATE TABLE amo_user (
+    id serial PRIMARY KEY,
+    guid uuid NOT NULL UNIQUE,
+    user_name text NOT NULL UNIQUE,
+    first_name text,
+    last_name text,
+    password text,
+    is_admin boolean NOT NULL DEFAULT false,
+    is_amo_user boolean NOT NULL DEFAULT false,
+    is_whsales_user boolean NOT NULL DEFAULT false,
+    is_timetracking_user boolean NOT NULL DEFAULT false
+);
