@@ -385,7 +385,7 @@ CREATE TABLE day (
     active boolean NOT NULL DEFAULT true,
     planned_work_begin timestamptz,
     planned_work_end timestamptz,
-    date timestamptz,
+    date date,
     work_time_balance_calced boolean NOT NULL DEFAULT false
 );
 
@@ -407,7 +407,9 @@ CREATE TABLE time_clock (
 
 CREATE TABLE assignment (
     guid uuid PRIMARY KEY,
-    name text
+    name_de text,
+    name_en text,
+    active boolean NOT NULL DEFAULT false
 );
 
 CREATE TABLE join_assignment_day (
@@ -428,9 +430,41 @@ CREATE TABLE stamp (
 
 CREATE TABLE custom_holiday (
     guid uuid PRIMARY KEY,
-    name text,
+    name_de text,
+    name_en text,
     date date
 );
+
+-- The records the program names by id (AMOfficeShared.Constants, ClientTimeClock,
+-- ClientWorkTimeModel) and the one row of system settings (defaults of ClientSystemSettings).
+INSERT INTO day_type (guid, name_de, name_en, description_de, description_en, order_by, shortcut_de, shortcut_en) VALUES
+    ('74daf9be-a2c2-4116-96fd-88dcccf10b4c', 'Arbeitstag', 'Workday', '', '', 1, 'A', 'W'),
+    ('1a9b2322-d864-4d2f-bd7c-6aa07100a312', 'Urlaubstag', 'Vacation day', '', '', 2, 'U', 'V'),
+    ('6491eae8-54a4-49ac-84d3-cae964b9270f', 'Halber Urlaubstag', 'Half vacation day', '', '', 3, 'HU', 'HV'),
+    ('28510558-929c-484d-b7fd-cd3426530245', 'Ausgleichstag', 'Compensation day', '', '', 4, 'AG', 'C'),
+    ('22e7c0dd-74bf-4d52-ad0e-8b225f058e2c', 'Freier Tag', 'Day off', '', '', 5, 'F', 'O'),
+    ('8e31937d-b515-4162-885e-4a0995dd8f0a', 'Feiertag', 'Public holiday', '', '', 6, 'FT', 'H'),
+    ('a550ea15-8039-4542-bfd8-fef2c4f4e031', 'Krankheitstag', 'Illness day', '', '', 7, 'K', 'I'),
+    ('8bf8b962-40dc-4bcb-896e-534cdda9e507', 'Geplant', 'Planned', '', '', 8, 'P', 'P'),
+    ('f1ea5938-e766-4a1d-9fe5-e5e8ec7f8c18', 'Berufsschule', 'Vocational school', '', '', 9, 'BS', 'S'),
+    ('524e6a01-c8b4-4074-9a25-a6fdd235d334', 'Halber Berufsschultag', 'Half school day', '', '', 10, 'HBS', 'HS'),
+    ('b2ed0764-e42c-4557-b076-1b8fc276611f', 'Krank mit Attest', 'Sick day with certificate', '', '', 11, 'KA', 'SC'),
+    ('66c2a7f4-cd64-4a5a-98e0-0af8ac571549', 'Sonderurlaub', 'Special leave', '', '', 12, 'SU', 'SL');
+
+INSERT INTO time_clock_type (guid, name) VALUES
+    ('15e3fb1b-fed7-4a42-b8da-d6bf366182fc', 'Software'),
+    ('efb2eb81-2694-4f89-90a3-f1c05040393a', 'Terminal'),
+    ('094e23bf-0697-4821-a3fc-3d915a99b4eb', 'Tablet');
+
+INSERT INTO time_clock (guid, time_clock_type_id, ip_address, port, active, utc_timezone, name, android_id) VALUES
+    ('9c40e076-ca25-474f-ac3a-768ee8d28269', '15e3fb1b-fed7-4a42-b8da-d6bf366182fc', '', 0, true, 0, 'Standard', ''),
+    ('e7149e65-7df4-4548-8870-660b5a331e9e', '15e3fb1b-fed7-4a42-b8da-d6bf366182fc', '', 0, true, 0, 'Manuell', '');
+
+INSERT INTO work_time_model (guid, name_de, name_en, work_time_target, break_time, overtime_eligible, max_balance, weekdays) VALUES
+    ('cf514b37-2be6-4888-9cec-2830e31b8b15', 'Standard', 'Standard', 480, 30, true, 0, 31);
+
+INSERT INTO system_settings (guid, company_vac_as_user_vac, holidays_expire_at) VALUES
+    ('b0095c5b-d050-4190-b733-7996e0a637eb', true, '2000-03-31T00:00:00Z');
 
 -- ---------------------------------------------------------------------------------------------
 -- Workstations; a lock stays here while the service is stopped (amos unlock_all_workstations)

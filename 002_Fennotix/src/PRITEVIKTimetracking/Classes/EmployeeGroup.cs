@@ -6,5 +6,7 @@ namespace PRITEVIKTimetracking.Classes
     public partial class EmployeeGroup
     {
         public Guid Guid { get; set; }
+
+        public string Name { get; set; }
     }
 }
