@@ -7,9 +7,9 @@ namespace PRITEVIKTimetracking.Classes
     {
         public Guid Guid { get; set; }
 
-        public string NameDe { get; set; }
+        public string? NameDe { get; set; }
 
-        public string NameEn { get; set; }
+        public string? NameEn { get; set; }
 
         public bool Active { get; set; }
     }

@@ -7,18 +7,18 @@ namespace PRITEVIKTimetracking.Classes
     {
         public Guid Guid { get; set; }
 
-        public string NameDe { get; set; }
+        public string? NameDe { get; set; }
 
-        public string NameEn { get; set; }
+        public string? NameEn { get; set; }
 
-        public string DescriptionDe { get; set; }
+        public string? DescriptionDe { get; set; }
 
-        public string DescriptionEn { get; set; }
+        public string? DescriptionEn { get; set; }
 
         public int OrderBy { get; set; }
 
-        public string ShortcutDe { get; set; }
+        public string? ShortcutDe { get; set; }
 
-        public string ShortcutEn { get; set; }
+        public string? ShortcutEn { get; set; }
     }
 }

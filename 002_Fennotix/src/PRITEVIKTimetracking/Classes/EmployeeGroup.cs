@@ -7,6 +7,6 @@ namespace PRITEVIKTimetracking.Classes
     {
         public Guid Guid { get; set; }
 
-        public string Name { get; set; }
+        public string? Name { get; set; }
     }
 }

@@ -9,7 +9,7 @@ namespace PRITEVIKTimetracking.Classes
 
         public Guid TimeClockTypeId { get; set; }
 
-        public string IpAddress { get; set; }
+        public string? IpAddress { get; set; }
 
         public int Port { get; set; }
 
@@ -20,9 +20,9 @@ namespace PRITEVIKTimetracking.Classes
         /// </summary>
         public int UtcTimezone { get; set; }
 
-        public string Name { get; set; }
+        public string? Name { get; set; }
 
-        public string AndroidId { get; set; }
+        public string? AndroidId { get; set; }
     }
 
     /// <summary>
@@ -32,6 +32,6 @@ namespace PRITEVIKTimetracking.Classes
     {
         public Guid Guid { get; set; }
 
-        public string Name { get; set; }
+        public string? Name { get; set; }
     }
 }

@@ -9,16 +9,16 @@ namespace PRITEVIKTimetracking.Classes
 
         public Guid Guid { get; set; }
 
-        public string UserName { get; set; }
+        public string? UserName { get; set; }
 
-        public string FirstName { get; set; }
+        public string? FirstName { get; set; }
 
-        public string LastName { get; set; }
+        public string? LastName { get; set; }
 
         /// <summary>
         /// As stored: plain text.
         /// </summary>
-        public string Password { get; set; }
+        public string? Password { get; set; }
 
         public bool IsAdmin { get; set; }
 

@@ -8,9 +8,9 @@ namespace PRITEVIKTimetracking.Classes
     {
         public Guid Guid { get; set; }
 
-        public string NameDe { get; set; }
+        public string? NameDe { get; set; }
 
-        public string NameEn { get; set; }
+        public string? NameEn { get; set; }
 
         public int WorkTimeTarget { get; set; }
 
