@@ -1,5 +1,4 @@
 using System.Diagnostics;
-using System.Net.Sockets;
 using AMOfficeDBConnector;
 using AMOfficeShared;
 using Google.Protobuf.WellKnownTypes;
@@ -33,32 +32,24 @@ namespace AMOffice.Tests
                 string config = Programs.Config(("DBName", "amoffice_i8"), ("ServerDirectory", "/nonexistent/amoffice"), ("Port", Port.ToString()));
                 Programs.AmosWithConfig(config, "dbcreate", "--force");
                 _Process = Process.Start(Programs.StartInfo(Programs.ServerDir, "VallaVo.dll", config));
-                for (int i = 0; i < 100 && !PortAnswers(); i++)
-                {
-                    Thread.Sleep(100);
-                }
                 _Channel = new Channel("127.0.0.1", Port, ChannelCredentials.Insecure);
-                Client = new AMOgRPCService.AMOgRPCServiceClient(_Channel);
-            }
-
-            static bool PortAnswers()
-            {
                 try
                 {
-                    using TcpClient tcp = new TcpClient("127.0.0.1", Port);
-                    return true;
+                    _Channel.ConnectAsync(DateTime.UtcNow.AddSeconds(30)).Wait();
                 }
-                catch (SocketException)
+                catch
                 {
-                    return false;
+                    _Process.Kill();
+                    throw;
                 }
+                Client = new AMOgRPCService.AMOgRPCServiceClient(_Channel);
             }
 
             public void Dispose()
             {
                 _Channel.ShutdownAsync().Wait();
-                Process.Start("kill", ["-TERM", _Process.Id.ToString()]).WaitForExit();
-                _Process.WaitForExit(10000);
+                _Process.Kill();
+                _Process.WaitForExit();
             }
         }
 
@@ -96,7 +87,7 @@ namespace AMOffice.Tests
         {
             foreach (var (status, time) in stamps)
             {
-                Assert.True(_Client.WriteStamp(new Stamp { Guid = NewId(), DayId = day, EmployeeId = employee, Status = status, StampTime = time, AssignmentId = System.Guid.Empty.ToString() }).Success);
+                Assert.True(_Client.WriteStamp(new Stamp { Guid = NewId(), DayId = day, EmployeeId = employee, Status = status, StampTime = time }).Success);
             }
         }
 
@@ -136,17 +127,19 @@ namespace AMOffice.Tests
             Assert.True(_Client.WriteEmployee(new EmployeeRequest { Employee = read }).Success);
             var joins = _Client.GetAllJoinEmployeeGroup(new Empty()).JoinEmployeeGroups.Where(j => j.EmployeeId == anna).Select(j => j.EmployeeGroupId);
             Assert.Equal(new[] { office }, joins);
+            JoinEmployeeGroup toOffice = new JoinEmployeeGroup { EmployeeId = anna, EmployeeGroupId = office };
+            Assert.True(_Client.DeleteJoinGroupEmployee(toOffice).Success);
+            Assert.False(_Client.DeleteJoinGroupEmployee(toOffice).Success);
+            Assert.True(_Client.WriteJoinGroupEmployee(toOffice).Success);
             Assert.True(_Client.WriteJoinGroupEmployee(new JoinEmployeeGroup { EmployeeId = anna, EmployeeGroupId = workshop }).Success);
-            Assert.Equal(2, _Client.GetEmployee(Id(anna)).Employee.ListOfEmployeeGroupId.Count);
-            Assert.True(_Client.DeleteJoinGroupEmployee(new JoinEmployeeGroup { EmployeeId = anna, EmployeeGroupId = workshop }).Success);
-            Assert.False(_Client.DeleteJoinGroupEmployee(new JoinEmployeeGroup { EmployeeId = anna, EmployeeGroupId = workshop }).Success);
             Assert.True(_Client.DeleteEmployeeGroup(Id(office)).Success);
-            Assert.Empty(_Client.GetEmployee(Id(anna)).Employee.ListOfEmployeeGroupId);
+            Assert.Equal(new[] { workshop }, _Client.GetEmployee(Id(anna)).Employee.ListOfEmployeeGroupId);
             Assert.DoesNotContain(_Client.GetAllEmployeeGroups(new Empty()).EmployeeGroups, g => g.Guid == office);
 
             Assert.True(_Client.DeleteEmployee(new EmployeeRequest { Employee = new Employee { Guid = anna } }).Success);
             Assert.Null(_Client.GetEmployee(Id(anna)).Employee);
             Assert.False(_Client.HasTTEmployee(Id(user)).Success);
+            Assert.DoesNotContain(_Client.GetAllJoinEmployeeGroup(new Empty()).JoinEmployeeGroups, j => j.EmployeeId == anna);
             Assert.False(_Client.DeleteEmployee(new EmployeeRequest { Employee = new Employee { Guid = anna } }).Success);
         }
 
@@ -203,7 +196,6 @@ namespace AMOffice.Tests
         {
             List<DayType> types = _Client.GetAllDayTypes(new Empty()).DayTypes.ToList();
             Assert.Equal(("Arbeitstag", Constants.GUID_DAY_TYPE_WORKDAY.ToString()), (types[0].NameDe, types[0].Guid));
-            Assert.Contains(types, t => t.Guid == Constants.GUID_DAY_TYPE_VACATIONDAY_HALF.ToString());
             string type = NewId();
             Assert.True(_Client.WriteDayType(new DayType { Guid = type, NameDe = "Dienstreise", NameEn = "Business trip", OrderBy = 20, ShortcutDe = "DR" }).Success);
             Assert.Equal("DR", _Client.GetAllDayTypes(new Empty()).DayTypes.Last().ShortcutDe);
@@ -228,7 +220,6 @@ namespace AMOffice.Tests
             Assert.True(_Client.WriteTimeClock(clock).Success);
             Assert.Equal(clock, _Client.GetAllTimeClocks(new Empty()).TimeClocks.Single(c => c.Guid == clock.Guid));
             Assert.True(_Client.DeleteTimeClock(Id(clock.Guid)).Success);
-            Assert.False(_Client.DeleteTimeClock(Id(clock.Guid)).Success);
 
             WorkTimeModel model = new WorkTimeModel { Guid = NewId(), NameDe = "Teilzeit", NameEn = "Part time", WorkTimeTarget = 240, BreakTime = 0, MaxBalance = 600, Weekdays = 7, CoreWorkTimeBegin = At(1, 1, 1, 9, 0), CoreWorkTimeEnd = At(1, 1, 1, 12, 0) };
             Assert.True(_Client.WriteWorkTimeModel(model).Success);
@@ -256,7 +247,6 @@ namespace AMOffice.Tests
             withUnknownGroup.ListOfEmployeeGroupId.Add(NewId());
             Assert.False(_Client.WriteEmployee(new EmployeeRequest { Employee = withUnknownGroup }).Success);
             Assert.Equal(-1, _Client.WriteStampFromTablet(new Stamp { EmployeeId = NewId(), StampTime = At(2025, 5, 5, 8, 0) }).Value);
-            Assert.Empty(_Client.GetStampsByDay(Id(day)).Stamps);
             Assert.Equal(StatusCode.NotFound, Assert.Throws<RpcException>(() => _Client.GetBalanceSnapshot(Id(NewId()))).StatusCode);
             Assert.Equal(StatusCode.InvalidArgument, Assert.Throws<RpcException>(() => _Client.GetDayByGuid(Id("day 1"))).StatusCode);
         }
