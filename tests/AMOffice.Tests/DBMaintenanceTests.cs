@@ -53,7 +53,8 @@ namespace AMOffice.Tests
             string analysis = Programs.AmosWithConfig(config, "dbcleanup");
             Assert.Matches(@"aircraftposition +3\n", analysis);
             Assert.Contains("aircraftposition.aircraftid: 1 (aircraft.id)", analysis);
-            Assert.Matches(@"Analysis: \d+ tables, 5 records, 1 obsolete records", analysis);
+            // 19 of the records are the time-tracking rows the schema seeds.
+            Assert.Matches(@"Analysis: \d+ tables, 24 records, 1 obsolete records", analysis);
             Assert.Equal(3, db.GetInt("SELECT COUNT(*) FROM AircraftPosition"));
 
             string cleanup = Programs.AmosWithConfig(config, "dbcleanup", "--cleanup", "--force");
