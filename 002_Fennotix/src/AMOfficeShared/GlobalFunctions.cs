@@ -36,6 +36,42 @@ namespace AMOfficeShared
             return date.HasValue && date.Value > new DateTime(1900, 1, 1);
         }
 
+        /// <summary>
+        /// True when the date is valid and another day than today.
+        /// </summary>
+        public static bool IsValidDateAndNotToday(DateTime date)
+        {
+            return IsValidDate(date) && date.Date != DateTime.Today;
+        }
+
+        /// <summary>
+        /// The duration as seconds with milliseconds, e.g. "1.250 s".
+        /// </summary>
+        public static string FormatMilliseconds(TimeSpan duration)
+        {
+            return duration.TotalSeconds.ToString("0.000", CultureInfo.InvariantCulture) + " s";
+        }
+
+        #endregion
+
+        #region Paths
+
+        /// <summary>
+        /// The path without the characters a path may not hold.
+        /// </summary>
+        public static string GetValidPathName(string path)
+        {
+            return string.Concat(path.Where(c => !Path.GetInvalidPathChars().Contains(c)));
+        }
+
+        /// <summary>
+        /// The name with every character a file name may not hold replaced by "_".
+        /// </summary>
+        public static string GetValidFileName(string name)
+        {
+            return string.Concat(name.Select(c => Path.GetInvalidFileNameChars().Contains(c) || c == '\\' ? '_' : c));
+        }
+
         #endregion
 
         #region Environment

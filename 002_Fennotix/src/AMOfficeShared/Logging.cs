@@ -12,9 +12,10 @@ namespace AMOfficeShared
         #region Properties
 
         /// <summary>
-        /// The program's logger; null until InitLogger has run.
+        /// The program's logger; until InitLogger has run it logs to no target (the library's
+        /// callers need not configure logging).
         /// </summary>
-        public static Logger AMOLogger { get; private set; }
+        public static Logger AMOLogger { get; private set; } = LogManager.GetLogger("AMOLogger");
 
         #endregion
 
@@ -31,6 +32,23 @@ namespace AMOfficeShared
                 LogManager.Configuration = new XmlLoggingConfiguration(path);
             }
             AMOLogger = LogManager.GetLogger("AMOLogger");
+        }
+
+        #endregion
+
+        #region DBLogger
+
+        /// <summary>
+        /// Logs the changes users make to an aircraft (logger "DBLogger").
+        /// </summary>
+        public static class DBLogger
+        {
+            private static readonly Logger _Logger = LogManager.GetLogger("DBLogger");
+
+            public static void Info(string registration, string user, string action, string message)
+            {
+                _Logger.Info("{0} {1} by {2}: {3}", action, registration, user, message);
+            }
         }
 
         #endregion

@@ -161,6 +161,27 @@ CREATE TABLE Device (
     ImportantMessageEN text
 );
 
+-- Maintenance intervals of positions; Type is MaintenanceInterval.IntervalTypes.
+CREATE TABLE MaintenanceInterval (
+    id serial PRIMARY KEY,
+    guid uuid,
+    AircraftPositionId integer,
+    Type integer,
+    IntervalValue real,
+    Margin real,
+    Description text,
+    LastPerformanceId integer,
+    PerformedAndDisabled boolean,
+    CriticalTask boolean,
+    WorkReportAction text
+);
+
+CREATE TABLE SerialNotation (
+    id serial PRIMARY KEY,
+    device_id integer,
+    notation text
+);
+
 CREATE TABLE AircraftOpTimeRevision (
     Id serial PRIMARY KEY,
     aircraft_id integer,
@@ -183,7 +204,9 @@ CREATE TABLE FormHeader (
     TypeId integer,
     Guid uuid,
     referencedid integer,
-    CoversheetHeader text
+    CoversheetHeader text,
+    Dated timestamp,
+    OpTimeId integer
 );
 
 CREATE TABLE Join_Form_AircraftPosition (
@@ -211,7 +234,10 @@ CREATE TABLE AircraftBinaryData (
     Id serial PRIMARY KEY,
     AircraftId integer,
     aircraft_position_id integer,
-    type integer
+    type integer,
+    guid uuid,
+    file_name text,
+    data bytea
 );
 
 CREATE TABLE SchedulerAppointments (
@@ -251,14 +277,26 @@ CREATE TABLE ADSBOverviewPosition (
 
 CREATE SCHEMA erp;
 
+CREATE TABLE erp.article (
+    id serial PRIMARY KEY,
+    guid uuid,
+    article_no text,
+    name text,
+    deactivated boolean NOT NULL DEFAULT false
+);
+
 CREATE TABLE erp.join_article_aircraft_object (
     id serial PRIMARY KEY,
-    aircraft_object_id integer
+    aircraft_object_id integer,
+    article_id integer,
+    count double precision
 );
 
 CREATE TABLE Join_AircraftPosition_Document (
     id serial PRIMARY KEY,
-    AircraftPositionGuid uuid
+    AircraftPositionGuid uuid,
+    document_id integer,
+    guid uuid
 );
 
 CREATE TABLE Document_Type (
@@ -458,4 +496,18 @@ CREATE TABLE amo_user (
     is_amo_user boolean NOT NULL DEFAULT false,
     is_whsales_user boolean NOT NULL DEFAULT false,
     is_timetracking_user boolean NOT NULL DEFAULT false
+);
+
+-- The aircraft a user may work on, and the user's permissions (e.g. AIRCRAFT_DELETEPOS); an
+-- admin has every permission.
+CREATE TABLE join_user_aircraft (
+    id serial PRIMARY KEY,
+    user_id integer NOT NULL,
+    aircraft_id integer NOT NULL
+);
+
+CREATE TABLE user_permission (
+    id serial PRIMARY KEY,
+    user_id integer NOT NULL,
+    permission text NOT NULL
 );

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Fennotix.AMOffice.Base.ERP.Article;
+using ERP.Article;
 using Fennotix.AMOffice.Base.OpTime;
 using AMOfficeShared.Base.BasicObjects;
 using Fennotix.Base.Iam;
@@ -111,7 +111,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
             {
                 foreach (AircraftPosition position in this)
                 {
-                    if (position.SpecialFolderType == AircraftPosition.SpecialFolderTypes.Avionics)
+                    if (position.SpecialFolderType == 1)
                         return this.GetSubPositions(position);
                 }
                 return null;
@@ -125,7 +125,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
             {
                 foreach (AircraftPosition position in this)
                 {
-                    if (position.SpecialFolderType == AircraftPosition.SpecialFolderTypes.Avionics)
+                    if (position.SpecialFolderType == 1)
                         return position;
                 }
                 return null;
@@ -321,7 +321,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
         /// Requires both the Avionics special folder type and the folder position type.
         /// GetAvionicFolder checks only the special folder type.
         /// </summary>
-        public bool AvionicFolderExits => this.FirstOrDefault(pos => pos.SpecialFolderType == AircraftPosition.SpecialFolderTypes.Avionics && pos.Type == AircraftPosition.PositionType.Folder) != null;
+        public bool AvionicFolderExits => this.FirstOrDefault(pos => pos.SpecialFolderType == 1 && pos.Type == (int)AircraftFolder.PositionType.Folder) != null;
 
         public AircraftPosition FirstAircraftPosition
         {
@@ -331,7 +331,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
                 // while the list is being cleared or refilled.
                 lock (this)
                 {
-                    return this.FirstOrDefault(pos => pos.Type == AircraftPosition.PositionType.Aircraft);
+                    return this.FirstOrDefault(pos => pos.Type == (int)AircraftFolder.PositionType.Aircraft);
                 }
             }
         }
@@ -384,7 +384,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
         {
             foreach (AircraftPosition position in l)
             {
-                if (position.Type == AircraftPosition.PositionType.Folder)
+                if (position.Type == (int)AircraftFolder.PositionType.Folder)
                 {
                     List<AircraftPosition> sublist = this.GetSubPositions(position, false);
                     // The flags are reset before the empty check, so a folder with no children
@@ -472,9 +472,9 @@ namespace Fennotix.AMOffice.Base.Aircraft
             if (!Session.GetCurrentUser().HasPermission("AIRCRAFT_DELETEPOS")) return;
             AircraftPosition position = this.GetPositionByGUID(PositionGuid);
             if (position == null) return;
-            if (!removeAircraft && position.Type == AircraftPosition.PositionType.Aircraft)
+            if (!removeAircraft && position.Type == (int)AircraftFolder.PositionType.Aircraft)
             {
-                if (this.GetPositionCountByType(AircraftPosition.PositionType.Aircraft) <= 1) return;
+                if (this.GetPositionCountByType((int)AircraftFolder.PositionType.Aircraft) <= 1) return;
             }
 
             // A position that was only added and never saved is dropped from AddedPositions, so it
@@ -844,7 +844,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
         /// </summary>
         public List<AircraftPosition> FilterDisabledPositions()
         {
-            return this.Where(x => x.Type == AircraftPosition.PositionType.Folder || (x.IntervalCount > 0 && !x.AllIntervalsDisabled)).ToList();
+            return this.Where(x => x.Type == (int)AircraftFolder.PositionType.Folder || (x.IntervalCount > 0 && !x.AllIntervalsDisabled)).ToList();
         }
 
         /// <summary>
@@ -935,7 +935,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
                     listOfPosition.AddRange(l3);
                     foreach (AircraftPosition pos in l3)
                     {
-                        if (pos.Type == AircraftPosition.PositionType.Aircraft || pos.Type == AircraftPosition.PositionType.Folder)
+                        if (pos.Type == (int)AircraftFolder.PositionType.Aircraft || pos.Type == (int)AircraftFolder.PositionType.Folder)
                         {
                             AddMember2List(pos.Id, listOfPosition);
                         }

@@ -1,0 +1,115 @@
+using AMOfficeShared.Base.BasicObjects;
+using Fennotix.Base.Iam;
+
+namespace ERP.Article
+{
+    /// <summary>
+    /// An ERP article (table erp.article).
+    /// </summary>
+    public class Article
+    {
+        public int Id { get; set; }
+        public Guid Guid { get; set; }
+        public string ArticleNo { get; set; } = "";
+        public string Name { get; set; } = "";
+        public bool Deactivated { get; set; }
+
+        /// <summary>
+        /// All articles by guid.
+        /// </summary>
+        public static Dictionary<Guid, Article> LoadDictionary()
+        {
+            Dictionary<Guid, Article> articles = new Dictionary<Guid, Article>();
+            foreach (string[] r in Session.DatabaseConnector.GetRowsAsStringList("SELECT id, guid, article_no, name, deactivated FROM erp.article"))
+            {
+                Article article = new Article { Id = int.Parse(r[0]), Guid = Guid.Parse(r[1]), ArticleNo = r[2], Name = r[3], Deactivated = bool.Parse(r[4]) };
+                articles[article.Guid] = article;
+            }
+            return articles;
+        }
+    }
+
+    /// <summary>
+    /// The link of an article to an aircraft position (table erp.join_article_aircraft_object),
+    /// with the number of pieces.
+    /// </summary>
+    public class Article_AircraftObject : BasicObject
+    {
+        private double _Count;
+
+        public Article Article { get; set; }
+
+        public int AircraftObjectId { get; set; } = -1;
+
+        public double Count
+        {
+            get { return _Count; }
+            set
+            {
+                _Count = value;
+                DataChange();
+            }
+        }
+    }
+
+    /// <summary>
+    /// The articles linked to one aircraft position.
+    /// </summary>
+    public class ListOfArticle_AircraftObject : List<Article_AircraftObject>
+    {
+        private readonly bool _OnlyActive;
+
+        public ListOfArticle_AircraftObject(bool onlyActive, Dictionary<Guid, Article> dictOfArticles)
+        {
+            _OnlyActive = onlyActive;
+            DictOfArticles = dictOfArticles;
+        }
+
+        public Dictionary<Guid, Article> DictOfArticles { private get; set; }
+
+        /// <summary>
+        /// Loads the links of the position; links to articles not in DictOfArticles, and to
+        /// deactivated ones when only active articles are wanted, are left out.
+        /// </summary>
+        public void Load(int aircraftObjectId)
+        {
+            Clear();
+            foreach (string[] r in Session.DatabaseConnector.GetRowsAsStringList(@"SELECT erp.join_article_aircraft_object.id, erp.article.guid, erp.join_article_aircraft_object.count
+                FROM erp.join_article_aircraft_object INNER JOIN erp.article ON erp.article.id = erp.join_article_aircraft_object.article_id
+                WHERE erp.join_article_aircraft_object.aircraft_object_id = @id", aircraftObjectId))
+            {
+                if (DictOfArticles == null || !DictOfArticles.TryGetValue(Guid.Parse(r[1]), out Article article) || (_OnlyActive && article.Deactivated))
+                    continue;
+                Article_AircraftObject item = new Article_AircraftObject { Article = article, AircraftObjectId = aircraftObjectId };
+                item.SetId(int.Parse(r[0]));
+                item.LockDataChangeEvent = true;
+                item.Count = double.Parse(r[2]);
+                item.LockDataChangeEvent = false;
+                Add(item);
+            }
+        }
+
+        /// <summary>
+        /// Copies of the links, not yet stored.
+        /// </summary>
+        public IEnumerable<Article_AircraftObject> Clone()
+        {
+            return this.Select(item => new Article_AircraftObject { Article = item.Article, AircraftObjectId = item.AircraftObjectId, Count = item.Count }).ToList();
+        }
+
+        /// <summary>
+        /// Stores the links for the position: the position's links are replaced by these.
+        /// </summary>
+        public void Save(int aircraftObjectId)
+        {
+            if (Count == 0)
+                return;
+            Session.DatabaseConnector.Exec("DELETE FROM erp.join_article_aircraft_object WHERE aircraft_object_id = @id", aircraftObjectId);
+            foreach (Article_AircraftObject item in this)
+            {
+                item.AircraftObjectId = aircraftObjectId;
+                item.SetId(Session.DatabaseConnector.GetInt("INSERT INTO erp.join_article_aircraft_object (aircraft_object_id, article_id, count) VALUES (@pos, @article, @count)", aircraftObjectId, item.Article.Id, item.Count));
+            }
+        }
+    }
+}
