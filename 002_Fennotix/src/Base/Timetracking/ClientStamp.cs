@@ -1,7 +1,7 @@
 using AMOfficeClassLibrary.Resources;
 
 using AMOfficeShared.Base.BasicObjects;
-using AMOfficeShared.Logging;
+using static AMOfficeShared.Logging;
 
 using Fennotix.Base.Database;
 using Fennotix.Base.Iam;

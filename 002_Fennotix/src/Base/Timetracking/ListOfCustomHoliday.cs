@@ -1,5 +1,5 @@
 using AMOfficeShared.Base.BasicObjects;
-using AMOfficeShared.Logging;
+using static AMOfficeShared.Logging;
 
 using Fennotix.Base.Iam;
 

@@ -15,7 +15,7 @@ using AMOfficeShared;
 using System.Globalization;
 using System.IO;
 using Fennotix.Base.GlobalSettings;
-using AMOfficeShared.Logging;
+using static AMOfficeShared.Logging;
 using AMOfficeDBConnector.DBSession;
 using Fennotix.AMOffice.Base.DeviceAndSerial;
 using System.Text.Json;

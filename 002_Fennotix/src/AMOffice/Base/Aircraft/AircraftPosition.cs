@@ -11,7 +11,7 @@ using Fennotix.Base.Iam;
 using AMOfficeClassLibrary.Resources;
 using AMOfficeShared;
 using AMOfficeShared.Base.BasicObjects;
-using AMOfficeShared.Logging;
+using static AMOfficeShared.Logging;
 using ERP.Article;
 
 namespace Fennotix.AMOffice.Base.Aircraft
