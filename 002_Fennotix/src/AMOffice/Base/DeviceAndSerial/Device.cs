@@ -67,7 +67,10 @@ namespace Fennotix.AMOffice.Base.DeviceAndSerial
 
         #region Load
 
-        public bool IsLoaded()
+        /// <summary>
+        /// True once the device's row was read or written.
+        /// </summary>
+        public override bool IsLoaded()
         {
             return _IsLoaded;
         }
