@@ -44,6 +44,22 @@ CREATE TABLE OperationTime (
     CreatorName text
 );
 
+CREATE TABLE OperationTimeInterval (
+    id serial PRIMARY KEY,
+    guid uuid,
+    hour integer,
+    minute integer,
+    landings integer,
+    cycle1 real,
+    cycle2 real,
+    cycle3 real,
+    cycle4 real,
+    counter1 real,
+    counter2 real,
+    counter3 real,
+    counter4 real
+);
+
 CREATE TABLE Aircraft (
     Id serial PRIMARY KEY,
     Registration text,
@@ -291,18 +307,37 @@ CREATE TABLE Document (
 
 CREATE TABLE Fulltext (
     id serial PRIMARY KEY,
-    document_id integer
+    document_id integer,
+    guid uuid,
+    file_name text,
+    data bytea
 );
 
 CREATE TABLE Compliance (
     id serial PRIMARY KEY,
-    Document_id integer
+    Document_id integer,
+    guid uuid,
+    type integer,
+    interval_value real,
+    interval_begin real
 );
 
+-- One row per device and serial number; no serial number: all serials of the device.
 CREATE TABLE Join_Document_Device (
     id serial PRIMARY KEY,
     document_id integer,
-    device_id integer
+    device_id integer,
+    serial_no text
+);
+
+CREATE TABLE Document_Reference (
+    id serial PRIMARY KEY,
+    guid uuid,
+    document_id integer,
+    referenced_id integer,
+    link_type_id integer,
+    document_name text,
+    dated timestamp
 );
 
 -- ---------------------------------------------------------------------------------------------

@@ -1,3 +1,4 @@
+using AMOfficeDBConnector;
 using AMOfficeShared;
 using Fennotix.Service;
 using Grpc.Core;
@@ -18,12 +19,15 @@ namespace AMOService.Worker
         #endregion
 
         /// <summary>
-        /// Serves the gRPC service on the port of the settings file. The server is running when
-        /// this returns, before the workers registered after this one start.
+        /// Connects to the database and serves the gRPC service on the port of the settings file.
+        /// The server is running when this returns, before the workers registered after this one
+        /// start.
         /// </summary>
         public override Task StartAsync(CancellationToken cancellationToken)
         {
             Globals.Port = Globals.ServerConfig.Port;
+            DBSession.InitDatabaseHelper("localhost");
+            DBSession.InitDatabaseConnector(DBSession.DatabaseHelper, true);
             _Server = new Server
             {
                 Services = { AMOgRPCService.BindService(new AMOgRPCServiceImpl()) },
