@@ -8,7 +8,7 @@ namespace Fennotix.AMOffice.Base.DeviceAndSerial
     /// A device of the device catalogue (table Device): an aircraft model, engine, propeller or
     /// part, with its TCDS and maintenance manual. Devices form a tree through parent_id.
     /// </summary>
-    public class Device : BasicObject
+    public partial class Device : BasicObject
     {
         #region Fields
 
