@@ -189,7 +189,8 @@ CREATE TABLE MaintenanceInterval (
     LastPerformanceId integer,
     PerformedAndDisabled boolean,
     CriticalTask boolean,
-    WorkReportAction text
+    WorkReportAction text,
+    IntervalBegin real
 );
 
 CREATE TABLE SerialNotation (

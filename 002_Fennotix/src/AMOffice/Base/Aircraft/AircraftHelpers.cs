@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Globalization;
+using Fennotix.AMOffice.Base.OpTime;
 
 namespace Fennotix.AMOffice.Base.Aircraft
 {

@@ -62,6 +62,11 @@ namespace Fennotix.AMOffice.Base.OpTime
         public int Type
         {
             get { return _Type; }
+            set
+            {
+                _Type = value;
+                DataChange();
+            }
         }
 
         /// <summary>

@@ -1,47 +1,25 @@
 using System.Globalization;
 using AMOfficeShared;
 using AMOfficeShared.Base.BasicObjects;
-using Fennotix.AMOffice.Base.OpTime;
+using Fennotix.AMOffice.Base.Aircraft;
 using Fennotix.Base.Iam;
 
-namespace Fennotix.AMOffice.Base.Aircraft
+namespace Fennotix.AMOffice.Base.OpTime
 {
     /// <summary>
     /// A maintenance interval of a position (table MaintenanceInterval): a task due every so many
-    /// hours, landings, cycles, counter units, days, months or years after its last performance.
-    /// Its maturity is the last performance plus the interval; the margin (tolerance, in the
+    /// hours, landings, cycles, counter units, days, months or years after its last performance,
+    /// the first time at IntervalBegin when it has none. Its maturity is the last performance plus
+    /// the interval; the margin (tolerance, in the
     /// interval's unit, in days for calendar intervals) may be used up after the maturity. The
     /// warning starts the warning limit before the maturity: the aircraft's warning-limit times,
     /// and for calendar intervals its FixedDateWarnLimit in days. All is measured against the
     /// acquisition data: the aircraft's current operation time and the acquisition date.
     /// </summary>
-    public class MaintenanceInterval : BasicObject
+    public partial class MaintenanceInterval
     {
-        #region Types
-
-        public enum IntervalTypes
-        {
-            HOURS = 1,
-            LANDINGS = 2,
-            DAYS = 3,
-            MONTHS = 4,
-            YEARS = 5,
-            CYCLES1 = 8,
-            CYCLES2 = 9,
-            CYCLES3 = 10,
-            CYCLES4 = 11,
-            COUNTER1 = 12,
-            COUNTER2 = 13,
-            COUNTER3 = 14,
-            COUNTER4 = 15
-        }
-
-        #endregion
-
         #region Fields
 
-        private int _Type = (int)IntervalTypes.HOURS;
-        private float _IntervalValue;
         private float _Margin;
         private string _Description = "";
         private string _WorkReportAction = "";
@@ -52,12 +30,6 @@ namespace Fennotix.AMOffice.Base.Aircraft
         #endregion
 
         #region Constructors
-
-        public MaintenanceInterval()
-        {
-            LastPerformance = new OperationTime();
-            _DataChanged = false;
-        }
 
         public MaintenanceInterval(AircraftAcquisitionData acquisitionData, string positionName) : this()
         {
@@ -71,7 +43,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
 
         public string GetSelectString
         {
-            get { return "SELECT id, guid, AircraftPositionId, Type, IntervalValue, Margin, Description, LastPerformanceId, PerformedAndDisabled, CriticalTask, WorkReportAction FROM MaintenanceInterval"; }
+            get { return "SELECT id, guid, AircraftPositionId, Type, IntervalValue, Margin, Description, LastPerformanceId, PerformedAndDisabled, CriticalTask, WorkReportAction, IntervalBegin FROM MaintenanceInterval"; }
         }
 
         public AircraftAcquisitionData AcquisitionData { get; set; }
@@ -80,26 +52,30 @@ namespace Fennotix.AMOffice.Base.Aircraft
 
         public int PositionId { get; set; }
 
-        public int Type
+        /// <summary>
+        /// The length of the interval in its unit (hours, landings, cycles, counter units, days,
+        /// months or years).
+        /// </summary>
+        public float Interval
         {
-            get { return _Type; }
+            get { return _Interval; }
             set
             {
-                _Type = value;
+                _Interval = value;
                 DataChange();
             }
         }
 
         /// <summary>
-        /// The length of the interval in its unit (hours, landings, cycles, counter units, days,
-        /// months or years).
+        /// Where the first maturity lies while the interval has no last performance (0: one
+        /// interval from zero).
         /// </summary>
-        public float IntervalValue
+        public float IntervalBegin
         {
-            get { return _IntervalValue; }
+            get { return _IntervalBegin; }
             set
             {
-                _IntervalValue = value;
+                _IntervalBegin = value;
                 DataChange();
             }
         }
@@ -161,20 +137,32 @@ namespace Fennotix.AMOffice.Base.Aircraft
 
         public OperationTime LastPerformance
         {
-            get { return _LastPerformance; }
+            get
+            {
+                if (_LastPerformance == null)
+                {
+                    _LastPerformance = new OperationTime();
+                    _LastPerformance.DataHasChanged += DataChange;
+                }
+                return _LastPerformance;
+            }
             set
             {
                 if (_LastPerformance != null)
                     _LastPerformance.DataHasChanged -= DataChange;
-                _LastPerformance = value ?? new OperationTime();
-                _LastPerformance.DataHasChanged += DataChange;
+                _LastPerformance = null;
+                if (value != null)
+                {
+                    _LastPerformance = value;
+                    _LastPerformance.DataHasChanged += DataChange;
+                }
                 DataChange();
             }
         }
 
         public override bool DataChanged
         {
-            get { return _DataChanged || (_LastPerformance != null && _LastPerformance.DataChanged); }
+            get { return _DataChanged || LastPerformance.DataChanged; }
         }
 
         public bool IsDateRelated
@@ -194,8 +182,8 @@ namespace Fennotix.AMOffice.Base.Aircraft
         {
             get
             {
-                return !_PerformedAndDisabled && _IntervalValue > 0 && AcquisitionData != null && AcquisitionData.OperationTime != null
-                    && (!IsDateRelated || GlobalFunctions.IsValidDate(_LastPerformance.Dated));
+                return !_PerformedAndDisabled && _Interval > 0 && AcquisitionData != null && AcquisitionData.OperationTime != null
+                    && (!IsDateRelated || GlobalFunctions.IsValidDate(LastPerformance.Dated));
             }
         }
 
@@ -246,7 +234,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
 
         private float DueValue
         {
-            get { return ValueOf(_LastPerformance) + _IntervalValue; }
+            get { return LastPerformance.IsSet() || _IntervalBegin <= 0 ? ValueOf(LastPerformance) + _Interval : _IntervalBegin; }
         }
 
         private float CurrentValue
@@ -258,12 +246,12 @@ namespace Fennotix.AMOffice.Base.Aircraft
         {
             get
             {
-                DateTime last = _LastPerformance.Dated.Date;
+                DateTime last = LastPerformance.Dated.Date;
                 switch ((IntervalTypes)_Type)
                 {
-                    case IntervalTypes.MONTHS: return last.AddMonths((int)_IntervalValue);
-                    case IntervalTypes.YEARS: return last.AddYears((int)_IntervalValue);
-                    default: return last.AddDays((int)_IntervalValue);
+                    case IntervalTypes.MONTHS: return last.AddMonths((int)_Interval);
+                    case IntervalTypes.YEARS: return last.AddYears((int)_Interval);
+                    default: return last.AddDays((int)_Interval);
                 }
             }
         }
@@ -376,31 +364,6 @@ namespace Fennotix.AMOffice.Base.Aircraft
 
         #region View
 
-        private string Unit
-        {
-            get
-            {
-                switch ((IntervalTypes)_Type)
-                {
-                    case IntervalTypes.HOURS: return "h";
-                    case IntervalTypes.LANDINGS: return "Ldg";
-                    case IntervalTypes.DAYS: return "d";
-                    case IntervalTypes.MONTHS: return "M";
-                    case IntervalTypes.YEARS: return "Y";
-                }
-                if (AcquisitionData == null)
-                    return string.Empty;
-                string[] names = { AcquisitionData.Cycle1Name, AcquisitionData.Cycle2Name, AcquisitionData.Cycle3Name, AcquisitionData.Cycle4Name,
-                    AcquisitionData.Counter1Name, AcquisitionData.Counter2Name, AcquisitionData.Counter3Name, AcquisitionData.Counter4Name };
-                return _Type >= 8 && _Type <= 15 ? names[_Type - 8] : string.Empty;
-            }
-        }
-
-        public string ViewInterval
-        {
-            get { return (_IntervalValue.ToString(CultureInfo.CurrentCulture) + " " + Unit).Trim(); }
-        }
-
         public string ViewMaturity
         {
             get
@@ -438,7 +401,8 @@ namespace Fennotix.AMOffice.Base.Aircraft
             MaintenanceInterval copy = new MaintenanceInterval(AcquisitionData, PositionName)
             {
                 Type = _Type,
-                IntervalValue = _IntervalValue,
+                Interval = _Interval,
+                IntervalBegin = _IntervalBegin,
                 Margin = _Margin,
                 Description = _Description,
                 WorkReportAction = _WorkReportAction,
@@ -446,8 +410,8 @@ namespace Fennotix.AMOffice.Base.Aircraft
                 PerformedAndDisabled = _PerformedAndDisabled,
                 PositionId = PositionId
             };
-            copy.LastPerformance.CopyTimes(_LastPerformance);
-            copy.LastPerformance.Dated = _LastPerformance.Dated;
+            copy.LastPerformance.CopyTimes(LastPerformance);
+            copy.LastPerformance.Dated = LastPerformance.Dated;
             return copy;
         }
 
@@ -460,7 +424,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
         /// </summary>
         public override void LoadFromArray(string[] r)
         {
-            if (r == null || r.Length < 11)
+            if (r == null || r.Length < 12)
                 return;
             LockDataChangeEvent = true;
             SetId(int.Parse(r[0]));
@@ -469,15 +433,16 @@ namespace Fennotix.AMOffice.Base.Aircraft
             int.TryParse(r[2], out int positionId);
             PositionId = positionId;
             int.TryParse(r[3], out _Type);
-            float.TryParse(r[4], out _IntervalValue);
+            float.TryParse(r[4], out _Interval);
             float.TryParse(r[5], out _Margin);
             _Description = r[6];
             int.TryParse(r[7], out int lastPerformanceId);
             bool.TryParse(r[8], out _PerformedAndDisabled);
             bool.TryParse(r[9], out _CriticalTask);
             _WorkReportAction = r[10];
+            float.TryParse(r[11], out _IntervalBegin);
             if (lastPerformanceId > 0)
-                _LastPerformance.Load(lastPerformanceId);
+                LastPerformance.Load(lastPerformanceId);
             LockDataChangeEvent = false;
             _DataChanged = false;
         }
@@ -494,19 +459,19 @@ namespace Fennotix.AMOffice.Base.Aircraft
 
         protected override bool SaveInternal()
         {
-            _LastPerformance.Save();
+            LastPerformance.Save();
             if (Guid == Guid.Empty)
                 Guid = Guid.NewGuid();
-            object[] values = { Guid, PositionId, _Type, _IntervalValue, _Margin, _Description, _LastPerformance.Id > 0 ? _LastPerformance.Id : null, _PerformedAndDisabled, _CriticalTask, _WorkReportAction };
+            object[] values = { Guid, PositionId, _Type, _Interval, _Margin, _Description, LastPerformance.Id > 0 ? LastPerformance.Id : null, _PerformedAndDisabled, _CriticalTask, _WorkReportAction, _IntervalBegin };
             if (Id <= 0)
             {
-                SetId(Session.DatabaseConnector.GetInt(@"INSERT INTO MaintenanceInterval (guid, AircraftPositionId, Type, IntervalValue, Margin, Description, LastPerformanceId, PerformedAndDisabled, CriticalTask, WorkReportAction)
-                    VALUES (@guid, @pos, @type, @value, @margin, @desc, @last, @disabled, @critical, @action)", values));
+                SetId(Session.DatabaseConnector.GetInt(@"INSERT INTO MaintenanceInterval (guid, AircraftPositionId, Type, IntervalValue, Margin, Description, LastPerformanceId, PerformedAndDisabled, CriticalTask, WorkReportAction, IntervalBegin)
+                    VALUES (@guid, @pos, @type, @value, @margin, @desc, @last, @disabled, @critical, @action, @begin)", values));
             }
             else
             {
                 Session.DatabaseConnector.Exec(@"UPDATE MaintenanceInterval SET guid = @guid, AircraftPositionId = @pos, Type = @type, IntervalValue = @value, Margin = @margin, Description = @desc,
-                    LastPerformanceId = @last, PerformedAndDisabled = @disabled, CriticalTask = @critical, WorkReportAction = @action WHERE id = @id", values.Append(Id).ToArray());
+                    LastPerformanceId = @last, PerformedAndDisabled = @disabled, CriticalTask = @critical, WorkReportAction = @action, IntervalBegin = @begin WHERE id = @id", values.Append(Id).ToArray());
             }
             _DataChanged = false;
             return Id > 0;
@@ -516,17 +481,17 @@ namespace Fennotix.AMOffice.Base.Aircraft
         {
             if (Id > 0)
                 Session.DatabaseConnector.Exec("DELETE FROM MaintenanceInterval WHERE id = @id", Id);
-            if (_LastPerformance.Id > 0)
-                _LastPerformance.Delete();
+            if (LastPerformance.Id > 0)
+                LastPerformance.Delete();
         }
 
         public override List<string> CreateExportCode(object header = null)
         {
-            List<string> lines = new List<string>(_LastPerformance.CreateExportCode());
+            List<string> lines = new List<string>(LastPerformance.CreateExportCode());
             lines.Add(ExportBasicObject.FillExportCodeWithValues("MaintenanceInterval♠guid♥AircraftPositionId♥Type♥IntervalValue♥Margin♥Description♥LastPerformanceId♥PerformedAndDisabled♥CriticalTask♥WorkReportAction♠@guid♥@AircraftPositionId♥@Type♥@IntervalValue♥@Margin♥@Description♥@LastPerformanceId♥@PerformedAndDisabled♥@CriticalTask♥@WorkReportAction",
                 Guid.ToEmptyString(), ExportBasicObject.GetGuidByColumnReference("MaintenanceInterval", "AircraftPositionId", PositionId, Guid), _Type.ToString(),
-                _IntervalValue.ToString(CultureInfo.InvariantCulture), _Margin.ToString(CultureInfo.InvariantCulture), _Description,
-                ExportBasicObject.GetGuidByColumnReference("MaintenanceInterval", "LastPerformanceId", _LastPerformance.Id, Guid),
+                _Interval.ToString(CultureInfo.InvariantCulture), _Margin.ToString(CultureInfo.InvariantCulture), _Description,
+                ExportBasicObject.GetGuidByColumnReference("MaintenanceInterval", "LastPerformanceId", LastPerformance.Id, Guid),
                 _PerformedAndDisabled.ToString(), _CriticalTask.ToString(), _WorkReportAction));
             return lines;
         }
