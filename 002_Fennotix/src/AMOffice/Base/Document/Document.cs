@@ -1306,8 +1306,7 @@ namespace Fennotix.AMOffice.Base.Document
 
         public override void UpdateInternal()
         {
-            // lasteditdate is written from _LastEditDate as it is. Nothing shown here sets it to
-            // the current time.
+            this._LastEditDate = DateTime.Now;
             Session.DatabaseConnector.Exec("UPDATE Document SET document_type_id=@TypeID, description1=@Desc1, description2=@Desc2, release_date=@RelDate, subject=@Subj, compliance_text=@CompTxt, comment=@Comm," +
                 " invalid=@Inval, always_valid=@AlwVal, deleted=@Deleted, language_id=@LangId, lasteditdate=@lasteditdate, PlannedTime=@PlannedTime, ATANo=@ATANo WHERE id = @DocID",
                this.DocumentTypeId, this.Description1, this.Description2, this.IssueDate, this.Subject, this.ComplianceText, this.Comment, this.IsInvalid,
@@ -1432,12 +1431,11 @@ namespace Fennotix.AMOffice.Base.Document
                     r.DocumentName = this.Description1;
                 }
 
-                // Casts IssueDate to DateTime. IssueDate returns null when no valid date is set,
-                // and the cast then throws. Foreign references also take over the current
-                // Description1 and this id, so they follow renames.
-                if (r.Dated != (DateTime)this.IssueDate)
+                // Foreign references also take over the current issue date (the raw one, as no
+                // date may be set), Description1 and this id, so they follow renames.
+                if (r.Dated != this.RealIssueDate)
                 {
-                    r.Dated = (DateTime)this.IssueDate;
+                    r.Dated = this.RealIssueDate;
                 }
 
                 if (r.ReferencedID != this.Id)
