@@ -2473,7 +2473,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
             DateTime DurationStart = DateTime.Now;
 
             Session.DatabaseConnector.Exec("DELETE FROM AircraftBinaryData WHERE AircraftId = @id", _Id);
-            Session.DatabaseConnector.Exec("DELETE FROM AircraftOpTimeRevision WHERE Id = @id", _Id);
+            Session.DatabaseConnector.Exec("DELETE FROM AircraftOpTimeRevision WHERE aircraft_id = @id", _Id);
             Session.DatabaseConnector.Exec("DELETE FROM OpenItemList WHERE AircraftId = @id", _Id);
 
             _ListOfAircraftPosition.DeleteAll();

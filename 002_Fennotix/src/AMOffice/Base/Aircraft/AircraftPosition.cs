@@ -1954,10 +1954,11 @@ WHERE ADSBOverviewPosition.Type=@Type AND
             LoadIntervals();
             if (!LoadForComponentTrace)
             {
-                // A row shorter than 40 columns carries no joined operation time or device data,
-                // so each part is loaded by its own id. A longer row is sliced instead:
-                // r.Skip(42).Take(20) gives columns 42 to 61 for the removal time.
-                if (r.Length < 40)
+                // A row without the joined operation time and device columns (the plain select has
+                // 42 columns, the cover sheet's 50) has each part loaded by its own id. The list's
+                // 120-column row is sliced instead: r.Skip(42).Take(20) gives columns 42 to 61 for
+                // the removal time.
+                if (r.Length < 102)
                 {
                     if (removalOpTimeId > 0)
                         _OpTimeAtRemoval.Load(removalOpTimeId);
