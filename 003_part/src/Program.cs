@@ -131,7 +131,7 @@ class Program
             {
                 if (args[i] == "--lang")
                 {
-                    if (i >= args.Length)
+                    if (i + 1 >= args.Length)
                     {
                         return;
                     }
@@ -223,7 +223,7 @@ class Program
                         printHelp(amosFunction);
                         break;
                     case "-c":
-                        if (i >= args.Length)
+                        if (i + 1 >= args.Length)
                         {
                             return;
                         }
@@ -233,42 +233,42 @@ class Program
                         licenseFilename = args[++i];
                         break;
                     case "-d":
-                        if (i >= args.Length)
+                        if (i + 1 >= args.Length)
                         {
                             return;
                         }
                         destDir = args[++i];
                         break;
                     case "-f":
-                        if (i >= args.Length)
+                        if (i + 1 >= args.Length)
                         {
                             return;
                         }
                         sourceFile = args[++i];
                         break;
                     case "-i":
-                        if (i >= args.Length)
+                        if (i + 1 >= args.Length)
                         {
                             return;
                         }
                         licenseParam = args[++i];
                         break;
                     case "-l":
-                        if (i >= args.Length)
+                        if (i + 1 >= args.Length)
                         {
                             return;
                         }
                         oldLicense = args[++i];
                         break;
                     case "-m":
-                        if (i >= args.Length)
+                        if (i + 1 >= args.Length)
                         {
                             return;
                         }
                         dbOldPwd = args[++i];
                         break;
                     case "-n":
-                        if (i >= args.Length)
+                        if (i + 1 >= args.Length)
                         {
                             return;
                         }
@@ -277,21 +277,21 @@ class Program
                         newLicense = args[++i];
                         break;
                     case "-p":
-                        if (i >= args.Length)
+                        if (i + 1 >= args.Length)
                         {
                             return;
                         }
                         dbNewPwd = args[++i];
                         break;
                     case "-r":
-                        if (i >= args.Length)
+                        if (i + 1 >= args.Length)
                         {
                             return;
                         }
                         dbNewPwdRepeat = args[++i];
                         break;
                     case "-s":
-                        if (i >= args.Length)
+                        if (i + 1 >= args.Length)
                         {
                             return;
                         }
@@ -327,7 +327,7 @@ class Program
                         }
                         break;
                     case "-w":
-                        if (i >= args.Length)
+                        if (i + 1 >= args.Length)
                         {
                             return;
                         }
@@ -362,7 +362,7 @@ class Program
                         }
                         break;
                     case "-x":
-                        if (i >= args.Length)
+                        if (i + 1 >= args.Length)
                         {
                             return;
                         }

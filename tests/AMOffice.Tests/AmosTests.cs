@@ -20,6 +20,8 @@ namespace AMOffice.Tests
             Assert.StartsWith("-w is missing", Programs.Amos("automatedbackup", "-w", "Xy"));
             Assert.StartsWith("-s is missing", Programs.Amos("automatedbackup", "-w", "Mo", "-x", "7", "-s", "25"));
             Assert.StartsWith("-n must be", Programs.Amos("install_document_update", "-n", "12345"));
+            Assert.Equal("", Programs.Amos("dbbackup", "-f"));
+            Assert.Equal("", Programs.Amos("status", "--lang"));
         }
 
         [Fact]
