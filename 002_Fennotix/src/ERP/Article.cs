@@ -4,14 +4,14 @@ using Fennotix.Base.Iam;
 namespace ERP.Article
 {
     /// <summary>
-    /// An ERP article (table erp.article).
+    /// An ERP article (table erp.article, which the server's ERP lists share).
     /// </summary>
     public class Article
     {
         public int Id { get; set; }
         public Guid Guid { get; set; }
         public string ArticleNo { get; set; } = "";
-        public string Name { get; set; } = "";
+        public string Description { get; set; } = "";
         public bool Deactivated { get; set; }
 
         /// <summary>
@@ -20,9 +20,9 @@ namespace ERP.Article
         public static Dictionary<Guid, Article> LoadDictionary()
         {
             Dictionary<Guid, Article> articles = new Dictionary<Guid, Article>();
-            foreach (string[] r in Session.DatabaseConnector.GetRowsAsStringList("SELECT id, guid, article_no, name, deactivated FROM erp.article"))
+            foreach (string[] r in Session.DatabaseConnector.GetRowsAsStringList("SELECT id, guid, article_no, description, deactivated FROM erp.article"))
             {
-                Article article = new Article { Id = int.Parse(r[0]), Guid = Guid.Parse(r[1]), ArticleNo = r[2], Name = r[3], Deactivated = bool.Parse(r[4]) };
+                Article article = new Article { Id = int.Parse(r[0]), Guid = Guid.Parse(r[1]), ArticleNo = r[2], Description = r[3], Deactivated = bool.Parse(r[4]) };
                 articles[article.Guid] = article;
             }
             return articles;

@@ -294,14 +294,6 @@ CREATE TABLE ADSBOverviewPosition (
 
 CREATE SCHEMA erp;
 
-CREATE TABLE erp.article (
-    id serial PRIMARY KEY,
-    guid uuid,
-    article_no text,
-    name text,
-    deactivated boolean NOT NULL DEFAULT false
-);
-
 CREATE TABLE erp.join_article_aircraft_object (
     id serial PRIMARY KEY,
     aircraft_object_id integer,
