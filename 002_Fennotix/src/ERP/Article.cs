@@ -98,11 +98,12 @@ namespace ERP.Article
         }
 
         /// <summary>
-        /// Stores the links for the position: the position's links are replaced by these.
+        /// Stores the links for the position: the position's links are replaced by these. Without
+        /// the ERP licence the links were never loaded, so the stored ones are left alone.
         /// </summary>
         public void Save(int aircraftObjectId)
         {
-            if (Count == 0)
+            if (!Session.IsERPLicensed)
                 return;
             Session.DatabaseConnector.Exec("DELETE FROM erp.join_article_aircraft_object WHERE aircraft_object_id = @id", aircraftObjectId);
             foreach (Article_AircraftObject item in this)
