@@ -139,14 +139,15 @@ namespace AMOffice.Tests
             _Client.UpdateAllEmployeesInTerminal(Clock(TerminalFixture.Hall));
             TerminalFixture.Device("TIME", DateTime.UtcNow.AddHours(2).ToString("yyyy-MM-ddTHH:mm:ss"));
             Assert.StartsWith("OK", TerminalFixture.Device("STAMP 0815 0")[0]);
-            Assert.Contains(_Client.GetAllStampsFromTerminal(Clock(TerminalFixture.Hall)).Stamps, s => s.EmployeeId == ben.ToString());
+            Assert.StartsWith("OK", TerminalFixture.Device("STAMP 0815 5")[0]);
+            Assert.Equal(2, _Client.GetAllStampsFromTerminal(Clock(TerminalFixture.Hall)).Stamps.Count(s => s.EmployeeId == ben.ToString()));
             _Client.RefreshTimeClock(Clock(TerminalFixture.Hall));
             _Client.RefreshTimeClock(Clock(TerminalFixture.Hall));
-            string day = Assert.Single(_F.Db.GetRowsAsStringList("SELECT day_id FROM stamp WHERE employee_id = @e", ben))[0];
-            Stamp stamp = Assert.Single(_Client.GetStampsByDay(new GuidRequest { Guid = day }).Stamps);
-            Assert.Equal(TerminalFixture.Hall, stamp.TimeClockId);
-            Assert.Equal(0, stamp.Status);
-            Assert.InRange(stamp.StampTime.ToDateTime(), DateTime.UtcNow.AddMinutes(-1), DateTime.UtcNow);
+            string day = _F.Db.GetRowsAsStringList("SELECT DISTINCT day_id FROM stamp WHERE employee_id = @e", ben).Single()[0];
+            List<Stamp> stamps = _Client.GetStampsByDay(new GuidRequest { Guid = day }).Stamps.OrderBy(s => s.Status).ToList();
+            Assert.Equal([0, 5], stamps.Select(s => s.Status));
+            Assert.All(stamps, s => Assert.Equal(TerminalFixture.Hall, s.TimeClockId));
+            Assert.InRange(stamps[0].StampTime.ToDateTime(), DateTime.UtcNow.AddMinutes(-1), DateTime.UtcNow);
         }
 
         [Fact]

@@ -4,7 +4,6 @@ using AMOfficeShared;
 using Fennotix.Service.Terminal;
 using Google.Protobuf.WellKnownTypes;
 using Grpc.Core;
-using PRITEVIKTimetracking.Classes;
 using TT = PRITEVIKTimetracking.Classes;
 
 namespace VallaVo
@@ -109,7 +108,7 @@ namespace VallaVo
         {
             return RunOnTerminal(request.Guid, (clock, terminal) =>
             {
-                using timetrackingContext db = new timetrackingContext();
+                using TT.timetrackingContext db = new TT.timetrackingContext();
                 terminal.SetEmployees(db.Employees.Where(e => !e.Released && e.StampCardNumber != null && e.StampCardNumber != "")
                     .OrderBy(e => e.StampCardNumber).Select(e => new TerminalEmployee { Guid = e.Guid, CardNumber = e.StampCardNumber }).ToList());
                 return new Empty();
@@ -153,8 +152,9 @@ namespace VallaVo
 
         /// <summary>
         /// Stores the stamps of the terminal that the database lacks (same time clock, employee,
-        /// time and status) and returns how many. A stamp whose employee the database does not
-        /// know is left out.
+        /// time and status) as a tablet's stamps are stored, making the employee's day where it
+        /// is missing, and returns how many. A stamp refused there (an unknown employee, or a
+        /// status the day does not allow) is logged and left out.
         /// </summary>
         public static int ImportStamps(TT.TimeClock clock, TerminalClient terminal)
         {
@@ -162,17 +162,19 @@ namespace VallaVo
             foreach (TerminalStamp stamp in terminal.GetStamps())
             {
                 DateTime time = ToUtc(clock, stamp.Time);
-                using timetrackingContext db = new timetrackingContext();
-                if (db.Stamps.Any(s => s.TimeClockId == clock.Guid && s.EmployeeId == stamp.EmployeeId && s.StampTime == time && s.Status == stamp.Status))
+                using (TT.timetrackingContext db = new TT.timetrackingContext())
                 {
+                    if (db.Stamps.Any(s => s.TimeClockId == clock.Guid && s.EmployeeId == stamp.EmployeeId && s.StampTime == time && s.Status == stamp.Status))
+                    {
+                        continue;
+                    }
+                }
+                Stamp message = new Stamp { TimeClockId = clock.Guid.ToString(), EmployeeId = stamp.EmployeeId.ToString(), StampTime = Timestamp.FromDateTime(time), Status = stamp.Status };
+                if (TabletStamp(message).Status == STAMP_NONE)
+                {
+                    Logging.AMOLogger?.Warn("Time clock {0}: stamp {1} (card {2}, {3:u}, status {4}) refused", clock.Name, stamp.RecordNo, stamp.CardNumber, time, stamp.Status);
                     continue;
                 }
-                if (!db.Employees.Any(e => e.Guid == stamp.EmployeeId))
-                {
-                    Logging.AMOLogger?.Warn("Time clock {0}: stamp {1} of unknown employee {2} left out", clock.Name, stamp.RecordNo, stamp.EmployeeId);
-                    continue;
-                }
-                // TODO: store through the stamp writing of the time tracking
                 count++;
             }
             if (count > 0)
@@ -187,8 +189,8 @@ namespace VallaVo
         /// </summary>
         private static TT.TimeClock FindTimeClock(string guid)
         {
-            using timetrackingContext db = new timetrackingContext();
-            return (System.Guid.TryParse(guid, out System.Guid id) ? db.TimeClocks.Find(id) : null)
+            using TT.timetrackingContext db = new TT.timetrackingContext();
+            return db.TimeClocks.Find(ToGuid(guid))
                 ?? throw new RpcException(new Status(StatusCode.NotFound, $"No time clock {guid}."));
         }
 

@@ -1,7 +1,6 @@
 using AMOfficeShared;
 using Fennotix.Service.Terminal;
 using Microsoft.Extensions.Hosting;
-using PRITEVIKTimetracking.Classes;
 using TT = PRITEVIKTimetracking.Classes;
 using VallaVo;
 
@@ -40,7 +39,7 @@ namespace AMOService.Worker
             List<TT.TimeClock> clocks;
             try
             {
-                using timetrackingContext db = new timetrackingContext();
+                using TT.timetrackingContext db = new TT.timetrackingContext();
                 clocks = db.TimeClocks.Where(c => c.Active && c.IpAddress != null && c.IpAddress != "" && c.Port > 0).ToList();
             }
             catch (Exception ex)
