@@ -155,6 +155,7 @@ namespace AMOffice.Tests
         {
             Assert.True(_Client.CheckIfTimeClockIsOnline(Clock(TerminalFixture.Hall)).Success);
             Assert.False(_Client.CheckIfTimeClockIsOnline(Clock(TerminalFixture.Gate)).Success);
+            Assert.False(_Client.CheckIfTimeClockIsOnline(Clock("9c40e076-ca25-474f-ac3a-768ee8d28269")).Success);
             Assert.Equal(StatusCode.Unavailable, Assert.Throws<RpcException>(() => _Client.ConnectToTerminal(Clock(TerminalFixture.Gate))).StatusCode);
             Assert.Equal(StatusCode.Unavailable, Assert.Throws<RpcException>(() => _Client.RefreshTimeClock(Clock(TerminalFixture.Gate))).StatusCode);
             Assert.Equal(StatusCode.NotFound, Assert.Throws<RpcException>(() => _Client.GetTimeFromTerminal(Clock(System.Guid.NewGuid().ToString()))).StatusCode);

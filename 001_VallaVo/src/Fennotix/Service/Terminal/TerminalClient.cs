@@ -91,13 +91,18 @@ namespace Fennotix.Service.Terminal
         #region Connection
 
         /// <summary>
-        /// Opens the connection and greets the terminal.
+        /// Opens the connection and greets the terminal. A time clock without an address (the
+        /// software's own, a tablet) cannot be reached either.
         /// </summary>
         public void Connect()
         {
             lock (this)
             {
                 Close();
+                if (string.IsNullOrEmpty(_IpAddress) || _Port <= 0 || _Port > 65535)
+                {
+                    throw new SocketException((int)SocketError.AddressNotAvailable);
+                }
                 TcpClient client = new TcpClient { ReceiveTimeout = TIMEOUT_MS, SendTimeout = TIMEOUT_MS };
                 try
                 {
