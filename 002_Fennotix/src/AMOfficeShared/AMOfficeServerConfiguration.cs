@@ -121,6 +121,30 @@ namespace AMOfficeShared
         }
 
         /// <summary>
+        /// Host name of the SMTP server that sends the server's mails.
+        /// </summary>
+        public string SmtpHost
+        {
+            get { return GetValue("SmtpHost"); }
+        }
+
+        /// <summary>
+        /// Port of the SMTP server.
+        /// </summary>
+        public int SmtpPort
+        {
+            get { return int.Parse(GetValue("SmtpPort")); }
+        }
+
+        /// <summary>
+        /// Sender address of the server's mails.
+        /// </summary>
+        public string SmtpSender
+        {
+            get { return GetValue("SmtpSender"); }
+        }
+
+        /// <summary>
         /// Version of the installed AMOffice server programs.
         /// </summary>
         public string AMOVersion
