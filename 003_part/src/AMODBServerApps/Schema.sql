@@ -44,6 +44,22 @@ CREATE TABLE OperationTime (
     CreatorName text
 );
 
+CREATE TABLE OperationTimeInterval (
+    id serial PRIMARY KEY,
+    guid uuid,
+    hour integer,
+    minute integer,
+    landings integer,
+    cycle1 real,
+    cycle2 real,
+    cycle3 real,
+    cycle4 real,
+    counter1 real,
+    counter2 real,
+    counter3 real,
+    counter4 real
+);
+
 CREATE TABLE Aircraft (
     Id serial PRIMARY KEY,
     Registration text,
@@ -161,6 +177,28 @@ CREATE TABLE Device (
     ImportantMessageEN text
 );
 
+-- Maintenance intervals of positions; Type is MaintenanceInterval.IntervalTypes.
+CREATE TABLE MaintenanceInterval (
+    id serial PRIMARY KEY,
+    guid uuid,
+    AircraftPositionId integer,
+    Type integer,
+    IntervalValue real,
+    Margin real,
+    Description text,
+    LastPerformanceId integer,
+    PerformedAndDisabled boolean,
+    CriticalTask boolean,
+    WorkReportAction text,
+    IntervalBegin real
+);
+
+CREATE TABLE SerialNotation (
+    id serial PRIMARY KEY,
+    device_id integer,
+    notation text
+);
+
 CREATE TABLE AircraftOpTimeRevision (
     Id serial PRIMARY KEY,
     aircraft_id integer,
@@ -183,7 +221,9 @@ CREATE TABLE FormHeader (
     TypeId integer,
     Guid uuid,
     referencedid integer,
-    CoversheetHeader text
+    CoversheetHeader text,
+    Dated timestamp,
+    OpTimeId integer
 );
 
 CREATE TABLE Join_Form_AircraftPosition (
@@ -211,7 +251,10 @@ CREATE TABLE AircraftBinaryData (
     Id serial PRIMARY KEY,
     AircraftId integer,
     aircraft_position_id integer,
-    type integer
+    type integer,
+    guid uuid,
+    file_name text,
+    data bytea
 );
 
 CREATE TABLE SchedulerAppointments (
@@ -253,12 +296,16 @@ CREATE SCHEMA erp;
 
 CREATE TABLE erp.join_article_aircraft_object (
     id serial PRIMARY KEY,
-    aircraft_object_id integer
+    aircraft_object_id integer,
+    article_id integer,
+    count double precision
 );
 
 CREATE TABLE Join_AircraftPosition_Document (
     id serial PRIMARY KEY,
-    AircraftPositionGuid uuid
+    AircraftPositionGuid uuid,
+    document_id integer,
+    guid uuid
 );
 
 CREATE TABLE Document_Type (
@@ -291,18 +338,37 @@ CREATE TABLE Document (
 
 CREATE TABLE Fulltext (
     id serial PRIMARY KEY,
-    document_id integer
+    document_id integer,
+    guid uuid,
+    file_name text,
+    data bytea
 );
 
 CREATE TABLE Compliance (
     id serial PRIMARY KEY,
-    Document_id integer
+    Document_id integer,
+    guid uuid,
+    type integer,
+    interval_value real,
+    interval_begin real
 );
 
+-- One row per device and serial number; no serial number: all serials of the device.
 CREATE TABLE Join_Document_Device (
     id serial PRIMARY KEY,
     document_id integer,
-    device_id integer
+    device_id integer,
+    serial_no text
+);
+
+CREATE TABLE Document_Reference (
+    id serial PRIMARY KEY,
+    guid uuid,
+    document_id integer,
+    referenced_id integer,
+    link_type_id integer,
+    document_name text,
+    dated timestamp
 );
 
 -- ---------------------------------------------------------------------------------------------
@@ -458,4 +524,18 @@ CREATE TABLE amo_user (
     is_amo_user boolean NOT NULL DEFAULT false,
     is_whsales_user boolean NOT NULL DEFAULT false,
     is_timetracking_user boolean NOT NULL DEFAULT false
+);
+
+-- The aircraft a user may work on, and the user's permissions (e.g. AIRCRAFT_DELETEPOS); an
+-- admin has every permission.
+CREATE TABLE join_user_aircraft (
+    id serial PRIMARY KEY,
+    user_id integer NOT NULL,
+    aircraft_id integer NOT NULL
+);
+
+CREATE TABLE user_permission (
+    id serial PRIMARY KEY,
+    user_id integer NOT NULL,
+    permission text NOT NULL
 );
