@@ -1,5 +1,9 @@
 using System.Diagnostics;
 using System.Net.Sockets;
+using AMOfficeDBConnector;
+using Fennotix.AMOffice.Base.Aircraft;
+using OperationTime = Fennotix.AMOffice.Base.OpTime.OperationTime;
+using Fennotix.Base.Iam;
 using Google.Protobuf.WellKnownTypes;
 using Grpc.Core;
 using VallaVo;
@@ -17,7 +21,7 @@ namespace AMOffice.Tests
         const int WebPort = 51520;
         const int SmtpPort = 51521;
 
-        static bool PortAnswers(int port)
+        public static bool PortAnswers(int port)
         {
             try
             {
@@ -40,7 +44,7 @@ namespace AMOffice.Tests
             return process;
         }
 
-        static Process StartStub(string name, params string[] args)
+        public static Process StartStub(string name, params string[] args)
         {
             ProcessStartInfo psi = new ProcessStartInfo(Path.Combine(Programs.Root, "stubs", name)) { RedirectStandardOutput = true };
             foreach (string arg in args)
@@ -54,13 +58,13 @@ namespace AMOffice.Tests
         /// Runs the job against the server started with the settings, and stops the server and
         /// the stand-in at the end.
         /// </summary>
-        static void WithServer(Process stub, Action<AMOgRPCService.AMOgRPCServiceClient> job, params (string Key, string Value)[] settings)
+        public static void WithServer(Process stub, Action<AMOgRPCService.AMOgRPCServiceClient> job, int serverPort, params (string Key, string Value)[] settings)
         {
             Process server = null;
-            Channel channel = new Channel("127.0.0.1", ServerPort, ChannelCredentials.Insecure);
+            Channel channel = new Channel("127.0.0.1", serverPort, ChannelCredentials.Insecure);
             try
             {
-                server = Start(Programs.StartInfo(Programs.ServerDir, "VallaVo.dll", Programs.Config([("Port", ServerPort.ToString()), .. settings])), ServerPort);
+                server = Start(Programs.StartInfo(Programs.ServerDir, "VallaVo.dll", Programs.Config([("Port", serverPort.ToString()), .. settings])), serverPort);
                 job(new AMOgRPCService.AMOgRPCServiceClient(channel));
             }
             finally
@@ -78,7 +82,7 @@ namespace AMOffice.Tests
         /// <summary>
         /// A logbook folder: the customers with a logbook and one data file per aircraft.
         /// </summary>
-        static string LogbookFolder(string customers, params (int Id, string Json)[] aircraft)
+        public static string LogbookFolder(string customers, params (int Id, string Json)[] aircraft)
         {
             string folder = Directory.CreateTempSubdirectory("i15-web").FullName;
             Directory.CreateDirectory(Path.Combine(folder, "logbook/aircraft"));
@@ -114,7 +118,7 @@ namespace AMOffice.Tests
 
                 Assert.Equal([1, 12], client.GetAircraftsByCustomer(new Empty()).Aircrafts.Select(a => a.OnlineAircraftId));
                 Assert.Equal("Dimona", client.GetAircraftData(new GetAircraftDataRequest { OnlineAircraftId = 12 }).Aircraft.Model);
-            }, ("WebserviceUrl", "http://127.0.0.1:" + WebPort), ("CustomerNo", "4711"));
+            }, ServerPort, ("WebserviceUrl", "http://127.0.0.1:" + WebPort), ("CustomerNo", "4711"));
         }
 
         [Fact]
@@ -136,7 +140,7 @@ namespace AMOffice.Tests
                 web.Kill();
                 web.WaitForExit();
                 Assert.Equal(StatusCode.Unavailable, Assert.Throws<RpcException>(() => client.IsLogbookCustomer(new Empty())).StatusCode);
-            }, ("WebserviceUrl", "http://127.0.0.1:" + WebPort), ("CustomerNo", "4711"));
+            }, ServerPort, ("WebserviceUrl", "http://127.0.0.1:" + WebPort), ("CustomerNo", "4711"));
         }
 
         [Fact]
@@ -164,7 +168,52 @@ namespace AMOffice.Tests
                 Assert.False(noServer.Success);
                 Assert.Contains("Connection refused", noServer.Message);
                 Assert.Single(Directory.GetFiles(folder));
-            }, ("SmtpHost", "127.0.0.1"), ("SmtpPort", SmtpPort.ToString()), ("SmtpSender", "amoffice@example.org"));
+            }, ServerPort, ("SmtpHost", "127.0.0.1"), ("SmtpPort", SmtpPort.ToString()), ("SmtpSender", "amoffice@example.org"));
+        }
+    }
+
+    /// <summary>
+    /// A stored aircraft takes the times of its logbook aircraft (database amoffice_i15).
+    /// </summary>
+    [Collection("Session")]
+    public class LogbookAircraftTests
+    {
+        [Fact]
+        public void StoredAircraftTakesTheLogbookTimes()
+        {
+            string config = Programs.Config(("DBName", "amoffice_i15"), ("ServerDirectory", "/nonexistent/amoffice"));
+            Programs.AmosWithConfig(config, "dbcreate", "--force");
+            DBSession.InitDatabaseHelper("localhost");
+            DBSession.InitDatabaseConnector(DBSession.DatabaseHelper, false);
+            DBSession.DatabaseConnector.Database = "amoffice_i15";
+            Session.DatabaseConnector.Exec("INSERT INTO amo_user (guid, user_name, is_admin) VALUES (@g, 'chief', true)", Guid.NewGuid());
+            Assert.True(Session.SetCurrentUser("chief"));
+            Aircraft stored = new Aircraft { Registration = "D-EABC", OnlineAircraftId = 7 };
+            stored.OperationTime.Dated = new DateTime(2024, 1, 10);
+            stored.OperationTime.Hours = 1200;
+            stored.Save();
+
+            string folder = LogbookMailTests.LogbookFolder("4711",
+                (7, """{"Registration": "D-EABC", "Model": "C172", "CustomerNo": "4711", "OperationTimeLastChange": "2024-05-02T00:00:00Z", "OperationTimeH": 1234, "OperationTimeM": 30, "Landings": 2100, "ListOfSyncCycles": [{"Value": 12.5}], "ListOfSyncCounters": [{"Value": 0}, {"Value": 7.25}]}"""));
+            LogbookMailTests.WithServer(LogbookMailTests.StartStub("webserver", "51522", folder), client =>
+            {
+                Aircraft aircraft = new Aircraft();
+                aircraft.Load(stored.Id);
+                aircraft.OnlineAircraft = client.GetAircraftData(new GetAircraftDataRequest { OnlineAircraftId = aircraft.OnlineAircraftId }).Aircraft;
+                Assert.Equal("C172", aircraft.OnlineAircraftModel);
+                Assert.True(aircraft.NewOperationTime);
+                OperationTime online = aircraft.OnlineAircraftOperationTime;
+                aircraft.OperationTime.CopyTimes(online);
+                aircraft.OperationTime.Dated = online.Dated;
+                aircraft.OpTimeChangeFromOnlineLogbook = true;
+                aircraft.Save();
+            }, 51511, ("WebserviceUrl", "http://127.0.0.1:51522"), ("CustomerNo", "4711"));
+
+            Aircraft reloaded = new Aircraft();
+            reloaded.Load(stored.Id);
+            OperationTime times = reloaded.OperationTime;
+            Assert.Equal((new DateTime(2024, 5, 2), 1234, 30, 2100, 12.5f, 0f, 7.25f), (times.Dated, times.Hours, times.Minutes, times.Landings, times.Cycles1, times.Counter1, times.Counter2));
+            Assert.True(reloaded.GetListOfOpTimeRevision()[0].FromOnlineLogbook);
         }
     }
 }
