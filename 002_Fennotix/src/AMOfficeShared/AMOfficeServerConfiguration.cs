@@ -121,6 +121,14 @@ namespace AMOfficeShared
         }
 
         /// <summary>
+        /// Folder the server downloads updates, document updates, manuals and patches into.
+        /// </summary>
+        public string DownloadDirectory
+        {
+            get { return GetValue("DownloadDirectory"); }
+        }
+
+        /// <summary>
         /// Version of the installed AMOffice server programs.
         /// </summary>
         public string AMOVersion
