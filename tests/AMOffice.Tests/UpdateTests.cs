@@ -1,6 +1,8 @@
 using System.Diagnostics;
 using System.Net.Sockets;
 using Google.Protobuf.WellKnownTypes;
+using AMOfficeDBConnector;
+using Fennotix.AMOffice.Base.Document;
 using Grpc.Core;
 using VallaVo;
 using Xunit;
@@ -173,6 +175,74 @@ namespace AMOffice.Tests
             setup.StopWebserver();
             Assert.False(client.SetAmoStatistics(new AmoStatisticsRequest { Statistics = "users=3" }).Success);
             Assert.Equal(StatusCode.Unavailable, Assert.Throws<RpcException>(() => client.SendMessage2Webserver(new SendMessage2WebserverRequest { Subject = "x" })).StatusCode);
+        }
+
+        const string AirworthinessDirectives = """
+            <BaseData CustomerNo="4711" Description="Airworthiness directives 2026">
+              <Document Guid="2f1c8a52-3b7e-4c1e-9a55-7d0c6a1e0001" DocumentTypeId="1" Description1="EASA AD 2026-0001" IssueDate="2026-01-15" Subject="Fuel pump" ATANo="283000" PlannedTime="1.5" Language="2" />
+              <Document Guid="2f1c8a52-3b7e-4c1e-9a55-7d0c6a1e0002" DocumentTypeId="1" Description1="EASA AD 2026-0002" Subject="Elevator trim" IsAlwaysValid="true" />
+            </BaseData>
+            """;
+
+        [Fact]
+        public void AmosListsAndInstallsTheDownloadedDocumentUpdates()
+        {
+            using Setup setup = new Setup(51422, ("DBName", "amoffice_i14"), ("ServerDirectory", Programs.ServerDir));
+            setup.Place("documentupdates/7.xml", AirworthinessDirectives);
+            setup.Place("documentupdates/8.xml", "<BaseData Description=\"Service bulletins\"><Document Description1=\"XYZ SB 12\" /></BaseData>");
+            try
+            {
+                Assert.Contains("Creating tables", Programs.AmosWithConfig(setup.ConfigFile, "dbcreate", "--force"));
+                Programs.AmosWithConfig(setup.ConfigFile, "stop");
+                setup.StartServer(51412);
+                Assert.True(WaitFor(() => setup.Client.RetrieveInstalledDocumentUpdates(new Empty()).DocumentUpdates.Count == 2, 10));
+
+                string list = Programs.AmosWithConfig(setup.ConfigFile, "list_document_updates");
+                Assert.Contains("7\tAirworthiness directives 2026 (2 documents)\n8\tService bulletins (1 documents)", list);
+                Assert.Contains("Document update 7: 2 documents imported", Programs.AmosWithConfig(setup.ConfigFile, "install_document_update", "-n", "7"));
+                // Installed again, the documents with a guid are updated, not doubled.
+                Programs.AmosWithConfig(setup.ConfigFile, "install_document_update", "-n", "7");
+                Assert.Contains("Error: There is no document update 9.", Programs.AmosWithConfig(setup.ConfigFile, "install_document_update", "-n", "9"));
+
+                DBSession.InitDatabaseHelper("localhost");
+                DBSession.InitDatabaseConnector(DBSession.DatabaseHelper, false);
+                DBSession.DatabaseConnector.Database = "amoffice_i14";
+                Assert.Equal(2, DBSession.DatabaseConnector.GetInt("SELECT COUNT(*) FROM document"));
+                Document document = new Document { RetrieveBaseDataOnly = true };
+                document.Load(System.Guid.Parse("2f1c8a52-3b7e-4c1e-9a55-7d0c6a1e0001"));
+                Assert.True(document.IsLoaded());
+                Assert.Equal(("EASA AD 2026-0001", "Fuel pump", new DateTime(2026, 1, 15), 1.5f, 2), (document.Description1, document.Subject, document.IssueDate.Value, document.PlannedTime, document.Language));
+                Assert.False(document.IsPrivateDocument);
+            }
+            finally
+            {
+                Programs.AmosWithConfig(setup.ConfigFile, "stop");
+            }
+        }
+
+        [Fact]
+        public void BaseDataImportWritesTheDocumentsOfTheCustomer()
+        {
+            string config = Programs.Config(("DBName", "amoffice_i14a"), ("ServerDirectory", Programs.ServerDir), ("Port", "51413"), ("CustomerNo", "4711"));
+            DatabaseConnector db = new DatabaseConnector(new DatabaseHelper("localhost"), false) { Database = "amoffice_i14a" };
+            string file = Path.GetTempFileName(), other = Path.GetTempFileName();
+            try
+            {
+                Assert.Contains("Creating tables", Programs.AmosWithConfig(config, "dbcreate", "--force"));
+                File.WriteAllText(file, AirworthinessDirectives);
+                Assert.Contains("2 documents imported", Programs.AmosWithConfig(config, "basedataimport", "-f", file));
+                File.WriteAllText(file, AirworthinessDirectives.Replace("EASA AD 2026-0002", "EASA AD 2026-0002A").Replace("0001\" DocumentTypeId", "0003\" DocumentTypeId"));
+                Assert.Contains("Success.", Programs.AmosWithConfig(config, "basedataimport", "-f", file));
+                Assert.Equal(["EASA AD 2026-0001", "EASA AD 2026-0002A", "EASA AD 2026-0001"], db.GetRowsAsStringList("SELECT description1 FROM document ORDER BY id").Select(r => r[0]));
+
+                File.WriteAllText(other, "<BaseData CustomerNo=\"815\"><Document Description1=\"Other\" /></BaseData>");
+                Assert.Contains("Fehler: The base data of " + other + " are for customer 815, not for 4711.", Programs.AmosWithConfig(config, "basedataimport", "-f", other));
+                Assert.Equal(3, db.GetInt("SELECT COUNT(*) FROM document"));
+            }
+            finally
+            {
+                Programs.AmosWithConfig(config, "stop");
+            }
         }
     }
 }

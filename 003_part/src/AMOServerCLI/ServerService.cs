@@ -1,6 +1,8 @@
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Globalization;
+using System.Xml.Linq;
+using AMODBServerApps;
 using AMOfficeDBConnector;
 using AMOfficeShared;
 using Npgsql;
@@ -249,7 +251,62 @@ namespace AMOServerCLI
                 Console.WriteLine(key + " = " + (SettingsHelper.SecretKeys.Contains(key) && value.Length > 0 ? "********" : value));
             }
         }
-        public static void ListDocumentUpdates() { throw new NotImplementedException(); }
-        public static void InstallDocumentUpdate(string documentUpdateNumber) { throw new NotImplementedException(); }
+
+        #region Document updates
+
+        /// <summary>
+        /// The document updates the service has downloaded (DownloadDirectory/documentupdates/N.xml)
+        /// by their numbers, in order.
+        /// </summary>
+        private static SortedDictionary<int, string> DocumentUpdates()
+        {
+            string folder = Path.Combine(new AMOfficeServerConfiguration(false).DownloadDirectory, "documentupdates");
+            SortedDictionary<int, string> updates = new SortedDictionary<int, string>();
+            foreach (string file in Directory.Exists(folder) ? Directory.GetFiles(folder, "*.xml") : [])
+            {
+                if (int.TryParse(Path.GetFileNameWithoutExtension(file), out int number))
+                {
+                    updates[number] = file;
+                }
+            }
+            return updates;
+        }
+
+        /// <summary>
+        /// Prints the downloaded document updates: number, description and number of documents.
+        /// </summary>
+        public static void ListDocumentUpdates()
+        {
+            SortedDictionary<int, string> updates = DocumentUpdates();
+            if (updates.Count == 0)
+            {
+                Console.WriteLine("No document updates downloaded.");
+            }
+            foreach (KeyValuePair<int, string> update in updates)
+            {
+                XElement root = XDocument.Load(update.Value).Root;
+                Console.WriteLine(update.Key + "\t" + (string)root.Attribute("Description") + " (" + root.Elements("Document").Count() + " documents)");
+            }
+        }
+
+        /// <summary>
+        /// Imports the documents of the downloaded document update with the number (0..9999) into
+        /// the database, for the customer of the settings.
+        /// </summary>
+        public static void InstallDocumentUpdate(string documentUpdateNumber)
+        {
+            int number = int.Parse(documentUpdateNumber);
+            if (!DocumentUpdates().TryGetValue(number, out string file))
+            {
+                throw new Exception("There is no document update " + number + ".");
+            }
+            // Main opens no database connection for this command.
+            DBSession.InitDatabaseHelper("localhost");
+            DBSession.InitDatabaseConnector(DBSession.DatabaseHelper, false);
+            int count = DocumentBaseData.Import(file, new AMOfficeServerConfiguration(false).CustomerNo, null);
+            Console.WriteLine(DateTime.Now.ToString("H:mm:ss ") + "Document update " + number + ": " + count + " documents imported");
+        }
+
+        #endregion
     }
 }

@@ -1281,8 +1281,9 @@ namespace Fennotix.AMOffice.Base.Document
         }
         public override void InsertInternal()
         {
-            String tempName = Session.GetCurrentUser().GetUserNameForDB;
-            int tempById = Session.GetCurrentUser().Id;
+            // Without a user logged on (amos imports base data) the document has no creator.
+            String tempName = Session.GetCurrentUser()?.GetUserNameForDB;
+            int? tempById = Session.GetCurrentUser()?.Id;
             this._CreationDate = DateTime.Now;
 
             // Values go in through the property getters, so empty texts are written as null and a
