@@ -20,7 +20,7 @@ namespace AMOffice.Tests
         /// The stand-in on the port, serving a new folder, and the server (gRPC on port + 10)
         /// whose settings point at it.
         /// </summary>
-        sealed class Setup : IDisposable
+        internal sealed class Setup : IDisposable
         {
             public readonly string Files = Directory.CreateTempSubdirectory("ws14").FullName;
             public readonly string Downloads = Path.Combine(Directory.CreateTempSubdirectory("dl14").FullName, "downloads");
@@ -82,7 +82,7 @@ namespace AMOffice.Tests
             }
         }
 
-        static bool WaitFor(Func<bool> condition, int seconds)
+        internal static bool WaitFor(Func<bool> condition, int seconds)
         {
             for (int i = 0; i < seconds * 10 && !condition(); i++)
             {
@@ -176,7 +176,16 @@ namespace AMOffice.Tests
             Assert.False(client.SetAmoStatistics(new AmoStatisticsRequest { Statistics = "users=3" }).Success);
             Assert.Equal(StatusCode.Unavailable, Assert.Throws<RpcException>(() => client.SendMessage2Webserver(new SendMessage2WebserverRequest { Subject = "x" })).StatusCode);
         }
+    }
 
+    /// <summary>
+    /// The document updates the server downloaded, installed by amos, and base data imported by
+    /// amos. The session's database connection is set here, so the class shares the collection of
+    /// the other tests that set it.
+    /// </summary>
+    [Collection("Session")]
+    public class DocumentUpdateTests
+    {
         const string AirworthinessDirectives = """
             <BaseData CustomerNo="4711" Description="Airworthiness directives 2026">
               <Document Guid="2f1c8a52-3b7e-4c1e-9a55-7d0c6a1e0001" DocumentTypeId="1" Description1="EASA AD 2026-0001" IssueDate="2026-01-15" Subject="Fuel pump" ATANo="283000" PlannedTime="1.5" Language="2" />
@@ -187,7 +196,7 @@ namespace AMOffice.Tests
         [Fact]
         public void AmosListsAndInstallsTheDownloadedDocumentUpdates()
         {
-            using Setup setup = new Setup(51422, ("DBName", "amoffice_i14"), ("ServerDirectory", Programs.ServerDir));
+            using UpdateTests.Setup setup = new UpdateTests.Setup(51422, ("DBName", "amoffice_i14"), ("ServerDirectory", Programs.ServerDir));
             setup.Place("documentupdates/7.xml", AirworthinessDirectives);
             setup.Place("documentupdates/8.xml", "<BaseData Description=\"Service bulletins\"><Document Description1=\"XYZ SB 12\" /></BaseData>");
             try
@@ -195,7 +204,7 @@ namespace AMOffice.Tests
                 Assert.Contains("Creating tables", Programs.AmosWithConfig(setup.ConfigFile, "dbcreate", "--force"));
                 Programs.AmosWithConfig(setup.ConfigFile, "stop");
                 setup.StartServer(51412);
-                Assert.True(WaitFor(() => setup.Client.RetrieveInstalledDocumentUpdates(new Empty()).DocumentUpdates.Count == 2, 10));
+                Assert.True(UpdateTests.WaitFor(() => setup.Client.RetrieveInstalledDocumentUpdates(new Empty()).DocumentUpdates.Count == 2, 10));
 
                 string list = Programs.AmosWithConfig(setup.ConfigFile, "list_document_updates");
                 Assert.Contains("7\tAirworthiness directives 2026 (2 documents)\n8\tService bulletins (1 documents)", list);
