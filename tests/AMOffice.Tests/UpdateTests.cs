@@ -79,6 +79,8 @@ namespace AMOffice.Tests
                 {
                     StopWebserver();
                 }
+                Directory.Delete(Files, true);
+                Directory.Delete(Path.GetDirectoryName(Downloads), true);
             }
         }
 
