@@ -121,6 +121,14 @@ namespace AMOfficeShared
         }
 
         /// <summary>
+        /// Folder the server downloads updates, document updates, manuals and patches into.
+        /// </summary>
+        public string DownloadDirectory
+        {
+            get { return GetValue("DownloadDirectory"); }
+        }
+
+        /// <summary>
         /// Host name of the SMTP server that sends the server's mails.
         /// </summary>
         public string SmtpHost
