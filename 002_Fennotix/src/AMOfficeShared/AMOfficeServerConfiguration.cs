@@ -63,6 +63,14 @@ namespace AMOfficeShared
         }
 
         /// <summary>
+        /// Host of the gRPC service the library's clients call; localhost when not set.
+        /// </summary>
+        public string ServerHost
+        {
+            get { return GetValue("ServerHost") is string host && host.Length > 0 ? host : "localhost"; }
+        }
+
+        /// <summary>
         /// Minutes between two update checks.
         /// </summary>
         public int UpdateIntervalInMinutes

@@ -3,7 +3,7 @@ using AMOfficeShared.Base.BasicObjects;
 using Fennotix.Base.Iam;
 using Fennotix.EMP.Personnel;
 
-using grpc = AMOServiceClient;
+using grpc = VallaVo;
 
 namespace Fennotix.Base.Timetracking
 {

@@ -27,9 +27,9 @@ namespace Fennotix.Base.Timetracking
 		#region Constructors
 
 		/// <summary>
-		/// Constructor for converting a <see cref="AMOServiceClient.Day"/> into a ClientDay.
+		/// Constructor for converting a <see cref="VallaVo.Day"/> into a ClientDay.
 		/// </summary>
-		public ClientDay(AMOServiceClient.Day day)
+		public ClientDay(VallaVo.Day day)
 		{
 			// Input is null
 			if (day is null)
@@ -752,11 +752,11 @@ namespace Fennotix.Base.Timetracking
 		#region Methods
 
 		/// <summary>
-		/// Converts the properties of this <see cref="ClientDay"/> object to a <see cref="AMOServiceClient.Day"/> object.
+		/// Converts the properties of this <see cref="ClientDay"/> object to a <see cref="VallaVo.Day"/> object.
 		/// </summary>
-		public AMOServiceClient.Day ConvertToServiceObject()
+		public VallaVo.Day ConvertToServiceObject()
 		{
-			return new AMOServiceClient.Day
+			return new VallaVo.Day
 			{
 				Guid = Guid.ToString(),
 				EmployeeId = EmployeeId.ToString(),

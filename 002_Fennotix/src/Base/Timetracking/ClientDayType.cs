@@ -73,9 +73,9 @@ namespace Fennotix.Base.Timetracking
 		#region Constructors
 
 		/// <summary>
-		/// Constructor for converting a <see cref="AMOServiceClient.DayType">DayType</see> into a <see cref="ClientDayType"/>.
+		/// Constructor for converting a <see cref="VallaVo.DayType">DayType</see> into a <see cref="ClientDayType"/>.
 		/// </summary>
-		public ClientDayType(AMOServiceClient.DayType dayType)
+		public ClientDayType(VallaVo.DayType dayType)
 		{
 			// Guid.Parse throws on a malformed id; names and descriptions are taken unchanged and
 			// may be null.

@@ -6,7 +6,7 @@ using static AMOfficeShared.Logging;
 using Fennotix.Base.Database;
 using Fennotix.Base.Iam;
 
-using grpc = AMOServiceClient;
+using grpc = VallaVo;
 
 namespace Fennotix.Base.Timetracking
 {

@@ -4,7 +4,7 @@ using Fennotix.Base.Iam;
 
 using Google.Protobuf.WellKnownTypes;
 
-using grpc = AMOServiceClient;
+using grpc = VallaVo;
 
 namespace Fennotix.Base.Timetracking
 {

@@ -3,7 +3,7 @@ using AMOfficeShared.Base.BasicObjects;
 using Fennotix.Base.Database;
 using Fennotix.Base.Iam;
 
-using grpc = AMOServiceClient;
+using grpc = VallaVo;
 
 namespace Fennotix.Base.Timetracking
 {

@@ -6,7 +6,7 @@ using Fennotix.Base.Iam;
 
 using Google.Protobuf.WellKnownTypes;
 
-using grpc = AMOServiceClient;
+using grpc = VallaVo;
 
 namespace Fennotix.Base.Timetracking
 {

@@ -31,7 +31,7 @@ namespace Fennotix.Base.Timetracking
             {
                 var list = Session.NetworkClient.GetAssignments();
 
-                foreach (AMOServiceClient.Assignment rmean in list)
+                foreach (VallaVo.Assignment rmean in list)
                 {
                     base.Add(new ClientAssignment(rmean));
                 }

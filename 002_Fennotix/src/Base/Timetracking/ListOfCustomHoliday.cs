@@ -36,7 +36,7 @@ namespace Fennotix.Base.Timetracking
                 return;
             }
 
-            foreach (AMOServiceClient.CustomHoliday rc in Session.NetworkClient.GetCustomHolidays())
+            foreach (VallaVo.CustomHoliday rc in Session.NetworkClient.GetCustomHolidays())
             {
                 base.Add(new ClientCustomHoliday(rc));
             }
