@@ -7,7 +7,7 @@ using AMOfficeShared.Base.BasicObjects;
 using Fennotix.AMOffice.Base.OpTime;
 using Fennotix.Base.Iam;
 using ERP.Customer;
-using AMOServiceClient;
+using SyncAircraft = VallaVo.SyncAircraft;
 using Fennotix.AMOffice.Forms.Base;
 using Fennotix.Base.User;
 using Fennotix.AMOffice.Base.Aircraft.OnlineLogbook;
@@ -16,7 +16,7 @@ using System.Globalization;
 using System.IO;
 using Fennotix.Base.GlobalSettings;
 using static AMOfficeShared.Logging;
-using AMOfficeDBConnector.DBSession;
+using static AMOfficeDBConnector.DBSession;
 using Fennotix.AMOffice.Base.DeviceAndSerial;
 using System.Text.Json;
 using System.Linq;
@@ -2473,7 +2473,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
             DateTime DurationStart = DateTime.Now;
 
             Session.DatabaseConnector.Exec("DELETE FROM AircraftBinaryData WHERE AircraftId = @id", _Id);
-            Session.DatabaseConnector.Exec("DELETE FROM AircraftOpTimeRevision WHERE Id = @id", _Id);
+            Session.DatabaseConnector.Exec("DELETE FROM AircraftOpTimeRevision WHERE aircraft_id = @id", _Id);
             Session.DatabaseConnector.Exec("DELETE FROM OpenItemList WHERE AircraftId = @id", _Id);
 
             _ListOfAircraftPosition.DeleteAll();
