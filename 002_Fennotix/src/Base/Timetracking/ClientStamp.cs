@@ -142,8 +142,8 @@ namespace Fennotix.Base.Timetracking
                 }
 
                 EmployeeId = Guid.Parse(stamp.EmployeeId);
-                //To LocalTime
-                StampTime = stamp.StampTime.ToDateTime();
+                //To LocalTime, without the zone shift the write added
+                StampTime = AdjustTimeStampToZone(stamp.StampTime.ToDateTime(), -1);
                 // All setters call DataChange here because LockDataChangeEvent is not set, unlike
                 // LoadFromObject.
                 Status = stamp.Status;
@@ -163,7 +163,7 @@ namespace Fennotix.Base.Timetracking
         {
             // Seconds are dropped below, so a stamp at 11:11:45 is sent as 11:11:00 UTC and
             // comparisons after a round trip work at minute precision.
-            DateTime StampTimeAsUtc = stampTime.ToUniversalTime();
+            DateTime StampTimeAsUtc = AdjustTimeStampToZone(stampTime).ToUniversalTime();
             //SpecifyKind needed so Timestamp.FromDateTime doesnt recognize the time as LOCAL time.
             //If that is the case then it would try to convert the allready UTC time from local time to UTC
             //eg. time: 11:11am is ok, would store 11:11am in UTC, but as it recognizes it as local time
@@ -281,15 +281,16 @@ namespace Fennotix.Base.Timetracking
 
         /// <summary>
         /// Stampings in DB are stored relative to UTC + 1. Adds the difference between UTC + 1 and the local offset
+        /// when written (direction 1) and takes it off when read (direction -1)
         /// </summary>
-        private static DateTime AdjustTimeStampToZone(DateTime dt)
+        private static DateTime AdjustTimeStampToZone(DateTime dt, int direction = 1)
         {
             // Only BaseUtcOffset is used, so daylight saving time is ignored. With a base offset
             // of UTC+0 one hour is added, with UTC+2 one hour is subtracted, and at UTC+1 the
             // value is unchanged.
             if (new TimeSpan(1, 0, 0) != System.TimeZoneInfo.Local.BaseUtcOffset)
             {
-                dt = dt.AddHours((System.TimeSpan.FromTicks(new TimeSpan(1, 0, 0).Ticks -System.TimeZoneInfo.Local.BaseUtcOffset.Ticks).TotalSeconds)/3600);
+                dt = dt.AddHours(direction * (System.TimeSpan.FromTicks(new TimeSpan(1, 0, 0).Ticks -System.TimeZoneInfo.Local.BaseUtcOffset.Ticks).TotalSeconds)/3600);
             }
 
             return dt;
@@ -357,9 +358,6 @@ namespace Fennotix.Base.Timetracking
 
         public override void InsertInternal()
         {
-            //Bereinige Zeit UTC+0 -> UTC+1
-            StampTime = AdjustTimeStampToZone(StampTime);
-
             // An empty DayId means the day is found or created from employee and stamp date, and
             // the stamp is checked before any day is inserted.
             if (DayId == Guid.Empty) //Filialnutzer kann keine alten Stempelungen öffnen -> immer neu (muss auch nicht)
@@ -395,9 +393,6 @@ namespace Fennotix.Base.Timetracking
 
         public override void UpdateInternal()
         {
-            //Bereinige Zeit UTC+0 -> UTC+1
-            StampTime = AdjustTimeStampToZone(StampTime);
-
             Session.NetworkClient.WriteStamp(ConvertToServiceObject());
         }
         #endregion

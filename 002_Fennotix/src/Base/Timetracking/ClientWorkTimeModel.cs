@@ -33,8 +33,7 @@ namespace Fennotix.Base.Timetracking
         private bool overtimeEligible;
 
         /// <summary>
-        /// Kept alongside the minute ints; ToServiceObject sends these spans, so WorkTimeTarget and
-        /// BreakTime are not what gets written.
+        /// Kept alongside the minute ints: each setter sets both, and ToServiceObject sends these spans.
         /// </summary>
         private System.TimeSpan workTimeTargetAsTimeSpan;
         private System.TimeSpan breakTimeAsTimeSpan;
@@ -76,6 +75,7 @@ namespace Fennotix.Base.Timetracking
             set
             {
                 workTimeTarget = value;
+                workTimeTargetAsTimeSpan = System.TimeSpan.FromMinutes(value);
                 DataChange();
             }
         }
@@ -90,6 +90,7 @@ namespace Fennotix.Base.Timetracking
             set
             {
                 breakTime = value;
+                breakTimeAsTimeSpan = System.TimeSpan.FromMinutes(value);
                 DataChange();
             }
         }
@@ -178,6 +179,7 @@ namespace Fennotix.Base.Timetracking
             set
             {
                 workTimeTargetAsTimeSpan = value;
+                workTimeTarget = (int)value.TotalMinutes;
                 DataChange();
             }
         }
@@ -191,6 +193,7 @@ namespace Fennotix.Base.Timetracking
             set
             {
                 breakTimeAsTimeSpan = value;
+                breakTime = (int)value.TotalMinutes;
                 DataChange();
             }
         }
