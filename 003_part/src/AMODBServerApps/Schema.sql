@@ -256,6 +256,36 @@ CREATE TABLE erp.join_article_aircraft_object (
     aircraft_object_id integer
 );
 
+-- The ERP lists of the server (GetListOfArticle, ...) and the library's ERP.Article
+CREATE TABLE erp.supplier (
+    id serial PRIMARY KEY,
+    guid uuid NOT NULL DEFAULT gen_random_uuid(),
+    name text
+);
+
+CREATE TABLE erp.product_unit (
+    id serial PRIMARY KEY,
+    guid uuid NOT NULL DEFAULT gen_random_uuid(),
+    name text
+);
+
+CREATE TABLE erp.stock_location (
+    id serial PRIMARY KEY,
+    guid uuid NOT NULL DEFAULT gen_random_uuid(),
+    name text
+);
+
+CREATE TABLE erp.article (
+    id serial PRIMARY KEY,
+    guid uuid NOT NULL DEFAULT gen_random_uuid(),
+    article_no text,
+    description text,
+    product_unit_id integer,
+    supplier_id integer,
+    stock_location_id integer,
+    deactivated boolean NOT NULL DEFAULT false
+);
+
 CREATE TABLE Join_AircraftPosition_Document (
     id serial PRIMARY KEY,
     AircraftPositionGuid uuid

@@ -1,6 +1,8 @@
+using AMOfficeDBConnector;
 using AMOfficeShared;
 using Fennotix.Service;
 using Grpc.Core;
+using Grpc.Core.Interceptors;
 using Microsoft.Extensions.Hosting;
 using VallaVo;
 
@@ -23,10 +25,12 @@ namespace AMOService.Worker
         /// </summary>
         public override Task StartAsync(CancellationToken cancellationToken)
         {
+            DBSession.InitDatabaseHelper("localhost");
+            DBSession.InitDatabaseConnector(DBSession.DatabaseHelper, true);
             Globals.Port = Globals.ServerConfig.Port;
             _Server = new Server
             {
-                Services = { AMOgRPCService.BindService(new AMOgRPCServiceImpl()) },
+                Services = { AMOgRPCService.BindService(new AMOgRPCServiceImpl()).Intercept(new ShutdownInterceptor()) },
                 Ports = { new ServerPort("0.0.0.0", Globals.Port, ServerCredentials.Insecure) }
             };
             _Server.Start();
