@@ -6,12 +6,26 @@ using Grpc.Core.Interceptors;
 namespace AMOService.Worker
 {
     /// <summary>
-    /// Carries out Globals.SHUTDOWN and Globals.HardwareDeactivated once a call has set them:
-    /// the call answers first, then Program.Shutdown() ends the service. The service stops
-    /// gracefully, so the answer on its way still goes out.
+    /// Tells the service, once a call has set Globals.SHUTDOWN or Globals.HardwareDeactivated,
+    /// that it is to end; the call answers first.
     /// </summary>
     public class ShutdownInterceptor : Interceptor
     {
+        #region Fields
+
+        private readonly Action _ShutdownRequested;
+
+        #endregion
+
+        #region Constructor
+
+        public ShutdownInterceptor(Action shutdownRequested)
+        {
+            _ShutdownRequested = shutdownRequested;
+        }
+
+        #endregion
+
         public override async Task<TResponse> UnaryServerHandler<TRequest, TResponse>(TRequest request, ServerCallContext context, UnaryServerMethod<TRequest, TResponse> continuation)
         {
             try
@@ -22,8 +36,7 @@ namespace AMOService.Worker
             {
                 if (Globals.SHUTDOWN || Globals.HardwareDeactivated)
                 {
-                    Logging.AMOLogger?.Info(Globals.HardwareDeactivated ? "Hardware deactivated: AMOService shuts down" : "AMOService shuts down");
-                    _ = Task.Run(VallaVo.Program.Shutdown);
+                    _ShutdownRequested();
                 }
             }
         }

@@ -17,6 +17,12 @@ namespace AMOService.Worker
 
         private Server _Server;
 
+        /// <summary>
+        /// True once a call has set Globals.SHUTDOWN or Globals.HardwareDeactivated, false when
+        /// the host stops.
+        /// </summary>
+        private readonly TaskCompletionSource<bool> _ShutdownRequested = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+
         #endregion
 
         /// <summary>
@@ -30,7 +36,7 @@ namespace AMOService.Worker
             Globals.Port = Globals.ServerConfig.Port;
             _Server = new Server
             {
-                Services = { AMOgRPCService.BindService(new AMOgRPCServiceImpl()).Intercept(new ShutdownInterceptor()) },
+                Services = { AMOgRPCService.BindService(new AMOgRPCServiceImpl()).Intercept(new ShutdownInterceptor(() => _ShutdownRequested.TrySetResult(true))) },
                 Ports = { new ServerPort("0.0.0.0", Globals.Port, ServerCredentials.Insecure) }
             };
             _Server.Start();
@@ -39,9 +45,22 @@ namespace AMOService.Worker
             return base.StartAsync(cancellationToken);
         }
 
-        protected override Task ExecuteAsync(CancellationToken stoppingToken)
+        /// <summary>
+        /// Carries out Globals.SHUTDOWN and Globals.HardwareDeactivated after the answer of the
+        /// call that set them: the server stops taking calls and sends the answers under way,
+        /// then Program.Shutdown() ends the service.
+        /// </summary>
+        protected override async Task ExecuteAsync(CancellationToken stoppingToken)
         {
-            return Task.CompletedTask;
+            using (stoppingToken.Register(() => _ShutdownRequested.TrySetResult(false)))
+            {
+                if (await _ShutdownRequested.Task)
+                {
+                    await _Server.ShutdownAsync();
+                    Logging.AMOLogger?.Info(Globals.HardwareDeactivated ? "Hardware deactivated: AMOService shuts down" : "AMOService shuts down");
+                    Program.Shutdown();
+                }
+            }
         }
 
         public override async Task StopAsync(CancellationToken cancellationToken)
