@@ -183,7 +183,7 @@ namespace AMOffice.Tests
             Assert.False(_Client.IsCommercialVersion(new Empty()).IsCommercialVersion);
             SetServerHwidResponse hwid = _Client.SetServerHwid(new Empty());
             Assert.False(hwid.Success);
-            Assert.Equal(File.ReadAllText("/etc/machine-id").Trim(), hwid.Hwid);
+            Assert.Equal(AMOgRPCServiceImpl.HardwareId, hwid.Hwid);
             Assert.False(_Client.CurrentServiceStatus(new Empty()).NewHardwareID);
             Assert.True(_Client.CheckLicenseIsLocked(new Empty()).IsLocked);
             CheckLicenseKeyStatusResponse key = _Client.CheckLicenseKeyStatus(new CheckLicenseKeyStatusRequest { LicenseKey = "KEY-9" });

@@ -1,3 +1,4 @@
+using System.Collections.Specialized;
 using System.Globalization;
 using System.Web;
 using AMOfficeShared;
@@ -102,7 +103,7 @@ namespace VallaVo
             GetLicenseInformationResponse response = new GetLicenseInformationResponse { CustomerNo = Globals.ServerConfig.CustomerNo };
             if (status == StatusCode.OK)
             {
-                var values = HttpUtility.ParseQueryString(answer);
+                NameValueCollection values = HttpUtility.ParseQueryString(answer);
                 response.LicenseKey = values["licenseKey"] ?? "";
                 response.AMOUsers = int.Parse(values["amoUsers"] ?? "0");
                 response.WHSalesUsers = int.Parse(values["whSalesUsers"] ?? "0");
