@@ -28,8 +28,6 @@ namespace VallaVo
         /// </summary>
         public const int LICENSE_KEY_INVALID = 1;
 
-        private static readonly HttpClient _LicenceClient = new HttpClient();
-
         #endregion
 
         #region Properties
@@ -205,7 +203,11 @@ namespace VallaVo
             }
             try
             {
-                using (HttpResponseMessage response = await _LicenceClient.PostAsync(Globals.ServerConfig.WebserviceUrl.TrimEnd('/') + "/license/" + action, new FormUrlEncodedContent(form)))
+                // A client of its own for each request, as amos setlicense has: a licence server
+                // that closes its connection after answering (as the stand-in does) would
+                // otherwise end a later request on the pooled connection early.
+                using (HttpClient client = new HttpClient())
+                using (HttpResponseMessage response = await client.PostAsync(Globals.ServerConfig.WebserviceUrl.TrimEnd('/') + "/license/" + action, new FormUrlEncodedContent(form)))
                 {
                     string answer = (await response.Content.ReadAsStringAsync()).Trim();
                     if (response.IsSuccessStatusCode)
@@ -217,7 +219,7 @@ namespace VallaVo
             }
             catch (HttpRequestException e)
             {
-                return (StatusCode.Unavailable, e.Message);
+                return (StatusCode.Unavailable, GlobalFunctions.GetCompleteExceptionMessage(e));
             }
         }
 
