@@ -63,6 +63,14 @@ namespace AMOfficeShared
         }
 
         /// <summary>
+        /// Host of the gRPC service the library's clients call; localhost when not set.
+        /// </summary>
+        public string ServerHost
+        {
+            get { return GetValue("ServerHost") is string host && host.Length > 0 ? host : "localhost"; }
+        }
+
+        /// <summary>
         /// Minutes between two update checks.
         /// </summary>
         public int UpdateIntervalInMinutes
@@ -118,6 +126,38 @@ namespace AMOfficeShared
         public string WebserviceUrl
         {
             get { return GetValue("WebserviceUrl"); }
+        }
+
+        /// <summary>
+        /// Folder the server downloads updates, document updates, manuals and patches into.
+        /// </summary>
+        public string DownloadDirectory
+        {
+            get { return GetValue("DownloadDirectory"); }
+        }
+
+        /// <summary>
+        /// Host name of the SMTP server that sends the server's mails.
+        /// </summary>
+        public string SmtpHost
+        {
+            get { return GetValue("SmtpHost"); }
+        }
+
+        /// <summary>
+        /// Port of the SMTP server.
+        /// </summary>
+        public int SmtpPort
+        {
+            get { return int.Parse(GetValue("SmtpPort")); }
+        }
+
+        /// <summary>
+        /// Sender address of the server's mails.
+        /// </summary>
+        public string SmtpSender
+        {
+            get { return GetValue("SmtpSender"); }
         }
 
         /// <summary>
