@@ -56,8 +56,6 @@ namespace AMOffice.Tests
             Assert.Equal("1.0.0", status.Version);
             Assert.InRange(status.StartTime.ToDateTime(), DateTime.UtcNow.AddMinutes(-2), DateTime.UtcNow);
             Assert.False(status.Shutdown);
-            RpcException e = Assert.Throws<RpcException>(() => _Client.GetServerWorkstations(new Empty()));
-            Assert.Equal(StatusCode.Unimplemented, e.StatusCode);
         }
 
         [Fact]
