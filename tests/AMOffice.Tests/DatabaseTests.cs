@@ -20,7 +20,7 @@ namespace AMOffice.Tests
 
         static void WaitForLog(int before, string text)
         {
-            for (int i = 0; i < 100 && !File.ReadAllLines(Log).Skip(before).Any(l => l.EndsWith(text)); i++)
+            for (int i = 0; i < 300 && !File.ReadAllLines(Log).Skip(before).Any(l => l.EndsWith(text)); i++)
             {
                 Thread.Sleep(100);
             }

@@ -1,5 +1,4 @@
 using System.Diagnostics;
-using System.Net.Sockets;
 using AMOfficeDBConnector;
 using Fennotix.AMOffice.Base.Aircraft;
 using OperationTime = Fennotix.AMOffice.Base.OpTime.OperationTime;
@@ -21,26 +20,10 @@ namespace AMOffice.Tests
         const int WebPort = 51520;
         const int SmtpPort = 51521;
 
-        public static bool PortAnswers(int port)
-        {
-            try
-            {
-                using TcpClient tcp = new TcpClient("127.0.0.1", port);
-                return true;
-            }
-            catch (SocketException)
-            {
-                return false;
-            }
-        }
-
         static Process Start(ProcessStartInfo psi, int port)
         {
             Process process = Process.Start(psi);
-            for (int i = 0; i < 150 && !PortAnswers(port); i++)
-            {
-                Thread.Sleep(100);
-            }
+            Programs.WaitForPort(port);
             return process;
         }
 

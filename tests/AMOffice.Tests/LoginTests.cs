@@ -1,5 +1,4 @@
 using System.Diagnostics;
-using System.Net.Sockets;
 using AMOfficeDBConnector;
 using Google.Protobuf.WellKnownTypes;
 using Grpc.Core;
@@ -29,24 +28,8 @@ namespace AMOffice.Tests
             Db.Exec("INSERT INTO amo_user (guid, user_name, first_name, password, is_admin, is_amo_user, is_whsales_user, is_timetracking_user) VALUES "
                 + "(gen_random_uuid(), 'anna', 'Anna', 'pw1', true, true, false, true), (gen_random_uuid(), 'ben', 'Ben', 'pw2', false, true, true, false), "
                 + "(gen_random_uuid(), 'cleo', 'Cleo', 'pw3', false, false, false, true)");
-            for (int i = 0; i < 100 && !PortAnswers(); i++)
-            {
-                Thread.Sleep(100);
-            }
+            Programs.WaitForPort(Port);
             Client = new AMOgRPCService.AMOgRPCServiceClient(_Channel);
-        }
-
-        static bool PortAnswers()
-        {
-            try
-            {
-                using TcpClient tcp = new TcpClient("127.0.0.1", Port);
-                return true;
-            }
-            catch (SocketException)
-            {
-                return false;
-            }
         }
 
         public void Dispose()

@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.Net.Sockets;
 
 namespace AMOffice.Tests
 {
@@ -35,6 +36,26 @@ namespace AMOffice.Tests
             string file = Path.GetTempFileName();
             File.WriteAllText(file, text);
             return file;
+        }
+
+        /// <summary>
+        /// Waits up to a minute until a program listens on the local TCP port.
+        /// </summary>
+        public static bool WaitForPort(int port)
+        {
+            for (int i = 0; i < 600; i++)
+            {
+                try
+                {
+                    using TcpClient tcp = new TcpClient("127.0.0.1", port);
+                    return true;
+                }
+                catch (SocketException)
+                {
+                    Thread.Sleep(100);
+                }
+            }
+            return false;
         }
 
         public static ProcessStartInfo StartInfo(string dir, string dll, string config, params string[] args)

@@ -1,5 +1,4 @@
 using System.Diagnostics;
-using System.Net.Sockets;
 using Google.Protobuf.WellKnownTypes;
 using Grpc.Core;
 using VallaVo;
@@ -20,25 +19,9 @@ namespace AMOffice.Tests
         public ServiceTests()
         {
             _Server = Process.Start(Programs.StartInfo(Programs.ServerDir, "VallaVo.dll", Programs.Config(("Port", Port.ToString()))));
-            for (int i = 0; i < 100 && !PortAnswers(); i++)
-            {
-                Thread.Sleep(100);
-            }
+            Programs.WaitForPort(Port);
             _Channel = new Channel("127.0.0.1", Port, ChannelCredentials.Insecure);
             _Client = new AMOgRPCService.AMOgRPCServiceClient(_Channel);
-        }
-
-        static bool PortAnswers()
-        {
-            try
-            {
-                using TcpClient tcp = new TcpClient("127.0.0.1", Port);
-                return true;
-            }
-            catch (SocketException)
-            {
-                return false;
-            }
         }
 
         public void Dispose()

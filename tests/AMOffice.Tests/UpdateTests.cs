@@ -1,5 +1,4 @@
 using System.Diagnostics;
-using System.Net.Sockets;
 using Google.Protobuf.WellKnownTypes;
 using AMOfficeDBConnector;
 using Fennotix.AMOffice.Base.Document;
@@ -45,18 +44,7 @@ namespace AMOffice.Tests
             public void StartServer(int port)
             {
                 _Server = Process.Start(Programs.StartInfo(Programs.ServerDir, "VallaVo.dll", ConfigFile));
-                for (int i = 0; i < 100; i++)
-                {
-                    try
-                    {
-                        using TcpClient tcp = new TcpClient("127.0.0.1", port);
-                        break;
-                    }
-                    catch (SocketException)
-                    {
-                        Thread.Sleep(100);
-                    }
-                }
+                Programs.WaitForPort(port);
                 _Channel = new Channel("127.0.0.1", port, ChannelCredentials.Insecure);
                 Client = new AMOgRPCService.AMOgRPCServiceClient(_Channel);
             }
