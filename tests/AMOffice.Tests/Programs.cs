@@ -1,5 +1,6 @@
 using System.Diagnostics;
 using System.Net.Sockets;
+using Grpc.Core;
 
 namespace AMOffice.Tests
 {
@@ -56,6 +57,26 @@ namespace AMOffice.Tests
                 }
             }
             return false;
+        }
+
+        /// <summary>
+        /// Starts the server with the settings file and connects a channel to its gRPC port, waiting
+        /// up to a minute; a server that does not answer is killed.
+        /// </summary>
+        public static Process StartServer(string config, int port, out Channel channel)
+        {
+            Process server = Process.Start(StartInfo(ServerDir, "VallaVo.dll", config));
+            channel = new Channel("127.0.0.1", port, ChannelCredentials.Insecure);
+            try
+            {
+                channel.ConnectAsync(DateTime.UtcNow.AddMinutes(1)).Wait();
+            }
+            catch
+            {
+                server.Kill();
+                throw;
+            }
+            return server;
         }
 
         public static ProcessStartInfo StartInfo(string dir, string dll, string config, params string[] args)

@@ -31,10 +31,8 @@ namespace AMOffice.Tests
                 System.Guid.Parse(Hall), System.Guid.Parse("efb2eb81-2694-4f89-90a3-f1c05040393a"), System.Guid.Parse(Gate));
             _Terminal = Process.Start(new ProcessStartInfo(Path.Combine(Programs.Root, "stubs/terminal"), "51020") { RedirectStandardOutput = true });
             _Terminal.StandardOutput.ReadLine();
-            _Server = Process.Start(Programs.StartInfo(Programs.ServerDir, "VallaVo.dll", config));
-            _Channel = new Channel("127.0.0.1", 51010, ChannelCredentials.Insecure);
+            _Server = Programs.StartServer(config, 51010, out _Channel);
             Client = new AMOgRPCService.AMOgRPCServiceClient(_Channel);
-            _Channel.ConnectAsync(DateTime.UtcNow.AddSeconds(30)).Wait();
         }
 
         /// <summary>

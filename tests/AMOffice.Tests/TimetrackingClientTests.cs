@@ -35,17 +35,7 @@ namespace AMOffice.Tests
             {
                 string config = Programs.Config(("DBName", "amoffice_i9"), ("ServerDirectory", "/nonexistent/amoffice"), ("Port", Port.ToString()));
                 Programs.AmosWithConfig(config, "dbcreate", "--force");
-                _Process = Process.Start(Programs.StartInfo(Programs.ServerDir, "VallaVo.dll", config));
-                _Channel = new Channel("127.0.0.1", Port, ChannelCredentials.Insecure);
-                try
-                {
-                    _Channel.ConnectAsync(DateTime.UtcNow.AddSeconds(30)).Wait();
-                }
-                catch
-                {
-                    _Process.Kill();
-                    throw;
-                }
+                _Process = Programs.StartServer(config, Port, out _Channel);
                 Client = new Rpc.AMOgRPCService.AMOgRPCServiceClient(_Channel);
                 // The library's client takes the server's address from the settings file.
                 Environment.SetEnvironmentVariable("AMOFFICE_CONFIG", config);
