@@ -1,4 +1,3 @@
-using AMOfficeDBConnector;
 using AMOfficeShared;
 using Fennotix.AMOffice.Base.Aircraft;
 using Fennotix.Base.Iam;
@@ -32,17 +31,13 @@ namespace AMOService.Worker
 
         /// <summary>
         /// Loads every aircraft with its positions and stores its counts. An aircraft that fails
-        /// is logged and the others are still checked.
+        /// is logged and the others are still checked. The database connection is the one
+        /// WorkerService, started first, has set up.
         /// </summary>
         public static void CheckMaturities()
         {
             try
             {
-                if (DBSession.DatabaseConnector == null)
-                {
-                    DBSession.InitDatabaseHelper("localhost");
-                    DBSession.InitDatabaseConnector(DBSession.DatabaseHelper, true);
-                }
                 List<string[]> rows = Session.DatabaseConnector.GetRowsAsStringList("SELECT id FROM Aircraft ORDER BY id");
                 foreach (string[] row in rows)
                 {
