@@ -130,7 +130,7 @@ namespace VallaVo
         public override Task<SuccessResponse> CheckIfTimeClockIsOnline(GuidRequest request, ServerCallContext context)
         {
             TT.TimeClock clock = FindTimeClock(request.Guid);
-            return Task.FromResult(new SuccessResponse { Success = TerminalClient.IsOnline(clock.IpAddress, clock.Port) });
+            return Success(TerminalClient.IsOnline(clock.IpAddress, clock.Port));
         }
 
         /// <summary>
