@@ -125,11 +125,12 @@ namespace VallaVo
         }
 
         /// <summary>
-        /// The rows of the query, each value as the connector gives it.
+        /// The rows of the query (its arguments bound to its @markers in order), each value as
+        /// the connector gives it.
         /// </summary>
-        private static IEnumerable<StringRow> ReadListRows(string sql)
+        private static IEnumerable<StringRow> ReadListRows(string sql, params object[] args)
         {
-            return DBSession.DatabaseConnector.GetRowsAsStringList(sql).Select(values => new StringRow { Values = { values } });
+            return DBSession.DatabaseConnector.GetRowsAsStringList(sql, args).Select(values => new StringRow { Values = { values } });
         }
 
         #endregion

@@ -1,4 +1,3 @@
-using AMOfficeDBConnector;
 using Fennotix.Service;
 using Google.Protobuf.WellKnownTypes;
 using Grpc.Core;
@@ -120,21 +119,14 @@ namespace VallaVo
         /// </summary>
         public override Task<GetRowsAsStringListResponse> GetRowsAsStringList(GetRowsAsStringListRequest request, ServerCallContext context)
         {
-            List<string[]> rows;
+            GetRowsAsStringListResponse response = new GetRowsAsStringListResponse();
             try
             {
-                rows = DBSession.DatabaseConnector.GetRowsAsStringList(request.Sql, request.Args.ToArray<object>());
+                response.Rows.AddRange(ReadListRows(request.Sql, request.Args.ToArray<object>()));
             }
             catch (Npgsql.PostgresException ex)
             {
                 throw new RpcException(new Status(StatusCode.InvalidArgument, ex.MessageText));
-            }
-            GetRowsAsStringListResponse response = new GetRowsAsStringListResponse();
-            foreach (string[] row in rows)
-            {
-                StringRow stringRow = new StringRow();
-                stringRow.Values.Add(row);
-                response.Rows.Add(stringRow);
             }
             return Task.FromResult(response);
         }
