@@ -33,7 +33,7 @@ namespace VallaVo
             }
             catch (Exception ex)
             {
-                response.Message = ex.InnerException != null ? ex.Message + " " + ex.InnerException.Message : ex.Message;
+                response.Message = GlobalFunctions.GetCompleteExceptionMessage(ex);
                 Logging.AMOLogger?.Error("Mail to '{0}' not sent: {1}", request.To, response.Message);
             }
             return Task.FromResult(response);
