@@ -159,15 +159,13 @@ namespace VallaVo
         public static int ImportStamps(TT.TimeClock clock, TerminalClient terminal)
         {
             int count = 0;
+            using TT.timetrackingContext db = new TT.timetrackingContext();
             foreach (TerminalStamp stamp in terminal.GetStamps())
             {
                 DateTime time = ToUtc(clock, stamp.Time);
-                using (TT.timetrackingContext db = new TT.timetrackingContext())
+                if (db.Stamps.Any(s => s.TimeClockId == clock.Guid && s.EmployeeId == stamp.EmployeeId && s.StampTime == time && s.Status == stamp.Status))
                 {
-                    if (db.Stamps.Any(s => s.TimeClockId == clock.Guid && s.EmployeeId == stamp.EmployeeId && s.StampTime == time && s.Status == stamp.Status))
-                    {
-                        continue;
-                    }
+                    continue;
                 }
                 Stamp message = new Stamp { TimeClockId = clock.Guid.ToString(), EmployeeId = stamp.EmployeeId.ToString(), StampTime = Timestamp.FromDateTime(time), Status = stamp.Status };
                 if (TabletStamp(message).Status == STAMP_NONE)
