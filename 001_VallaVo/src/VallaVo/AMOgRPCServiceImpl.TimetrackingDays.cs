@@ -2,6 +2,7 @@ using AMOfficeShared;
 using Google.Protobuf.WellKnownTypes;
 using Grpc.Core;
 using Microsoft.EntityFrameworkCore;
+using StampStatus = Fennotix.Base.Timetracking.ClientStamp.STAMP_STATUS_ENUM;
 using TT = PRITEVIKTimetracking.Classes;
 
 namespace VallaVo
@@ -17,8 +18,10 @@ namespace VallaVo
         /// <summary>
         /// Stamp status as ClientStamp.STAMP_STATUS_ENUM numbers it.
         /// </summary>
-        private const int STAMP_NONE = -1, STAMP_ARRIVES = 0, STAMP_BREAK_BEGIN = 1, STAMP_BREAK_END = 2,
-            STAMP_ABSENCE_BEGIN = 3, STAMP_ABSENCE_END = 4, STAMP_LEAVES = 7;
+        private const int STAMP_NONE = (int)StampStatus.NONE, STAMP_ARRIVES = (int)StampStatus.ARRIVES,
+            STAMP_BREAK_BEGIN = (int)StampStatus.BREAK_BEGIN, STAMP_BREAK_END = (int)StampStatus.BREAK_END,
+            STAMP_ABSENCE_BEGIN = (int)StampStatus.ABSENCE_BEGIN, STAMP_ABSENCE_END = (int)StampStatus.ABSENCE_END,
+            STAMP_LEAVES = (int)StampStatus.LEAVES;
 
         #endregion
 
