@@ -213,22 +213,7 @@ namespace Fennotix.AMOffice.Base.OpTime
             get
             {
                 OperationTimeInterval limit = AcquisitionData.WarningLimit;
-                if (limit == null)
-                    return 0;
-                switch ((IntervalTypes)_Type)
-                {
-                    case IntervalTypes.HOURS: return limit.Hours + limit.Minutes / 60f;
-                    case IntervalTypes.LANDINGS: return limit.Landings;
-                    case IntervalTypes.CYCLES1: return limit.Cycle1;
-                    case IntervalTypes.CYCLES2: return limit.Cycle2;
-                    case IntervalTypes.CYCLES3: return limit.Cycle3;
-                    case IntervalTypes.CYCLES4: return limit.Cycle4;
-                    case IntervalTypes.COUNTER1: return limit.Counter1;
-                    case IntervalTypes.COUNTER2: return limit.Counter2;
-                    case IntervalTypes.COUNTER3: return limit.Counter3;
-                    case IntervalTypes.COUNTER4: return limit.Counter4;
-                    default: return 0;
-                }
+                return limit == null ? 0 : ValueOf(limit.ToOperationTime());
             }
         }
 
