@@ -21,7 +21,7 @@ namespace Fennotix.AMOffice.Forms.Base
     {
         #region Fields
 
-        private const string SQL_SELECT_STRING = "SELECT id, AircraftId, IsVisible, TypeId, Guid, referencedid, CoversheetHeader, Dated, OpTimeId FROM FormHeader";
+        public const string SQL_SELECT_STRING = "SELECT id, AircraftId, IsVisible, TypeId, Guid, referencedid, CoversheetHeader, Dated, OpTimeId FROM FormHeader";
 
         private Aircraft _Aircraft;
 
@@ -143,11 +143,11 @@ namespace Fennotix.AMOffice.Forms.Base
             Clear();
             if (aircraft == null)
                 return;
-            foreach (string[] r in Session.DatabaseConnector.GetRowsAsStringList(@"SELECT id FROM FormHeader WHERE AircraftId = @aircraft AND TypeId = @type
+            foreach (string[] r in Session.DatabaseConnector.GetRowsAsStringList(FormHeader.SQL_SELECT_STRING + @" WHERE AircraftId = @aircraft AND TypeId = @type
                 AND (IsVisible = 1 OR id = @form) AND id IN (SELECT FormHeaderId FROM Join_Form_AircraftPosition) ORDER BY Dated DESC, id DESC", aircraft.Id, formTypeId, formHeaderId))
             {
                 FormHeader header = new FormHeader();
-                header.Load(int.Parse(r[0]));
+                header.LoadFromArray(r);
                 Add(header);
             }
         }
