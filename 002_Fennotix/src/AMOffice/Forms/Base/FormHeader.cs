@@ -66,6 +66,18 @@ namespace Fennotix.AMOffice.Forms.Base
 
         #endregion
 
+        #region Methods
+
+        /// <summary>
+        /// Takes the form's aircraft where it is already loaded; GetAndLoadAircraft returns it.
+        /// </summary>
+        internal void SetAircraft(Aircraft aircraft)
+        {
+            _Aircraft = aircraft;
+        }
+
+        #endregion
+
         #region Database
 
         protected override void LoadInternal(int id)
@@ -136,7 +148,8 @@ namespace Fennotix.AMOffice.Forms.Base
     {
         /// <summary>
         /// The visible forms of the aircraft of that type that have a cover sheet, the given form
-        /// among them, newest first.
+        /// among them, newest first. Each form holds the given aircraft, so it is not loaded again
+        /// per form.
         /// </summary>
         public void LoadByAircraftAndCoversheet(Aircraft aircraft, int formHeaderId, int formTypeId)
         {
@@ -148,6 +161,7 @@ namespace Fennotix.AMOffice.Forms.Base
             {
                 FormHeader header = new FormHeader();
                 header.LoadFromArray(r);
+                header.SetAircraft(aircraft);
                 Add(header);
             }
         }
