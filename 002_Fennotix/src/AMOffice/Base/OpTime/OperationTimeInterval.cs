@@ -126,22 +126,7 @@ namespace Fennotix.AMOffice.Base.OpTime
         /// </summary>
         public OperationTime ToOperationTime()
         {
-            OperationTime opTime = new OperationTime();
-            opTime.LockDataChangeEvent = true;
-            opTime.Hours = _Hours;
-            opTime.Minutes = _Minutes;
-            opTime.Landings = _Landings;
-            opTime.Cycles1 = _Cycle1;
-            opTime.Cycles2 = _Cycle2;
-            opTime.Cycles3 = _Cycle3;
-            opTime.Cycles4 = _Cycle4;
-            opTime.Counter1 = _Counter1;
-            opTime.Counter2 = _Counter2;
-            opTime.Counter3 = _Counter3;
-            opTime.Counter4 = _Counter4;
-            opTime.ResetLastChange();
-            opTime.LockDataChangeEvent = false;
-            return opTime;
+            return new OperationTime(DateTime.MinValue, _Hours, _Minutes, _Landings, _Cycle1, _Cycle2, _Cycle3, _Cycle4, _Counter1, _Counter2, _Counter3, _Counter4);
         }
 
         /// <summary>
