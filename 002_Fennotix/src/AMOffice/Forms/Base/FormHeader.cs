@@ -21,7 +21,7 @@ namespace Fennotix.AMOffice.Forms.Base
     {
         #region Fields
 
-        private const string SQL_SELECT_STRING = "SELECT id, AircraftId, IsVisible, TypeId, Guid, referencedid, CoversheetHeader, Dated, OpTimeId FROM FormHeader";
+        public const string SQL_SELECT_STRING = "SELECT id, AircraftId, IsVisible, TypeId, Guid, referencedid, CoversheetHeader, Dated, OpTimeId FROM FormHeader";
 
         private Aircraft _Aircraft;
 
@@ -62,6 +62,18 @@ namespace Fennotix.AMOffice.Forms.Base
                 }
                 return _Aircraft;
             }
+        }
+
+        #endregion
+
+        #region Methods
+
+        /// <summary>
+        /// Takes the form's aircraft where it is already loaded; GetAndLoadAircraft returns it.
+        /// </summary>
+        internal void SetAircraft(Aircraft aircraft)
+        {
+            _Aircraft = aircraft;
         }
 
         #endregion
@@ -136,18 +148,20 @@ namespace Fennotix.AMOffice.Forms.Base
     {
         /// <summary>
         /// The visible forms of the aircraft of that type that have a cover sheet, the given form
-        /// among them, newest first.
+        /// among them, newest first. Each form holds the given aircraft, so it is not loaded again
+        /// per form.
         /// </summary>
         public void LoadByAircraftAndCoversheet(Aircraft aircraft, int formHeaderId, int formTypeId)
         {
             Clear();
             if (aircraft == null)
                 return;
-            foreach (string[] r in Session.DatabaseConnector.GetRowsAsStringList(@"SELECT id FROM FormHeader WHERE AircraftId = @aircraft AND TypeId = @type
+            foreach (string[] r in Session.DatabaseConnector.GetRowsAsStringList(FormHeader.SQL_SELECT_STRING + @" WHERE AircraftId = @aircraft AND TypeId = @type
                 AND (IsVisible = 1 OR id = @form) AND id IN (SELECT FormHeaderId FROM Join_Form_AircraftPosition) ORDER BY Dated DESC, id DESC", aircraft.Id, formTypeId, formHeaderId))
             {
                 FormHeader header = new FormHeader();
-                header.Load(int.Parse(r[0]));
+                header.LoadFromArray(r);
+                header.SetAircraft(aircraft);
                 Add(header);
             }
         }
