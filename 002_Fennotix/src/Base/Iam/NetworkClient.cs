@@ -153,7 +153,7 @@ namespace Fennotix.Base.Iam
             grpc.GuidAndTimestampRequest request = new grpc.GuidAndTimestampRequest
             {
                 Guid = employeeId.ToString(),
-                Timestamp = DateOnly.FromDateTime(date).ToDateTime(TimeOnly.MinValue, DateTimeKind.Utc).ToTimestamp(),
+                Timestamp = ProtoHelper.GetTimestamp(date.Date),
             };
             return ToClientDay(_Client.GetDayByEmployeeAndDate(request).Day);
         }
