@@ -13,7 +13,7 @@ namespace Fennotix.Base.Timetracking
         #region Fields
 
         private readonly grpc.Employee _Employee;
-        private readonly string _NameString = string.Empty;
+        private string _NameString;
 
         #endregion
 
@@ -22,15 +22,6 @@ namespace Fennotix.Base.Timetracking
         public ClientEmployee(grpc.Employee employee)
         {
             _Employee = employee;
-            if (Guid.TryParse(employee.PritevikUserId, out Guid userId))
-            {
-                grpc.GetUserByGuidResponse user = Session.NetworkClient.GetUser(userId);
-                _NameString = (user.FirstName + " " + user.LastName).Trim();
-                if (_NameString.Length == 0)
-                {
-                    _NameString = user.UserName;
-                }
-            }
         }
 
         #endregion
@@ -52,10 +43,28 @@ namespace Fennotix.Base.Timetracking
 
         /// <summary>
         /// First and last name of the linked user, its login name when both are empty, or "".
+        /// Asked of the server on first use only, so a list of employees costs no call per user.
         /// </summary>
         public string NameString
         {
-            get { return _NameString; }
+            get
+            {
+                if (_NameString == null)
+                {
+                    string name = string.Empty;
+                    if (Guid.TryParse(_Employee.PritevikUserId, out Guid userId))
+                    {
+                        grpc.GetUserByGuidResponse user = Session.NetworkClient.GetUser(userId);
+                        name = (user.FirstName + " " + user.LastName).Trim();
+                        if (name.Length == 0)
+                        {
+                            name = user.UserName;
+                        }
+                    }
+                    _NameString = name;
+                }
+                return _NameString;
+            }
         }
 
         #endregion
