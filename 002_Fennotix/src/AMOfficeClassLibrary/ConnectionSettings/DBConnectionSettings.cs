@@ -8,6 +8,16 @@ namespace AMOfficeClassLibrary.ConnectionSettings
     /// </summary>
     public static class DBConnectionSettings
     {
+        #region Fields
+
+        /// <summary>
+        /// Read from the settings file on first use and kept for the process, as DatabaseConnector
+        /// keeps it: every time-tracking context asks for it, one per server call.
+        /// </summary>
+        private static string _ConnectionString;
+
+        #endregion
+
         #region Methods
 
         /// <summary>
@@ -16,16 +26,20 @@ namespace AMOfficeClassLibrary.ConnectionSettings
         /// </summary>
         public static string GetConnectionString()
         {
-            AMOfficeServerConfiguration config = new AMOfficeServerConfiguration(false);
-            NpgsqlConnectionStringBuilder builder = new NpgsqlConnectionStringBuilder
+            if (_ConnectionString == null)
             {
-                Host = "localhost",
-                Port = config.DBPort,
-                Database = config.DBName,
-                Username = config.DBUser,
-                Password = config.DBPassword
-            };
-            return builder.ConnectionString;
+                AMOfficeServerConfiguration config = new AMOfficeServerConfiguration(false);
+                NpgsqlConnectionStringBuilder builder = new NpgsqlConnectionStringBuilder
+                {
+                    Host = "localhost",
+                    Port = config.DBPort,
+                    Database = config.DBName,
+                    Username = config.DBUser,
+                    Password = config.DBPassword
+                };
+                _ConnectionString = builder.ConnectionString;
+            }
+            return _ConnectionString;
         }
 
         #endregion
