@@ -44,15 +44,15 @@ namespace AMOffice.Tests
         public static void WithServer(Process stub, Action<AMOgRPCService.AMOgRPCServiceClient> job, int serverPort, params (string Key, string Value)[] settings)
         {
             Process server = null;
-            Channel channel = new Channel("127.0.0.1", serverPort, ChannelCredentials.Insecure);
+            Channel channel = null;
             try
             {
-                server = Start(Programs.StartInfo(Programs.ServerDir, "VallaVo.dll", Programs.Config([("Port", serverPort.ToString()), .. settings])), serverPort);
+                server = Programs.StartServer(Programs.Config([("Port", serverPort.ToString()), .. settings]), serverPort, out channel);
                 job(new AMOgRPCService.AMOgRPCServiceClient(channel));
             }
             finally
             {
-                channel.ShutdownAsync().Wait();
+                channel?.ShutdownAsync().Wait();
                 server?.Kill();
                 server?.WaitForExit();
                 if (!stub.HasExited)

@@ -60,22 +60,18 @@ namespace AMOffice.Tests
         }
 
         /// <summary>
-        /// Starts the server with the settings file and connects a channel to its gRPC port, waiting
-        /// up to a minute; a server that does not answer is killed.
+        /// Starts the server with the settings file and, once it listens on its gRPC port (waiting
+        /// up to a minute), opens a channel to it; a server that does not listen is killed.
         /// </summary>
         public static Process StartServer(string config, int port, out Channel channel)
         {
             Process server = Process.Start(StartInfo(ServerDir, "VallaVo.dll", config));
-            channel = new Channel("127.0.0.1", port, ChannelCredentials.Insecure);
-            try
-            {
-                channel.ConnectAsync(DateTime.UtcNow.AddMinutes(1)).Wait();
-            }
-            catch
+            if (!WaitForPort(port))
             {
                 server.Kill();
-                throw;
+                throw new TimeoutException("The server does not listen on port " + port + ".");
             }
+            channel = new Channel("127.0.0.1", port, ChannelCredentials.Insecure);
             return server;
         }
 

@@ -18,9 +18,7 @@ namespace AMOffice.Tests
 
         public ServiceTests()
         {
-            _Server = Process.Start(Programs.StartInfo(Programs.ServerDir, "VallaVo.dll", Programs.Config(("Port", Port.ToString()))));
-            Programs.WaitForPort(Port);
-            _Channel = new Channel("127.0.0.1", Port, ChannelCredentials.Insecure);
+            _Server = Programs.StartServer(Programs.Config(("Port", Port.ToString())), Port, out _Channel);
             _Client = new AMOgRPCService.AMOgRPCServiceClient(_Channel);
         }
 

@@ -43,9 +43,7 @@ namespace AMOffice.Tests
 
             public void StartServer(int port)
             {
-                _Server = Process.Start(Programs.StartInfo(Programs.ServerDir, "VallaVo.dll", ConfigFile));
-                Programs.WaitForPort(port);
-                _Channel = new Channel("127.0.0.1", port, ChannelCredentials.Insecure);
+                _Server = Programs.StartServer(ConfigFile, port, out _Channel);
                 Client = new AMOgRPCService.AMOgRPCServiceClient(_Channel);
             }
 
