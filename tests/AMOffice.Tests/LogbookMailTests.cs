@@ -20,23 +20,6 @@ namespace AMOffice.Tests
         const int WebPort = 51520;
         const int SmtpPort = 51521;
 
-        static Process Start(ProcessStartInfo psi, int port)
-        {
-            Process process = Process.Start(psi);
-            Programs.WaitForPort(port);
-            return process;
-        }
-
-        public static Process StartStub(string name, params string[] args)
-        {
-            ProcessStartInfo psi = new ProcessStartInfo(Path.Combine(Programs.Root, "stubs", name)) { RedirectStandardOutput = true };
-            foreach (string arg in args)
-            {
-                psi.ArgumentList.Add(arg);
-            }
-            return Start(psi, int.Parse(args[0]));
-        }
-
         /// <summary>
         /// Runs the job against the server started with the settings, and stops the server and
         /// the stand-in at the end.
@@ -84,7 +67,7 @@ namespace AMOffice.Tests
                 (1, """{"Registration": "D-EABC", "Model": "C172", "CustomerNo": "4711", "OperationTimeLastChange": "2024-05-02T00:00:00Z", "OperationTimeH": 1234, "OperationTimeM": 30, "Landings": 2100, "ListOfSyncCycles": [{"Value": 12.5}, {"Value": 3}], "ListOfSyncCounters": [{"Value": 7.25}], "Issues": ["Left brake worn", "Radio intermittent"]}"""),
                 (2, """{"Registration": "D-KXYZ", "Model": "DG-800", "CustomerNo": "0815", "OperationTimeH": 88, "Landings": 40}"""),
                 (12, """{"Registration": "D-MOTO", "Model": "Dimona", "CustomerNo": "4711"}"""));
-            WithServer(StartStub("webserver", WebPort.ToString(), folder), client =>
+            WithServer(Programs.StartStub("webserver", WebPort.ToString(), folder), client =>
             {
                 Assert.True(client.IsLogbookCustomer(new Empty()).IsLogbookCustomer);
                 Assert.Equal(["1 D-EABC", "2 D-KXYZ", "12 D-MOTO"], client.RetrieveAllAircrafts(new RetrieveAllAircraftsRequest()).Aircrafts.Select(a => a.OnlineAircraftId + " " + a.Registration));
@@ -108,7 +91,7 @@ namespace AMOffice.Tests
         public void LogbookRefusalsReachTheClient()
         {
             string folder = LogbookFolder("4711\n", (2, """{"Registration": "D-KXYZ", "CustomerNo": "0815"}"""));
-            Process web = StartStub("webserver", WebPort.ToString(), folder);
+            Process web = Programs.StartStub("webserver", WebPort.ToString(), folder);
             WithServer(web, client =>
             {
                 RpcException other = Assert.Throws<RpcException>(() => client.GetAircraftData(new GetAircraftDataRequest { OnlineAircraftId = 2 }));
@@ -130,7 +113,7 @@ namespace AMOffice.Tests
         public void SendsMailThroughTheSmtpServer()
         {
             string folder = Directory.CreateTempSubdirectory("i15-mail").FullName;
-            Process smtp = StartStub("smtp", SmtpPort.ToString(), folder);
+            Process smtp = Programs.StartStub("smtp", SmtpPort.ToString(), folder);
             WithServer(smtp, client =>
             {
                 SendEmailResponse sent = client.SendEmail(new SendEmailRequest { To = "anna@example.org", Subject = "Jahresnachprüfung D-EABC", Body = "Die Prüfung ist am 2. Mai fällig.\nGruß" });
@@ -178,7 +161,7 @@ namespace AMOffice.Tests
 
             string folder = LogbookMailTests.LogbookFolder("4711",
                 (7, """{"Registration": "D-EABC", "Model": "C172", "CustomerNo": "4711", "OperationTimeLastChange": "2024-05-02T00:00:00Z", "OperationTimeH": 1234, "OperationTimeM": 30, "Landings": 2100, "ListOfSyncCycles": [{"Value": 12.5}], "ListOfSyncCounters": [{"Value": 0}, {"Value": 7.25}]}"""));
-            LogbookMailTests.WithServer(LogbookMailTests.StartStub("webserver", "51522", folder), client =>
+            LogbookMailTests.WithServer(Programs.StartStub("webserver", "51522", folder), client =>
             {
                 Aircraft aircraft = new Aircraft();
                 aircraft.Load(stored.Id);

@@ -17,13 +17,12 @@ namespace AMOffice.Tests
         public readonly string Config = Programs.Config(("DBName", "amoffice_i13"), ("ServerDirectory", Programs.ServerDir), ("Port", Port.ToString()),
             ("SystemPassword", "s3cret"), ("CustomerNo", "4711"), ("WebserviceUrl", "http://127.0.0.1:51320"));
         public readonly DatabaseConnector Db = new DatabaseConnector(new DatabaseHelper("localhost"), false) { Database = "amoffice_i13" };
-        readonly Process _WebServer = Process.Start(new ProcessStartInfo(Path.Combine(Programs.Root, "stubs/webserver"), "51320") { RedirectStandardOutput = true });
+        readonly Process _WebServer = Programs.StartStub("webserver", "51320");
         readonly Channel _Channel = new Channel("127.0.0.1", Port, ChannelCredentials.Insecure);
         public readonly AMOgRPCService.AMOgRPCServiceClient Client;
 
         public LoginServer()
         {
-            _WebServer.StandardOutput.ReadLine();
             Assert.Contains("Creating tables", Programs.AmosWithConfig(Config, "dbcreate", "--force"));
             Db.Exec("INSERT INTO amo_user (guid, user_name, first_name, password, is_admin, is_amo_user, is_whsales_user, is_timetracking_user) VALUES "
                 + "(gen_random_uuid(), 'anna', 'Anna', 'pw1', true, true, false, true), (gen_random_uuid(), 'ben', 'Ben', 'pw2', false, true, true, false), "

@@ -75,6 +75,16 @@ namespace AMOffice.Tests
             return server;
         }
 
+        /// <summary>
+        /// Starts the stand-in of stubs/ with the arguments and returns once it says it listens.
+        /// </summary>
+        public static Process StartStub(string name, params string[] args)
+        {
+            Process stub = Process.Start(new ProcessStartInfo(Path.Combine(Root, "stubs", name), args) { RedirectStandardOutput = true });
+            stub.StandardOutput.ReadLine();
+            return stub;
+        }
+
         public static ProcessStartInfo StartInfo(string dir, string dll, string config, params string[] args)
         {
             ProcessStartInfo psi = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = dir };

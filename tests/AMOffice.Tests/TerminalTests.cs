@@ -29,8 +29,7 @@ namespace AMOffice.Tests
             Programs.AmosWithConfig(config, "dbcreate", "--force");
             Db.Exec("INSERT INTO time_clock (guid, time_clock_type_id, ip_address, port, active, utc_timezone, name, android_id) VALUES (@a, @t, '127.0.0.1', 51020, true, 2, 'Hall', ''), (@b, @t, '127.0.0.1', 51021, true, 0, 'Gate', '')",
                 System.Guid.Parse(Hall), System.Guid.Parse("efb2eb81-2694-4f89-90a3-f1c05040393a"), System.Guid.Parse(Gate));
-            _Terminal = Process.Start(new ProcessStartInfo(Path.Combine(Programs.Root, "stubs/terminal"), "51020") { RedirectStandardOutput = true });
-            _Terminal.StandardOutput.ReadLine();
+            _Terminal = Programs.StartStub("terminal", "51020");
             _Server = Programs.StartServer(config, 51010, out _Channel);
             Client = new AMOgRPCService.AMOgRPCServiceClient(_Channel);
         }

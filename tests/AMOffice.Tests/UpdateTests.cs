@@ -30,8 +30,7 @@ namespace AMOffice.Tests
 
             public Setup(int webPort, params (string, string)[] settings)
             {
-                _Webserver = Process.Start(new ProcessStartInfo(Path.Combine(Programs.Root, "stubs/webserver"), [webPort.ToString(), Files]) { RedirectStandardOutput = true, RedirectStandardError = true });
-                _Webserver.StandardOutput.ReadLine();
+                _Webserver = Programs.StartStub("webserver", webPort.ToString(), Files);
                 ConfigFile = Programs.Config([("Port", (webPort - 10).ToString()), ("WebserviceUrl", "http://127.0.0.1:" + webPort), ("DownloadDirectory", Downloads), ("CustomerNo", "4711"), .. settings]);
             }
 
