@@ -76,6 +76,17 @@ namespace AMOffice.Tests
         }
 
         /// <summary>
+        /// Closes the channel and stops the server as systemd does, with SIGTERM, waiting up to ten
+        /// seconds for it to end.
+        /// </summary>
+        public static void StopServer(Process server, Channel channel)
+        {
+            channel.ShutdownAsync().Wait();
+            Process.Start("kill", ["-TERM", server.Id.ToString()]).WaitForExit();
+            server.WaitForExit(10000);
+        }
+
+        /// <summary>
         /// Starts the stand-in of stubs/ with the arguments and returns once it says it listens.
         /// </summary>
         public static Process StartStub(string name, params string[] args)

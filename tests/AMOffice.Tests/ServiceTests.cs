@@ -24,9 +24,7 @@ namespace AMOffice.Tests
 
         public void Dispose()
         {
-            _Channel.ShutdownAsync().Wait();
-            Process.Start("kill", ["-TERM", _Server.Id.ToString()]).WaitForExit();
-            _Server.WaitForExit(10000);
+            Programs.StopServer(_Server, _Channel);
         }
 
         [Fact]

@@ -54,9 +54,7 @@ namespace AMOffice.Tests
 
         public void Dispose()
         {
-            _Channel.ShutdownAsync().Wait();
-            Process.Start("kill", ["-TERM", _Server.Id.ToString()]).WaitForExit();
-            _Server.WaitForExit(10000);
+            Programs.StopServer(_Server, _Channel);
             _Terminal.Kill();
         }
     }

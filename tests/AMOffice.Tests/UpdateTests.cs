@@ -54,11 +54,9 @@ namespace AMOffice.Tests
 
             public void Dispose()
             {
-                _Channel?.ShutdownAsync().Wait();
                 if (_Server != null)
                 {
-                    Process.Start("kill", ["-TERM", _Server.Id.ToString()]).WaitForExit();
-                    _Server.WaitForExit(10000);
+                    Programs.StopServer(_Server, _Channel);
                 }
                 if (!_Webserver.HasExited)
                 {
