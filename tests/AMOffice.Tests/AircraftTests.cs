@@ -23,9 +23,7 @@ namespace AMOffice.Tests
         public AircraftDatabase()
         {
             Programs.AmosWithConfig(Config, "dbcreate", "--force");
-            DBSession.InitDatabaseHelper("localhost");
-            DBSession.InitDatabaseConnector(DBSession.DatabaseHelper, false);
-            DBSession.DatabaseConnector.Database = DBName;
+            Programs.OpenSession(DBName);
             Session.DatabaseConnector.Exec("INSERT INTO amo_user (guid, user_name, is_admin) VALUES (@g, 'chief', true)", Guid.NewGuid());
             PilotId = Session.DatabaseConnector.GetInt("INSERT INTO amo_user (guid, user_name) VALUES (@g, 'pilot')", Guid.NewGuid());
         }

@@ -149,9 +149,7 @@ namespace AMOffice.Tests
         {
             string config = Programs.Config(("DBName", "amoffice_i15"), ("ServerDirectory", "/nonexistent/amoffice"));
             Programs.AmosWithConfig(config, "dbcreate", "--force");
-            DBSession.InitDatabaseHelper("localhost");
-            DBSession.InitDatabaseConnector(DBSession.DatabaseHelper, false);
-            DBSession.DatabaseConnector.Database = "amoffice_i15";
+            Programs.OpenSession("amoffice_i15");
             Session.DatabaseConnector.Exec("INSERT INTO amo_user (guid, user_name, is_admin) VALUES (@g, 'chief', true)", Guid.NewGuid());
             Assert.True(Session.SetCurrentUser("chief"));
             Aircraft stored = new Aircraft { Registration = "D-EABC", OnlineAircraftId = 7 };

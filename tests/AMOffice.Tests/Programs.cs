@@ -1,5 +1,6 @@
 using System.Diagnostics;
 using System.Net.Sockets;
+using AMOfficeDBConnector;
 using Grpc.Core;
 
 namespace AMOffice.Tests
@@ -94,6 +95,16 @@ namespace AMOffice.Tests
             Process stub = Process.Start(new ProcessStartInfo(Path.Combine(Root, "stubs", name), args) { RedirectStandardOutput = true });
             stub.StandardOutput.ReadLine();
             return stub;
+        }
+
+        /// <summary>
+        /// Points the library's database session (DBSession) at the database on this machine.
+        /// </summary>
+        public static void OpenSession(string dbName)
+        {
+            DBSession.InitDatabaseHelper("localhost");
+            DBSession.InitDatabaseConnector(DBSession.DatabaseHelper, false);
+            DBSession.DatabaseConnector.Database = dbName;
         }
 
         public static ProcessStartInfo StartInfo(string dir, string dll, string config, params string[] args)

@@ -198,9 +198,7 @@ namespace AMOffice.Tests
                 Programs.AmosWithConfig(setup.ConfigFile, "install_document_update", "-n", "7");
                 Assert.Contains("Error: There is no document update 9.", Programs.AmosWithConfig(setup.ConfigFile, "install_document_update", "-n", "9"));
 
-                DBSession.InitDatabaseHelper("localhost");
-                DBSession.InitDatabaseConnector(DBSession.DatabaseHelper, false);
-                DBSession.DatabaseConnector.Database = "amoffice_i14";
+                Programs.OpenSession("amoffice_i14");
                 Assert.Equal(2, DBSession.DatabaseConnector.GetInt("SELECT COUNT(*) FROM document"));
                 Document document = new Document { RetrieveBaseDataOnly = true };
                 document.Load(System.Guid.Parse("2f1c8a52-3b7e-4c1e-9a55-7d0c6a1e0001"));
