@@ -1,5 +1,6 @@
 using System.Diagnostics;
 using System.Net.Sockets;
+using AMOfficeDBConnector;
 using Grpc.Core;
 
 namespace AMOffice.Tests
@@ -60,23 +61,50 @@ namespace AMOffice.Tests
         }
 
         /// <summary>
-        /// Starts the server with the settings file and connects a channel to its gRPC port, waiting
-        /// up to a minute; a server that does not answer is killed.
+        /// Starts the server with the settings file and, once it listens on its gRPC port (waiting
+        /// up to a minute), opens a channel to it; a server that does not listen is killed.
         /// </summary>
         public static Process StartServer(string config, int port, out Channel channel)
         {
             Process server = Process.Start(StartInfo(ServerDir, "VallaVo.dll", config));
-            channel = new Channel("127.0.0.1", port, ChannelCredentials.Insecure);
-            try
-            {
-                channel.ConnectAsync(DateTime.UtcNow.AddMinutes(1)).Wait();
-            }
-            catch
+            if (!WaitForPort(port))
             {
                 server.Kill();
-                throw;
+                throw new TimeoutException("The server does not listen on port " + port + ".");
             }
+            channel = new Channel("127.0.0.1", port, ChannelCredentials.Insecure);
             return server;
+        }
+
+        /// <summary>
+        /// Closes the channel and stops the server as systemd does, with SIGTERM, waiting up to ten
+        /// seconds for it to end.
+        /// </summary>
+        public static void StopServer(Process server, Channel channel)
+        {
+            channel.ShutdownAsync().Wait();
+            Process.Start("kill", ["-TERM", server.Id.ToString()]).WaitForExit();
+            server.WaitForExit(10000);
+        }
+
+        /// <summary>
+        /// Starts the stand-in of stubs/ with the arguments and returns once it says it listens.
+        /// </summary>
+        public static Process StartStub(string name, params string[] args)
+        {
+            Process stub = Process.Start(new ProcessStartInfo(Path.Combine(Root, "stubs", name), args) { RedirectStandardOutput = true });
+            stub.StandardOutput.ReadLine();
+            return stub;
+        }
+
+        /// <summary>
+        /// Points the library's database session (DBSession) at the database on this machine.
+        /// </summary>
+        public static void OpenSession(string dbName)
+        {
+            DBSession.InitDatabaseHelper("localhost");
+            DBSession.InitDatabaseConnector(DBSession.DatabaseHelper, false);
+            DBSession.DatabaseConnector.Database = dbName;
         }
 
         public static ProcessStartInfo StartInfo(string dir, string dll, string config, params string[] args)

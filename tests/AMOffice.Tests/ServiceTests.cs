@@ -18,17 +18,13 @@ namespace AMOffice.Tests
 
         public ServiceTests()
         {
-            _Server = Process.Start(Programs.StartInfo(Programs.ServerDir, "VallaVo.dll", Programs.Config(("Port", Port.ToString()))));
-            Programs.WaitForPort(Port);
-            _Channel = new Channel("127.0.0.1", Port, ChannelCredentials.Insecure);
+            _Server = Programs.StartServer(Programs.Config(("Port", Port.ToString())), Port, out _Channel);
             _Client = new AMOgRPCService.AMOgRPCServiceClient(_Channel);
         }
 
         public void Dispose()
         {
-            _Channel.ShutdownAsync().Wait();
-            Process.Start("kill", ["-TERM", _Server.Id.ToString()]).WaitForExit();
-            _Server.WaitForExit(10000);
+            Programs.StopServer(_Server, _Channel);
         }
 
         [Fact]

@@ -30,8 +30,7 @@ namespace AMOffice.Tests
 
             public Setup(int webPort, params (string, string)[] settings)
             {
-                _Webserver = Process.Start(new ProcessStartInfo(Path.Combine(Programs.Root, "stubs/webserver"), [webPort.ToString(), Files]) { RedirectStandardOutput = true, RedirectStandardError = true });
-                _Webserver.StandardOutput.ReadLine();
+                _Webserver = Programs.StartStub("webserver", webPort.ToString(), Files);
                 ConfigFile = Programs.Config([("Port", (webPort - 10).ToString()), ("WebserviceUrl", "http://127.0.0.1:" + webPort), ("DownloadDirectory", Downloads), ("CustomerNo", "4711"), .. settings]);
             }
 
@@ -43,9 +42,7 @@ namespace AMOffice.Tests
 
             public void StartServer(int port)
             {
-                _Server = Process.Start(Programs.StartInfo(Programs.ServerDir, "VallaVo.dll", ConfigFile));
-                Programs.WaitForPort(port);
-                _Channel = new Channel("127.0.0.1", port, ChannelCredentials.Insecure);
+                _Server = Programs.StartServer(ConfigFile, port, out _Channel);
                 Client = new AMOgRPCService.AMOgRPCServiceClient(_Channel);
             }
 
@@ -57,11 +54,9 @@ namespace AMOffice.Tests
 
             public void Dispose()
             {
-                _Channel?.ShutdownAsync().Wait();
                 if (_Server != null)
                 {
-                    Process.Start("kill", ["-TERM", _Server.Id.ToString()]).WaitForExit();
-                    _Server.WaitForExit(10000);
+                    Programs.StopServer(_Server, _Channel);
                 }
                 if (!_Webserver.HasExited)
                 {
@@ -203,9 +198,7 @@ namespace AMOffice.Tests
                 Programs.AmosWithConfig(setup.ConfigFile, "install_document_update", "-n", "7");
                 Assert.Contains("Error: There is no document update 9.", Programs.AmosWithConfig(setup.ConfigFile, "install_document_update", "-n", "9"));
 
-                DBSession.InitDatabaseHelper("localhost");
-                DBSession.InitDatabaseConnector(DBSession.DatabaseHelper, false);
-                DBSession.DatabaseConnector.Database = "amoffice_i14";
+                Programs.OpenSession("amoffice_i14");
                 Assert.Equal(2, DBSession.DatabaseConnector.GetInt("SELECT COUNT(*) FROM document"));
                 Document document = new Document { RetrieveBaseDataOnly = true };
                 document.Load(System.Guid.Parse("2f1c8a52-3b7e-4c1e-9a55-7d0c6a1e0001"));
