@@ -225,6 +225,18 @@ namespace AMOffice.Tests
         }
 
         [Fact]
+        public void ExportHoldsTheOperationTimesAndWarningLimitItsLinesName()
+        {
+            List<string[]> rows = Load(NewAircraft("D-EIII", out _, out _).Id).CreateExportCode().Where(l => !l.StartsWith("#")).Select(l => l.Split('♠')).ToList();
+            ILookup<string, string> exported = rows.ToLookup(r => r[0], r => r[2].Split('♥')[0]);
+            List<(string Column, string Guid)> named = rows.SelectMany(r => r[1].Split('♥').Zip(r[2].Split('♥')))
+                .Where(c => c.First == "GlobalWarningLimitId" || c.First == "LastPerformanceId" || (c.First.Contains("OpTime") || c.First.Contains("OperationTime")) && c.First.EndsWith("Id", StringComparison.OrdinalIgnoreCase)).ToList();
+            // The aircraft's four times and warning limit, three times of each of its four positions, two last performances.
+            Assert.Equal(19, named.Count);
+            Assert.All(named, c => Assert.Contains(c.Guid, exported[c.Column == "GlobalWarningLimitId" ? "OperationTimeInterval" : "OperationTime"].Where(g => g != "")));
+        }
+
+        [Fact]
         public void CoverSheetSaveReloadAndCloneWithCurrentTimes()
         {
             Aircraft aircraft = NewAircraft("D-EHHH", out AircraftPosition engine, out AircraftPosition measure);

@@ -78,11 +78,11 @@ namespace AMOffice.Tests
         /// <summary>
         /// An employee row the time tracking reads; returns its guid.
         /// </summary>
-        System.Guid AddEmployee(string card, bool released = false)
+        System.Guid AddEmployee(string card, bool released = false, DateTime? releasedDate = null)
         {
             System.Guid guid = System.Guid.NewGuid();
-            _F.Db.Exec("INSERT INTO employee (guid, stamp_card_number, telephone, hired_as, released, hiring_date, work_time_model_id, pritevik_user_id) VALUES (@g, @c, '', '', @r, '2020-01-01', @m, @e)",
-                guid, card, released, System.Guid.Parse("cf514b37-2be6-4888-9cec-2830e31b8b15"), System.Guid.Empty);
+            _F.Db.Exec("INSERT INTO employee (guid, stamp_card_number, telephone, hired_as, released, released_date, hiring_date, work_time_model_id, pritevik_user_id) VALUES (@g, @c, '', '', @r, @d, '2020-01-01', @m, @e)",
+                guid, card, released, releasedDate, System.Guid.Parse("cf514b37-2be6-4888-9cec-2830e31b8b15"), System.Guid.Empty);
             return guid;
         }
 
@@ -97,15 +97,19 @@ namespace AMOffice.Tests
         }
 
         [Fact]
-        public void PushesTheEmployeesWithACardWhoAreNotReleased()
+        public void PushesTheEmployeesWithACardWhoAreActive()
         {
             System.Guid anna = AddEmployee("4711");
             AddEmployee("4712", released: true);
+            AddEmployee("4713", released: true, releasedDate: DateTime.Today.AddDays(-1));
+            System.Guid carl = AddEmployee("4714", released: true, releasedDate: DateTime.Today.AddDays(30));
+            Assert.True(_Client.EmployeeIsActive(Clock(carl.ToString())).Success);
             AddEmployee("");
             _Client.UpdateAllEmployeesInTerminal(Clock(TerminalFixture.Hall));
             VallaVo.Employee pushed = Assert.Single(_Client.GetAllEmployeesFromTerminal(Clock(TerminalFixture.Hall)).Employees, e => e.Guid == anna.ToString());
             Assert.Equal("4711", pushed.StampCardNumber);
-            Assert.DoesNotContain(_Client.GetAllEmployeesFromTerminal(Clock(TerminalFixture.Hall)).Employees, e => e.StampCardNumber == "4712" || e.StampCardNumber == "");
+            Assert.Contains(_Client.GetAllEmployeesFromTerminal(Clock(TerminalFixture.Hall)).Employees, e => e.Guid == carl.ToString());
+            Assert.DoesNotContain(_Client.GetAllEmployeesFromTerminal(Clock(TerminalFixture.Hall)).Employees, e => e.StampCardNumber == "4712" || e.StampCardNumber == "4713" || e.StampCardNumber == "");
         }
 
         [Fact]

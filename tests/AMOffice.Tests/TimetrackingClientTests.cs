@@ -96,6 +96,8 @@ namespace AMOffice.Tests
             // 08:00 to 16:30 less a 45 min break against the model's 8 h.
             Assert.Equal(new TimeSpan(7, 45, 0), read.WorkTime);
             Assert.Equal("-00:15", read.WorkTimeBalanceString);
+            read.Load(read.Guid);
+            Assert.Equal((4, new TimeSpan(7, 45, 0)), (read.ListOfStamps.Count, read.WorkTime));
             Assert.Equal(string.Join(Environment.NewLine, "Max Muster", string.Format(Resources.WorkTime, 7, 45),
                 string.Format(Resources.stampedIn, "08:00"), string.Format(Resources.stampedOut, "16:30")), read.GetDayDescription());
 

@@ -101,15 +101,16 @@ namespace VallaVo
         }
 
         /// <summary>
-        /// Replaces the terminal's employees with the employees of the database who are not
-        /// released and have a stamp card.
+        /// Replaces the terminal's employees with the employees of the database who are active
+        /// (as EmployeeIsActive counts them) and have a stamp card.
         /// </summary>
         public override Task<Empty> UpdateAllEmployeesInTerminal(GuidRequest request, ServerCallContext context)
         {
             return RunOnTerminal(request.Guid, (clock, terminal) =>
             {
                 using TT.timetrackingContext db = new TT.timetrackingContext();
-                terminal.SetEmployees(db.Employees.Where(e => !e.Released && e.StampCardNumber != null && e.StampCardNumber != "")
+                DateOnly today = DateOnly.FromDateTime(DateTime.Now);
+                terminal.SetEmployees(db.Employees.Where(e => (!e.Released || e.ReleasedDate >= today) && e.StampCardNumber != null && e.StampCardNumber != "")
                     .OrderBy(e => e.StampCardNumber).Select(e => new TerminalEmployee { Guid = e.Guid, CardNumber = e.StampCardNumber }).ToList());
                 return new Empty();
             });

@@ -787,7 +787,7 @@ namespace Fennotix.Base.Timetracking
 
 		public void LoadStamps()
 		{
-			// Stamps are appended, so calling this twice duplicates them in ListOfStamps.
+			ListOfStamps.Clear();
 			ListOfStamps.AddRange(Iam.Session.NetworkClient.GetStampsByDay(Guid));
 		}
 

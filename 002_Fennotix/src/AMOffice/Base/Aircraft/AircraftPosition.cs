@@ -2262,6 +2262,9 @@ ConsiderInADSBOverview, ConsiderInWorkReport, ConsiderInOperationTimeOverview, C
             foreach (var ec in _OverallOpTime.CreateExportCode())
                 exportCode.Add(ec);
 
+            foreach (var ec in _OperationTimeSinceMO.CreateExportCode())
+                exportCode.Add(ec);
+
             var DispYearOfConstAtADOverview = false;
             var DispSerialNoAtADOverview = false;
             if (_ADSelectionSetting == (int) ADSelectionSettingNumbers.SerialNumberDeactivated)

@@ -1,3 +1,4 @@
+using System.Globalization;
 using AMOfficeShared;
 using AMOfficeShared.Base.BasicObjects;
 using Fennotix.Base.Iam;
@@ -525,6 +526,18 @@ namespace Fennotix.AMOffice.Base.OpTime
         protected override void DeleteInternal()
         {
             Session.DatabaseConnector.Exec("DELETE FROM OperationTime WHERE id = @id", _Id);
+        }
+
+        public override List<string> CreateExportCode(object header = null)
+        {
+            return new List<string>
+            {
+                ExportBasicObject.FillExportCodeWithValues(DATABASE_TABLE_NAME + "♠guid♥dated♥hour♥minute♥landings♥cycle1♥cycle2♥cycle3♥cycle4♥counter1♥counter2♥counter3♥counter4♥CreatedBy♥EditedBy♥WasAnnualInspection♥LastEditDate♥CreationDate♥CreatorName♠@guid♥@dated♥@hour♥@minute♥@landings♥@cycle1♥@cycle2♥@cycle3♥@cycle4♥@counter1♥@counter2♥@counter3♥@counter4♥@CreatedBy♥@EditedBy♥@WasAnnualInspection♥@LastEditDate♥@CreationDate♥@CreatorName",
+                    Guid.ToEmptyString(), _Dated.ToString(), _Hours.ToString(), _Minutes.ToString(), _Landings.ToString(),
+                    _Cycles1.ToString(CultureInfo.InvariantCulture), _Cycles2.ToString(CultureInfo.InvariantCulture), _Cycles3.ToString(CultureInfo.InvariantCulture), _Cycles4.ToString(CultureInfo.InvariantCulture),
+                    _Counter1.ToString(CultureInfo.InvariantCulture), _Counter2.ToString(CultureInfo.InvariantCulture), _Counter3.ToString(CultureInfo.InvariantCulture), _Counter4.ToString(CultureInfo.InvariantCulture),
+                    _CreatedBy.ToString(), _EditedBy.ToString(), _WasAnnualInspection.ToString(), _LastEditDate.ToString(), _CreationDate.ToString(), _CreatorName)
+            };
         }
 
         #endregion

@@ -1,3 +1,5 @@
+using System.Globalization;
+using AMOfficeShared;
 using AMOfficeShared.Base.BasicObjects;
 using Fennotix.Base.Iam;
 
@@ -189,6 +191,17 @@ namespace Fennotix.AMOffice.Base.OpTime
         protected override void DeleteInternal()
         {
             Session.DatabaseConnector.Exec("DELETE FROM OperationTimeInterval WHERE id = @id", _Id);
+        }
+
+        public override List<string> CreateExportCode(object header = null)
+        {
+            return new List<string>
+            {
+                ExportBasicObject.FillExportCodeWithValues(DATABASE_TABLE_NAME + "♠guid♥hour♥minute♥landings♥cycle1♥cycle2♥cycle3♥cycle4♥counter1♥counter2♥counter3♥counter4♠@guid♥@hour♥@minute♥@landings♥@cycle1♥@cycle2♥@cycle3♥@cycle4♥@counter1♥@counter2♥@counter3♥@counter4",
+                    Guid.ToEmptyString(), _Hours.ToString(), _Minutes.ToString(), _Landings.ToString(),
+                    _Cycle1.ToString(CultureInfo.InvariantCulture), _Cycle2.ToString(CultureInfo.InvariantCulture), _Cycle3.ToString(CultureInfo.InvariantCulture), _Cycle4.ToString(CultureInfo.InvariantCulture),
+                    _Counter1.ToString(CultureInfo.InvariantCulture), _Counter2.ToString(CultureInfo.InvariantCulture), _Counter3.ToString(CultureInfo.InvariantCulture), _Counter4.ToString(CultureInfo.InvariantCulture))
+            };
         }
 
         #endregion
