@@ -109,8 +109,7 @@ namespace VallaVo
             return RunOnTerminal(request.Guid, (clock, terminal) =>
             {
                 using TT.timetrackingContext db = new TT.timetrackingContext();
-                DateOnly today = DateOnly.FromDateTime(DateTime.Now);
-                terminal.SetEmployees(db.Employees.Where(e => (!e.Released || e.ReleasedDate >= today) && e.StampCardNumber != null && e.StampCardNumber != "")
+                terminal.SetEmployees(db.Employees.Where(IsActive()).Where(e => e.StampCardNumber != null && e.StampCardNumber != "")
                     .OrderBy(e => e.StampCardNumber).Select(e => new TerminalEmployee { Guid = e.Guid, CardNumber = e.StampCardNumber }).ToList());
                 return new Empty();
             });

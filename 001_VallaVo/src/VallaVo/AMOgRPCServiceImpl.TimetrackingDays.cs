@@ -1,3 +1,4 @@
+using System.Linq.Expressions;
 using AMOfficeShared;
 using Google.Protobuf.WellKnownTypes;
 using Grpc.Core;
@@ -76,11 +77,17 @@ namespace VallaVo
         /// An employee is active until released: while not released, or while the release date
         /// is today or still to come.
         /// </summary>
+        static Expression<Func<TT.Employee, bool>> IsActive()
+        {
+            DateOnly today = DateOnly.FromDateTime(DateTime.Now);
+            return e => !e.Released || e.ReleasedDate >= today;
+        }
+
         public override Task<SuccessResponse> EmployeeIsActive(GuidRequest request, ServerCallContext context)
         {
             using TT.timetrackingContext db = new TT.timetrackingContext();
-            TT.Employee employee = db.Employees.Find(ToGuid(request.Guid));
-            return Success(employee != null && (!employee.Released || employee.ReleasedDate >= DateOnly.FromDateTime(DateTime.Now)));
+            System.Guid guid = ToGuid(request.Guid);
+            return Success(db.Employees.Where(e => e.Guid == guid).Any(IsActive()));
         }
 
         /// <summary>
