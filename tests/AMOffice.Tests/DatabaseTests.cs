@@ -11,7 +11,8 @@ namespace AMOffice.Tests
     public class DatabaseTests
     {
         const string NoConnection = "No connection to the PostgreSQL server";
-        static readonly string Log = Path.Combine(Programs.ServerDir, "logs/AMOService.log");
+        static readonly string ServerDir = Programs.ServerCopy("database");
+        static readonly string Log = Path.Combine(ServerDir, "logs/AMOService.log");
 
         static int LogLines()
         {
@@ -30,7 +31,7 @@ namespace AMOffice.Tests
         [Fact]
         public void DbCreateMakesTablesAndStartsTheService()
         {
-            string config = Programs.Config(("DBName", "amoffice_t4"), ("ServerDirectory", Programs.ServerDir), ("Port", "50154"));
+            string config = Programs.Config(("DBName", "amoffice_t4"), ("ServerDirectory", ServerDir), ("Port", "50154"));
             int before = LogLines();
             try
             {
@@ -53,7 +54,7 @@ namespace AMOffice.Tests
         [Fact]
         public void StartRestartStop()
         {
-            string config = Programs.Config(("DBName", "amoffice_t4s"), ("ServerDirectory", Programs.ServerDir), ("Port", "50155"));
+            string config = Programs.Config(("DBName", "amoffice_t4s"), ("ServerDirectory", ServerDir), ("Port", "50155"));
             int before = LogLines();
             Assert.Contains("Success.", Programs.AmosWithConfig(config, "start"));
             WaitForLog(before, "AMOService started");

@@ -41,6 +41,26 @@ namespace AMOffice.Tests
         }
 
         /// <summary>
+        /// A server directory of the test's own, hard links to the built files without the logs, so
+        /// that the log the test reads is written by its servers alone: servers that share a log
+        /// file overwrite each other's lines.
+        /// </summary>
+        public static string ServerCopy(string name)
+        {
+            string dir = Path.Combine(AppContext.BaseDirectory, "server-" + name);
+            if (Directory.Exists(dir))
+            {
+                Directory.Delete(dir, true);
+            }
+            Process.Start("cp", ["-al", ServerDir, dir]).WaitForExit();
+            if (Directory.Exists(Path.Combine(dir, "logs")))
+            {
+                Directory.Delete(Path.Combine(dir, "logs"), true);
+            }
+            return dir;
+        }
+
+        /// <summary>
         /// Waits up to a minute until a program listens on the local TCP port.
         /// </summary>
         public static bool WaitForPort(int port)

@@ -8,9 +8,10 @@ namespace AMOffice.Tests
         [Fact]
         public void StartsLogsAndStopsOnSigterm()
         {
-            string log = Path.Combine(Programs.ServerDir, "logs/AMOService.log");
+            string dir = Programs.ServerCopy("sigterm");
+            string log = Path.Combine(dir, "logs/AMOService.log");
             int before = File.Exists(log) ? File.ReadAllLines(log).Length : 0;
-            using Process server = Process.Start(Programs.StartInfo(Programs.ServerDir, "VallaVo.dll", Programs.Config(("Port", "50124"))));
+            using Process server = Process.Start(Programs.StartInfo(dir, "VallaVo.dll", Programs.Config(("Port", "50124"))));
             for (int i = 0; i < 300 && !(File.Exists(log) && File.ReadAllLines(log).Skip(before).Any(l => l.EndsWith("AMOService started"))); i++)
             {
                 Thread.Sleep(100);
