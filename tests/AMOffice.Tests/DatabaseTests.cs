@@ -14,31 +14,17 @@ namespace AMOffice.Tests
         static readonly string ServerDir = Programs.ServerCopy("database");
         static readonly string Log = Path.Combine(ServerDir, "logs/AMOService.log");
 
-        static int LogLines()
-        {
-            return File.Exists(Log) ? File.ReadAllLines(Log).Length : 0;
-        }
-
-        static void WaitForLog(int before, string text)
-        {
-            for (int i = 0; i < 300 && !File.ReadAllLines(Log).Skip(before).Any(l => l.EndsWith(text)); i++)
-            {
-                Thread.Sleep(100);
-            }
-            Assert.Contains(File.ReadAllLines(Log).Skip(before), l => l.EndsWith(text));
-        }
-
         [Fact]
         public void DbCreateMakesTablesAndStartsTheService()
         {
             string config = Programs.Config(("DBName", "amoffice_t4"), ("ServerDirectory", ServerDir), ("Port", "50154"));
-            int before = LogLines();
+            int before = Programs.LogLines(Log).Length;
             try
             {
                 string created = Programs.AmosWithConfig(config, "dbcreate", "--force");
                 Assert.Contains("Creating tables", created);
                 Assert.DoesNotContain("Fehler", created);
-                WaitForLog(before, "AMOService started");
+                Programs.WaitForLog(Log, before, "AMOService started");
                 string status = Programs.AmosWithConfig(config, "status");
                 Assert.Contains("AMOffice service: active", status);
                 Assert.True(int.Parse(Regex.Match(status, @"Database amoffice_t4: connected, (\d+) tables").Groups[1].Value) > 30);
@@ -55,17 +41,17 @@ namespace AMOffice.Tests
         public void StartRestartStop()
         {
             string config = Programs.Config(("DBName", "amoffice_t4s"), ("ServerDirectory", ServerDir), ("Port", "50155"));
-            int before = LogLines();
+            int before = Programs.LogLines(Log).Length;
             Assert.Contains("Success.", Programs.AmosWithConfig(config, "start"));
-            WaitForLog(before, "AMOService started");
-            before = LogLines();
+            Programs.WaitForLog(Log, before, "AMOService started");
+            before = Programs.LogLines(Log).Length;
             Assert.Contains("Success.", Programs.AmosWithConfig(config, "restart"));
-            WaitForLog(before, "AMOService stopped");
-            WaitForLog(before, "AMOService started");
+            Programs.WaitForLog(Log, before, "AMOService stopped");
+            Programs.WaitForLog(Log, before, "AMOService started");
             Assert.Contains("AMOffice service: active", Programs.AmosWithConfig(config, "status"));
-            before = LogLines();
+            before = Programs.LogLines(Log).Length;
             Assert.Contains("Success.", Programs.AmosWithConfig(config, "stop"));
-            WaitForLog(before, "AMOService stopped");
+            Programs.WaitForLog(Log, before, "AMOService stopped");
             Assert.Contains("AMOffice service: inactive", Programs.AmosWithConfig(config, "status"));
 
             string noServer = Programs.Config(("ServerDirectory", "/nonexistent/amoffice"));

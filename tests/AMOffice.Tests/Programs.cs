@@ -2,6 +2,7 @@ using System.Diagnostics;
 using System.Net.Sockets;
 using AMOfficeDBConnector;
 using Grpc.Core;
+using Xunit;
 
 namespace AMOffice.Tests
 {
@@ -58,6 +59,27 @@ namespace AMOffice.Tests
                 Directory.Delete(Path.Combine(dir, "logs"), true);
             }
             return dir;
+        }
+
+        /// <summary>
+        /// The lines of a server's log, none before the server has written one.
+        /// </summary>
+        public static string[] LogLines(string log)
+        {
+            return File.Exists(log) ? File.ReadAllLines(log) : [];
+        }
+
+        /// <summary>
+        /// Waits up to 30 seconds until a line after the first lines (before) of the log ends with
+        /// the text, and asserts that one does.
+        /// </summary>
+        public static void WaitForLog(string log, int before, string text)
+        {
+            for (int i = 0; i < 300 && !LogLines(log).Skip(before).Any(l => l.EndsWith(text)); i++)
+            {
+                Thread.Sleep(100);
+            }
+            Assert.Contains(LogLines(log).Skip(before), l => l.EndsWith(text));
         }
 
         /// <summary>
