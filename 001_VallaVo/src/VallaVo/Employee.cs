@@ -164,10 +164,11 @@ namespace VallaVo
                     global::Google.Protobuf.WellKnownTypes.TimeExtensions.ToTimestamp(
                         vacayExpiryDate.Value.ToDateTime(default, DateTimeKind.Utc));
 
-            // Runs one extra query per constructed message, on a fresh context that is never
-            // disposed here. First throws InvalidOperationException when no stored employee has
-            // other.Guid, so the source record must already be saved before this message is built.
-            foreach (var group in new timetrackingContext().Employees.Include(a => a.Groups)
+            // Runs one extra query per constructed message, on a fresh context disposed after it.
+            // First throws InvalidOperationException when no stored employee has other.Guid, so
+            // the source record must already be saved before this message is built.
+            using var db = new timetrackingContext();
+            foreach (var group in db.Employees.Include(a => a.Groups)
                          .First(x => x.Guid == other.Guid).Groups)
             {
                 ListOfEmployeeGroupId.Add(group.Guid.ToString());

@@ -96,43 +96,43 @@ namespace VallaVo
       {
         Landings = num4;
       }
-      int num5 = 0;
-      if (int.TryParse(stringArray[5], out num5))
+      float num5 = 0;
+      if (float.TryParse(stringArray[5], out num5))
       {
         Cycle1 = num5;
       }
-      int num6 = 0;
-      if (int.TryParse(stringArray[6], out num6))
+      float num6 = 0;
+      if (float.TryParse(stringArray[6], out num6))
       {
         Cycle2 = num6;
       }
-      int num7 = 0;
-      if (int.TryParse(stringArray[7], out num7))
+      float num7 = 0;
+      if (float.TryParse(stringArray[7], out num7))
       {
         Cycle3 = num7;
       }
-      int num8 = 0;
-      if (int.TryParse(stringArray[8], out num8))
+      float num8 = 0;
+      if (float.TryParse(stringArray[8], out num8))
       {
         Cycle4 = num8;
       }
-      int num9 = 0;
-      if (int.TryParse(stringArray[9], out num9))
+      float num9 = 0;
+      if (float.TryParse(stringArray[9], out num9))
       {
         Counter1 = num9;
       }
-      int num10 = 0;
-      if (int.TryParse(stringArray[10], out num10))
+      float num10 = 0;
+      if (float.TryParse(stringArray[10], out num10))
       {
         Counter2 = num10;
       }
-      int num11 = 0;
-      if (int.TryParse(stringArray[11], out num11))
+      float num11 = 0;
+      if (float.TryParse(stringArray[11], out num11))
       {
         Counter3 = num11;
       }
-      int num12 = 0;
-      if (int.TryParse(stringArray[12], out num12))
+      float num12 = 0;
+      if (float.TryParse(stringArray[12], out num12))
       {
         Counter4 = num12;
       }
