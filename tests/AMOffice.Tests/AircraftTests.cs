@@ -135,6 +135,15 @@ namespace AMOffice.Tests
             Assert.Equal((2, 0), (aircraft.CountMaturedPositions, aircraft.CountWarnedPositions));
             Assert.Equal(2, Count("SELECT CountMaturedPositions FROM Aircraft WHERE id = @id", created.Id));
             Assert.Equal(2, aircraft.GetListOfOpTimeRevision().Count);
+            // A new since-AI date is an annual inspection, and its revision says so.
+            aircraft.OperationTimeSinceAI.Dated = DateTime.Today;
+            aircraft.Save();
+            Assert.True(Load(created.Id).GetListOfOpTimeRevision()[0].WasAnnualInspection);
+            // A position without a manual website of its own takes its device's.
+            AircraftPosition newEngine = created.ListOfAircraftPosition.First(p => p.Description == "Engine 1");
+            Session.DatabaseConnector.Exec("UPDATE Device SET MaintenanceManualWebsite = 'https://manuals.example' WHERE id = @id", newEngine.DeviceID);
+            Assert.Equal("", created.CorrectAllMaintenanceManuals());
+            Assert.Equal("https://manuals.example", newEngine.MaintenanceManualWebsite);
 
             aircraft.Delete();
             Assert.Equal(0, Count("SELECT COUNT(*) FROM Aircraft WHERE id = @id", created.Id));
@@ -245,6 +254,7 @@ namespace AMOffice.Tests
             FormPositionContainer sheet = new FormPositionContainer(form.Id, aircraft) { Header = "Annual inspection" };
             sheet.AddPosition(engine, 0);
             sheet.AddPosition(measure, 2);
+            sheet.AddPosition(new AircraftPosition { Description = "Propeller", OverallOpTime = null }, 3);
             sheet.Save();
 
             FormPositionContainer loaded = new FormPositionContainer(form.Id, aircraft);
@@ -320,6 +330,14 @@ namespace AMOffice.Tests
             Assert.Equal(14, calendar.RemainingTime);
             data.AcquisitionDate = new DateTime(2024, 6, 15);
             Assert.True(calendar.MaturityExceeded);
+
+            // Only a cycle interval gives the next cycle maturity, even where a date interval falls due first.
+            AircraftPosition position = new AircraftPosition(-1, data);
+            MaintenanceInterval years = position.AddNewInterval();
+            (years.Type, years.Interval, years.LastPerformance.Dated) = ((int)MaintenanceInterval.IntervalTypes.YEARS, 1, new DateTime(2024, 1, 1));
+            MaintenanceInterval cycles = position.AddNewInterval();
+            (cycles.Type, cycles.Interval) = ((int)MaintenanceInterval.IntervalTypes.CYCLES1, 500);
+            Assert.Equal(500, position.NextMaturityByCycles);
         }
     }
 }

@@ -90,7 +90,7 @@ namespace AMOffice.Tests
 
             ClientDay read = new ClientDay();
             read.Load(ClientDay.GetClientDay(employee, day).Guid);
-            Assert.Equal((employee, Constants.GUID_DAY_TYPE_WORKDAY, DefaultModel, DateOnly.FromDateTime(day)), (read.EmployeeId, read.DayTypeId, read.WorkTimeModelId, read.Date));
+            Assert.Equal((employee, Constants.GUID_DAY_TYPE_WORKDAY, DefaultModel, DateOnly.FromDateTime(day), true), (read.EmployeeId, read.DayTypeId, read.WorkTimeModelId, read.Date, read.Active));
             Assert.Equal(4, read.ListOfStamps.Count);
             Assert.Equal(read.Guid, arrives.DayId);
             // 08:00 to 16:30 less a 45 min break against the model's 8 h.
@@ -105,6 +105,12 @@ namespace AMOffice.Tests
             Exception twice = Assert.Throws<Exception>(() => Stamp(employee, day.AddHours(17), Status.ARRIVES));
             Assert.Equal(string.Format(Resources.MsgAlreadyStampedIn, read.Date.ToShortDateString()), twice.Message);
             Assert.Equal(4, Session.NetworkClient.GetStampsByDay(read.Guid).Count());
+
+            // An away-end stamp ahead of its begin pairs with nothing; a day type not loaded has no description.
+            read.ListOfStamps.Insert(0, new ClientStamp { Status = (int)Status.ABSENCE_END, StampTime = day.AddHours(9) });
+            Assert.Equal(TimeSpan.Zero, read.AbsenceTime);
+            read.DayTypeId = Guid.NewGuid();
+            Assert.Equal("", read.GetDayDescription());
         }
 
         [Fact]

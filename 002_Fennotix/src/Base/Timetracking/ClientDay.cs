@@ -360,7 +360,7 @@ namespace Fennotix.Base.Timetracking
 					return time;
 
 				// Leave stamps are paired in list order: each begin opens a new pair and each end
-				// closes the most recent one.
+				// closes the most recent one; an end before any begin closes nothing.
 				var l = new List<ClientStamp[]>();
 
 				for (int i = 0; i < ListOfStamps.Count; i++)
@@ -368,7 +368,7 @@ namespace Fennotix.Base.Timetracking
 					if (ListOfStamps[i].Status == ClientStampStatus.TemporaryLeaveBegin)
 						l.Add([ListOfStamps[i]]);
 
-					if (ListOfStamps[i].Status == ClientStampStatus.TemporaryLeaveEnd)
+					if (ListOfStamps[i].Status == ClientStampStatus.TemporaryLeaveEnd && l.Count > 0)
 						l[l.Count - 1] = [l[l.Count - 1][0], ListOfStamps[i]];
 				}
 
@@ -763,7 +763,7 @@ namespace Fennotix.Base.Timetracking
 				DayTypeId = DayTypeId.ToString(),
 				WorkTimeModelId = WorkTimeModelId.ToString(),
 				WorkTimeBalanceCalced = WorkTimeBalanceCalced,
-				Active = false,
+				Active = Active,
 				Date = DateTime.SpecifyKind(Date.ToDateTime(default), DateTimeKind.Utc).ToTimestamp()
 			};
 		}
@@ -795,9 +795,9 @@ namespace Fennotix.Base.Timetracking
 		{
 			string result = string.Empty;
 
-			// A description is built only for this one day type; every other type returns an empty
-			// string.
-			if (DayType.Guid.ToString() == "74daf9be-a2c2-4116-96fd-88dcccf10b4c")
+			// A description is built only for this one day type; every other type, and a type that
+			// is not in the loaded list, returns an empty string.
+			if (DayType?.Guid.ToString() == "74daf9be-a2c2-4116-96fd-88dcccf10b4c")
 			{
 				if (_wtm is null)
 					_wtm = GetWtm();

@@ -1380,7 +1380,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
 
                 //if website is already set, than don't change it
                 if (string.IsNullOrEmpty(Pos.MaintenanceManualWebsite) &&
-                    Pos.MaintenanceManualWebsite.Trim() != Pos.Device.MaintenanceManualWebsite.Trim())
+                    (Pos.MaintenanceManualWebsite ?? "").Trim() != (Pos.Device.MaintenanceManualWebsite ?? "").Trim())
                 {
                     Pos.MaintenanceManualWebsite = Pos.Device.MaintenanceManualWebsite;
                     DataChange();
@@ -2349,14 +2349,13 @@ namespace Fennotix.AMOffice.Base.Aircraft
 
             // This uses the flag set by OperationTimeSinceAI_DateChanged. The at-AI record takes
             // the current totals and date before anything is stored, and the flag is cleared so
-            // the copy happens once per inspection. WasAnnualInspection is reset at the same
-            // point, so the revision written later in this save is not marked as an inspection.
+            // the copy happens once per inspection. WasAnnualInspection is reset after the
+            // revision written later in this save, which it marks as an inspection.
             if (_OpTimeAtAIWillBeSet)
             {
                 _OperationTimeAtAI.CopyTimes(_OperationTime);
                 _OperationTimeAtAI.Dated = _OperationTime.Dated;
                 _OpTimeAtAIWillBeSet = false;
-                WasAnnualInspection = false;
             }
 
             // The limited-edition flag is stored encrypted, keyed on the trimmed registration. If
@@ -2431,6 +2430,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
             {
                 CreateOpTimeRevision(WasAnnualInspection);
             }
+            WasAnnualInspection = false;
 
             Session.SetAircraftChanged(Registration, "1");
             _DataChanged = false;
@@ -2620,10 +2620,11 @@ namespace Fennotix.AMOffice.Base.Aircraft
         #region additional functions
         private void CountExpiredPositions()
         {
-            // The matured and warned counts start at zero. Each position is counted once, by the
-            // most severe state among its intervals.
+            // The matured, warned and in-tolerance counts start at zero. Each position is counted
+            // once, by the most severe state among its intervals.
             CountMaturedPositions = 0;
             CountWarnedPositions = 0;
+            CountMaturedInTolerancePositions = 0;
             foreach (AircraftPosition Pos in _ListOfAircraftPosition)
             {
                 bool Exceeded = false;
@@ -2744,7 +2745,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
             foreach (string[] Row in Array)
             {
                 Output.Add("# Starting export sequence of Appointment");
-                Output.Add("# Appointment guid:" + ModuleExtensionGuid.ToEmptyString(Guid));
+                Output.Add("# Appointment guid:" + Row[10]);
 
                 Output.Add(ExportBasicObject.FillExportCodeWithValues("SchedulerAppointments" + @"♠StartTime♥EndTime♥AllDay♥Subject♥Location♥Description♥Status♥Label♥ResourceId♥ReminderInfo♥Guid♥LastEditDate♥IsDone♥Info♥CustomerGuid♥FormHeaderGuid♠@StartTime♥@EndTime♥@AllDay♥@Subject♥@Location♥@Description♥@Status♥@Label♥@ResourceId♥@ReminderInfo♥@Guid♥@LastEditDate♥@IsDone♥@Info♥@CustomerGuid♥@FormHeaderGuid",
                     Row[0], Row[1], Row[2], Row[3], Row[4], Row[5], Row[6], Row[7], Row[8], Row[9], Row[10], Row[11], Row[12], Row[13], Row[14], Row[15]));

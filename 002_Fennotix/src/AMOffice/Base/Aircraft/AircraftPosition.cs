@@ -239,13 +239,11 @@ parentPosition.description as parentFolder, parentPosition.atano as parentATANo 
         {
             get
             {
-                // Type 4 returns the plain folder icon before the special folder check is reached,
-                // so the folder_bug branch is never taken.
                 if (_Type == 1)
                     return AMOfficeClassLibrary.Resources.Resources.airplane_16;
                 else if (_Type == 2)
                     return AMOfficeClassLibrary.Resources.Resources.component_16;
-                else if (_Type == 4)
+                else if (_Type == 4 && SpecialFolderType != 1)
                     return AMOfficeClassLibrary.Resources.Resources.Open_16x16;
                 else if (_Type == 3)
                     return AMOfficeClassLibrary.Resources.Resources.measure_16;
@@ -1239,7 +1237,7 @@ parentPosition.description as parentFolder, parentPosition.atano as parentATANo 
             {
                 MaintenanceInterval res = null;
                 foreach (var i in Intervals)
-                    if ((IsHourInterval) && (i.MaturityWithMargin.Hours > 0))
+                    if ((i.Type == (int) MaintenanceInterval.IntervalTypes.HOURS) && (i.MaturityWithMargin.Hours > 0))
                     {
                         if (res == null)
                             res = i;
@@ -1260,7 +1258,7 @@ parentPosition.description as parentFolder, parentPosition.atano as parentATANo 
             {
                 MaintenanceInterval res = null;
                 foreach (var i in Intervals)
-                    if ((IsLandingsInterval) && (i.MaturityWithMargin.Landings > 0))
+                    if ((i.Type == (int) MaintenanceInterval.IntervalTypes.LANDINGS) && (i.MaturityWithMargin.Landings > 0))
                     {
                         if (res == null)
                             res = i;
@@ -1281,7 +1279,8 @@ parentPosition.description as parentFolder, parentPosition.atano as parentATANo 
             {
                 MaintenanceInterval res = null;
                 foreach (var i in Intervals)
-                    if (IsCyclesInterval)
+                    // Types from CYCLES1 on are the cycle and counter intervals.
+                    if (i.Type >= (int) MaintenanceInterval.IntervalTypes.CYCLES1)
                     {
                         if (res == null)
                             res = i;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.ExceptionServices;
 using ERP.Article;
 using Fennotix.AMOffice.Base.OpTime;
 using AMOfficeShared.Base.BasicObjects;
@@ -1126,6 +1127,7 @@ FROM OperationTime".Replace("SELECT ", "").Replace("FROM OperationTime", ",").Re
                 }
             }
 
+            Exception failed = null;
             lock (this)
             {
                 foreach (AircraftPosition position in this)
@@ -1163,11 +1165,16 @@ FROM OperationTime".Replace("SELECT ", "").Replace("FROM OperationTime", ",").Re
                         position.Aircraft = this._Aircraft;
                         position.Save();
                     }
-                    catch
+                    catch (Exception x)
                     {
+                        failed ??= x;
                     }
                 }
             }
+            // A position that failed to save is reported after the others were saved, and the
+            // tracking lists are kept for the next save.
+            if (failed != null)
+                ExceptionDispatchInfo.Throw(failed);
 
             // The counters are written last, so they reflect the saved state. The tracking lists
             // are cleared only at the end.

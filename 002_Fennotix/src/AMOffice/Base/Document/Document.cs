@@ -1319,14 +1319,18 @@ namespace Fennotix.AMOffice.Base.Document
                 // Saving the children raises DataChange events. The lock suppresses them so that
                 // saving does not mark the document as changed again.
                 LockDataChangeEvent = true;
-
-                SaveDeviceSerialContainer();
-                SaveReferences();
-                SaveCompliances();
-                SaveFulltexts();
-                SaveForeignReferences();
-
-                LockDataChangeEvent = false;
+                try
+                {
+                    SaveDeviceSerialContainer();
+                    SaveReferences();
+                    SaveCompliances();
+                    SaveFulltexts();
+                    SaveForeignReferences();
+                }
+                finally
+                {
+                    LockDataChangeEvent = false;
+                }
             }
         }
         /// <summary>

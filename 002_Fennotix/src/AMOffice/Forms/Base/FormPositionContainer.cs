@@ -196,9 +196,9 @@ namespace Fennotix.AMOffice.Forms.Base
                                                                                             "                                                             (FormHeaderId, AircraftPositionId, Position, guid, dated, hour, minute, landings, SerialNo, PartNo)\r\n" +
                                                                                             "                                                              VALUES\r\n" +
                                                                                             "                                                             (@FormHeaderId, @AircraftPositionId, @Position, NEWID(), @dated, @hour, @minute, @landings, @SerialNo, @PartNo)");
-                // OverallOpTime is read without a null check here, unlike in LoadInternal.
+                // A position without an OverallOpTime stores its times as NULL.
                 _Id = Session.DatabaseConnector.GetInt(SQLstringforInsert,
-                _formHeaderId, pos.Id, i, pos.OverallOpTime.Dated, pos.OverallOpTime.Hours, pos.OverallOpTime.Minutes, pos.OverallOpTime.Landings, pos.SerialNo, pos.PartNo);
+                _formHeaderId, pos.Id, i, pos.OverallOpTime?.Dated, pos.OverallOpTime?.Hours, pos.OverallOpTime?.Minutes, pos.OverallOpTime?.Landings, pos.SerialNo, pos.PartNo);
             }
 
             return true;
@@ -231,9 +231,8 @@ namespace Fennotix.AMOffice.Forms.Base
                 return;
             }
 
-            // Built with a null aircraft; positions loaded into it carry no aircraft until
-            // reassigned below.
-            FormPositionContainer origin = new(sourceFormHeader.Id, null);
+            // Built with this form's aircraft, which the copied positions carry.
+            FormPositionContainer origin = new(sourceFormHeader.Id, _aircraft);
             origin.Load(sourceFormHeader.Id);
 
             // remove local entries

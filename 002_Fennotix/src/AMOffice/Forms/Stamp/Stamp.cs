@@ -22,16 +22,15 @@ namespace Fennotix.AMOffice.Forms.Stamp
             String sql = $"{SQL_SELECT_STRING} WHERE guid = @guid";
 
             List<string[]> items = DBSession.DatabaseConnector.GetRowsAsStringList(sql, Guid);
-            // Throws when no row matches the id, since the list is indexed without a count check.
-            LoadFromArray(items[0]);
+            // No matching row loads nothing, as a null row does.
+            LoadFromArray(items.FirstOrDefault());
         }
 
         public override void LoadFromArray(string[] a)
         {
-            // A null row returns before the lock is released, so LockDataChangeEvent stays true.
-            LockDataChangeEvent = true;
-
             if (a == null) return;
+
+            LockDataChangeEvent = true;
 
             Guid guid;
             // An unparsable id leaves Guid.Empty rather than failing.
