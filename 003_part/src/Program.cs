@@ -441,17 +441,6 @@ class Program
                             Console.WriteLine(string.Format(Resources.ErrorFileExistsForce, sourceFile));
                             return;
                         }
-                        try
-                        {
-                            // An existing backup file is deleted only with --force. A failed
-                            // delete reports the file as write-protected and stops.
-                            File.Delete(sourceFile);
-                        }
-                        catch (Exception e)
-                        {
-                            Console.WriteLine(string.Format(Resources.ErrorFileWriteProtected, sourceFile, e.Message));
-                            return;
-                        }
                     }
                     // Checks the target folder, not the file. A bare file name gives no folder
                     // part here.
@@ -658,6 +647,22 @@ class Program
                         return;
                     }
                     break;
+            }
+
+            // An existing backup file (allowed only with --force, see above) is deleted once the
+            // database is known to be reachable. A failed delete reports the file as
+            // write-protected and stops.
+            if (amosFunction == (int)AMOS_FUNCTIONS.AMOS_DBBACKUP && File.Exists(sourceFile))
+            {
+                try
+                {
+                    File.Delete(sourceFile);
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine(string.Format(Resources.ErrorFileWriteProtected, sourceFile, e.Message));
+                    return;
+                }
             }
 
             // --- ASK FOR ADMIN PASSW ---
@@ -1102,7 +1107,9 @@ class Program
             case -25:
             case -7:
                 // The spinner is only started when it is idle, so repeated -7 or -25 reports don't
-                // start it twice. Each start adds the DoWork handler again.
+                // start it twice; one still stopping keeps running. Each start adds the DoWork
+                // handler again.
+                _bDispose = false;
                 if (!bgWorkerInfiniteProgress.IsBusy)
                 {
                     bgWorkerInfiniteProgress.DoWork += BackgroundWorkerInfiniteProgress_DoWork;
@@ -1113,8 +1120,7 @@ class Program
                 Console.Write(string.Format(Resources.MsgProgress, "100") + "\r");
                 if (bgWorkerInfiniteProgress.IsBusy)
                 {
-                    // This flag is what stops the spinner from writing. Dispose does not end its
-                    // loop, which keeps waiting in the background.
+                    // This flag is what stops the spinner and ends its loop; Dispose does not.
                     _bDispose = true;
                     bgWorkerInfiniteProgress.Dispose();
                 }
@@ -1172,16 +1178,17 @@ class Program
     
     private static void BackgroundWorker_RunWorkerCompleted(object? sender, RunWorkerCompletedEventArgs e)
     {
-        // nothing to do so far ...
+        // A job that throws is reported like any other unhandled error.
+        if (e.Error != null)
+            Console.WriteLine(string.Format(Resources.ErrorOccurred, e.Error.Message));
     }
 
     /// <summary>
-    /// Alternates two spinner frames every 200 ms on the same line. Once _bDispose is set it only
-    /// keeps waiting, and the loop never returns.
+    /// Alternates two spinner frames every 200 ms on the same line, until _bDispose is set.
     /// </summary>
     private static void BackgroundWorkerInfiniteProgress_DoWork(object? sender, DoWorkEventArgs e)
     {
-        while (true)
+        while (!_bDispose)
         {
             Task.Delay(200).Wait();
 

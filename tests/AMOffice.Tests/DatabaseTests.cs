@@ -87,6 +87,11 @@ namespace AMOffice.Tests
             Assert.StartsWith(NoConnection, Programs.AmosWithConfig(config, "status"));
             Assert.StartsWith(NoConnection, Programs.AmosWithConfig(config, "dbcreate", "--force"));
             Assert.StartsWith(NoConnection, Programs.AmosWithConfig(config, "changepassword", "-m", "a", "-p", "b", "-r", "b"));
+            // An existing backup that --force would replace is kept while no backup can be made.
+            string backup = Path.Combine(Path.GetTempPath(), "amoffice_down.backup");
+            File.WriteAllText(backup, "kept");
+            Assert.StartsWith(NoConnection, Programs.AmosWithConfig(config, "dbbackup", "-f", backup, "--force"));
+            Assert.Equal("kept", File.ReadAllText(backup));
         }
 
         [Fact]
