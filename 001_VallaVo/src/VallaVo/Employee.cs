@@ -158,11 +158,11 @@ namespace VallaVo
             // This path uses the ToDateTime overload that takes a DateTimeKind, so it needs no
             // SpecifyKind. With the default TimeOnly it gives midnight UTC, the same as the other
             // dates.
-            var vacayExpiryDate = other.VacationExpiryDate;
-            if (vacayExpiryDate != null)
+            var vacationExpiryDate = other.VacationExpiryDate;
+            if (vacationExpiryDate != null)
                 VacationExpiryDate =
                     global::Google.Protobuf.WellKnownTypes.TimeExtensions.ToTimestamp(
-                        vacayExpiryDate.Value.ToDateTime(default, DateTimeKind.Utc));
+                        vacationExpiryDate.Value.ToDateTime(default, DateTimeKind.Utc));
 
             // Runs one extra query per constructed message, on a fresh context disposed after it.
             // First throws InvalidOperationException when no stored employee has other.Guid, so

@@ -204,29 +204,29 @@ public sealed class LockInformation : IMessage<LockInformation>, IMessage, IEqua
     [GeneratedCode("protoc", null)] 
     public override int GetHashCode()
     {
-        int num = 1;
+        int hash = 1;
         if (UserID != 0)
         {
-            num ^= UserID.GetHashCode();
+            hash ^= UserID.GetHashCode();
         }
         if (UserName.Length != 0)
         {
-            num ^= UserName.GetHashCode();
+            hash ^= UserName.GetHashCode();
         }
         if (time_ != null)
         {
-            num ^= Time.GetHashCode();
+            hash ^= Time.GetHashCode();
         }
         if (Computer.Length != 0)
         {
-            num ^= Computer.GetHashCode();
+            hash ^= Computer.GetHashCode();
         }
-        if (OrderNo != 0) num ^= OrderNo.GetHashCode();
+        if (OrderNo != 0) hash ^= OrderNo.GetHashCode();
         if (_unknownFields != null)
         {
-            num ^= _unknownFields.GetHashCode();
+            hash ^= _unknownFields.GetHashCode();
         }
-        return num;
+        return hash;
     }
 
     [DebuggerNonUserCode]
@@ -282,29 +282,29 @@ public sealed class LockInformation : IMessage<LockInformation>, IMessage, IEqua
     [GeneratedCode("protoc", null)] 
     public int CalculateSize()
     {
-        int num = 0;
+        int size = 0;
         if (UserID != 0)
         {
-            num += 1 + CodedOutputStream.ComputeInt32Size(UserID);
+            size += 1 + CodedOutputStream.ComputeInt32Size(UserID);
         }
         if (UserName.Length != 0)
         {
-            num += 1 + CodedOutputStream.ComputeStringSize(UserName);
+            size += 1 + CodedOutputStream.ComputeStringSize(UserName);
         }
         if (time_ != null)
         {
-            num += 1 + CodedOutputStream.ComputeMessageSize(Time);
+            size += 1 + CodedOutputStream.ComputeMessageSize(Time);
         }
         if (Computer.Length != 0)
         {
-            num += 1 + CodedOutputStream.ComputeStringSize(Computer);
+            size += 1 + CodedOutputStream.ComputeStringSize(Computer);
         }
-        if (OrderNo != 0) num += 1 + CodedOutputStream.ComputeInt32Size(OrderNo);
+        if (OrderNo != 0) size += 1 + CodedOutputStream.ComputeInt32Size(OrderNo);
         if (_unknownFields != null)
         {
-            num += _unknownFields.CalculateSize();
+            size += _unknownFields.CalculateSize();
         }
-        return num;
+        return size;
     }
 
     [DebuggerNonUserCode]
@@ -353,14 +353,14 @@ public sealed class LockInformation : IMessage<LockInformation>, IMessage, IEqua
     [GeneratedCode("protoc", null)] 
     void IBufferMessage.InternalMergeFrom(ref ParseContext input)
     {
-        uint num;
-        while ((num = input.ReadTag()) != 0)
+        uint tag;
+        while ((tag = input.ReadTag()) != 0)
         {
-            if ((num & 7u) == 4)
+            if ((tag & 7u) == 4)
             {
                 return;
             }
-            switch (num)
+            switch (tag)
             {
                 default:
                     _unknownFields = UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);

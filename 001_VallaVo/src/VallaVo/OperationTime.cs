@@ -81,75 +81,75 @@ namespace VallaVo
           Date = ProtoHelper.GetTimestamp(DateTime.MinValue);
         }
       }
-      int num2 = 0;
-      if (int.TryParse(stringArray[2], out num2))
+      int hours = 0;
+      if (int.TryParse(stringArray[2], out hours))
       {
-        Hours = num2;
+        Hours = hours;
       }
-      int num3 = 0;
-      if (int.TryParse(stringArray[3], out num3))
+      int minutes = 0;
+      if (int.TryParse(stringArray[3], out minutes))
       {
-        Minutes = num3;
+        Minutes = minutes;
       }
-      int num4 = 0;
-      if (int.TryParse(stringArray[4], out num4))
+      int landings = 0;
+      if (int.TryParse(stringArray[4], out landings))
       {
-        Landings = num4;
+        Landings = landings;
       }
-      float num5 = 0;
-      if (float.TryParse(stringArray[5], out num5))
+      float cycle1 = 0;
+      if (float.TryParse(stringArray[5], out cycle1))
       {
-        Cycle1 = num5;
+        Cycle1 = cycle1;
       }
-      float num6 = 0;
-      if (float.TryParse(stringArray[6], out num6))
+      float cycle2 = 0;
+      if (float.TryParse(stringArray[6], out cycle2))
       {
-        Cycle2 = num6;
+        Cycle2 = cycle2;
       }
-      float num7 = 0;
-      if (float.TryParse(stringArray[7], out num7))
+      float cycle3 = 0;
+      if (float.TryParse(stringArray[7], out cycle3))
       {
-        Cycle3 = num7;
+        Cycle3 = cycle3;
       }
-      float num8 = 0;
-      if (float.TryParse(stringArray[8], out num8))
+      float cycle4 = 0;
+      if (float.TryParse(stringArray[8], out cycle4))
       {
-        Cycle4 = num8;
+        Cycle4 = cycle4;
       }
-      float num9 = 0;
-      if (float.TryParse(stringArray[9], out num9))
+      float counter1 = 0;
+      if (float.TryParse(stringArray[9], out counter1))
       {
-        Counter1 = num9;
+        Counter1 = counter1;
       }
-      float num10 = 0;
-      if (float.TryParse(stringArray[10], out num10))
+      float counter2 = 0;
+      if (float.TryParse(stringArray[10], out counter2))
       {
-        Counter2 = num10;
+        Counter2 = counter2;
       }
-      float num11 = 0;
-      if (float.TryParse(stringArray[11], out num11))
+      float counter3 = 0;
+      if (float.TryParse(stringArray[11], out counter3))
       {
-        Counter3 = num11;
+        Counter3 = counter3;
       }
-      float num12 = 0;
-      if (float.TryParse(stringArray[12], out num12))
+      float counter4 = 0;
+      if (float.TryParse(stringArray[12], out counter4))
       {
-        Counter4 = num12;
+        Counter4 = counter4;
       }
-      int num13 = 0;
-      if (int.TryParse(stringArray[13], out num13))
+      int createdBy = 0;
+      if (int.TryParse(stringArray[13], out createdBy))
       {
-        CreatedBy = num13;
+        CreatedBy = createdBy;
       }
-      int num14 = 0;
-      if (int.TryParse(stringArray[14], out num14))
+      int editedBy = 0;
+      if (int.TryParse(stringArray[14], out editedBy))
       {
-        EditedBy = num14;
+        EditedBy = editedBy;
       }
-      bool flag = false;
-      if (bool.TryParse(stringArray[15], out flag))
+      bool wasAnnualInspection = false;
+      if (bool.TryParse(stringArray[15], out wasAnnualInspection))
       {
-        WasAnnualInspection = flag;
+        WasAnnualInspection = wasAnnualInspection;
       }
       if (DateTime.TryParse(stringArray[16], out time))
       {
@@ -159,16 +159,16 @@ namespace VallaVo
       {
         CreationDate = ProtoHelper.GetTimestamp(time);
       }
-      int num15 = 0;
-      if (int.TryParse(stringArray[18], out num15))
+      int id = 0;
+      if (int.TryParse(stringArray[18], out id))
       {
-        Id = num15;
+        Id = id;
       }
-      string str = stringArray[19];
-      int num16 = 0;
-      if (str.Contains("#") && int.TryParse(str.Split(new char[] { '#' })[1], out num16))
+      string creatorNameAndType = stringArray[19];
+      int type = 0;
+      if (creatorNameAndType.Contains("#") && int.TryParse(creatorNameAndType.Split(new char[] { '#' })[1], out type))
       {
-        Type = num16;
+        Type = type;
       }
     }
 
@@ -657,96 +657,96 @@ namespace VallaVo
     [DebuggerNonUserCode, GeneratedCode("protoc", null)]
     public override int GetHashCode()
     {
-      int num = 1;
+      int hash = 1;
       if (this.Guid.Length != 0)
       {
-        num ^= this.Guid.GetHashCode();
+        hash ^= this.Guid.GetHashCode();
       }
       if (this.date_ != null)
       {
-        num ^= this.Date.GetHashCode();
+        hash ^= this.Date.GetHashCode();
       }
       if (this.Hours != 0)
       {
-        num ^= this.Hours.GetHashCode();
+        hash ^= this.Hours.GetHashCode();
       }
       if (this.Minutes != 0)
       {
-        num ^= this.Minutes.GetHashCode();
+        hash ^= this.Minutes.GetHashCode();
       }
       if (this.Landings != 0)
       {
-        num ^= this.Landings.GetHashCode();
+        hash ^= this.Landings.GetHashCode();
       }
       if (this.Cycle1 != 0f)
       {
-        num ^= ProtobufEqualityComparers.BitwiseSingleEqualityComparer.GetHashCode(this.Cycle1);
+        hash ^= ProtobufEqualityComparers.BitwiseSingleEqualityComparer.GetHashCode(this.Cycle1);
       }
       if (this.Cycle2 != 0f)
       {
-        num ^= ProtobufEqualityComparers.BitwiseSingleEqualityComparer.GetHashCode(this.Cycle2);
+        hash ^= ProtobufEqualityComparers.BitwiseSingleEqualityComparer.GetHashCode(this.Cycle2);
       }
       if (this.Cycle3 != 0f)
       {
-        num ^= ProtobufEqualityComparers.BitwiseSingleEqualityComparer.GetHashCode(this.Cycle3);
+        hash ^= ProtobufEqualityComparers.BitwiseSingleEqualityComparer.GetHashCode(this.Cycle3);
       }
       if (this.Cycle4 != 0f)
       {
-        num ^= ProtobufEqualityComparers.BitwiseSingleEqualityComparer.GetHashCode(this.Cycle4);
+        hash ^= ProtobufEqualityComparers.BitwiseSingleEqualityComparer.GetHashCode(this.Cycle4);
       }
       if (this.Counter1 != 0f)
       {
-        num ^= ProtobufEqualityComparers.BitwiseSingleEqualityComparer.GetHashCode(this.Counter1);
+        hash ^= ProtobufEqualityComparers.BitwiseSingleEqualityComparer.GetHashCode(this.Counter1);
       }
       if (this.Counter2 != 0f)
       {
-        num ^= ProtobufEqualityComparers.BitwiseSingleEqualityComparer.GetHashCode(this.Counter2);
+        hash ^= ProtobufEqualityComparers.BitwiseSingleEqualityComparer.GetHashCode(this.Counter2);
       }
       if (this.Counter3 != 0f)
       {
-        num ^= ProtobufEqualityComparers.BitwiseSingleEqualityComparer.GetHashCode(this.Counter3);
+        hash ^= ProtobufEqualityComparers.BitwiseSingleEqualityComparer.GetHashCode(this.Counter3);
       }
       if (this.Counter4 != 0f)
       {
-        num ^= ProtobufEqualityComparers.BitwiseSingleEqualityComparer.GetHashCode(this.Counter4);
+        hash ^= ProtobufEqualityComparers.BitwiseSingleEqualityComparer.GetHashCode(this.Counter4);
       }
       if (this.CreatedBy != 0)
       {
-        num ^= this.CreatedBy.GetHashCode();
+        hash ^= this.CreatedBy.GetHashCode();
       }
       if (this.EditedBy != 0)
       {
-        num ^= this.EditedBy.GetHashCode();
+        hash ^= this.EditedBy.GetHashCode();
       }
       if (this.WasAnnualInspection)
       {
-        num ^= this.WasAnnualInspection.GetHashCode();
+        hash ^= this.WasAnnualInspection.GetHashCode();
       }
       if (this.lastEditDate_ != null)
       {
-        num ^= this.LastEditDate.GetHashCode();
+        hash ^= this.LastEditDate.GetHashCode();
       }
       if (this.creationDate_ != null)
       {
-        num ^= this.CreationDate.GetHashCode();
+        hash ^= this.CreationDate.GetHashCode();
       }
       if (this.Id != 0)
       {
-        num ^= this.Id.GetHashCode();
+        hash ^= this.Id.GetHashCode();
       }
       if (this.CreatorNameAndType.Length != 0)
       {
-        num ^= this.CreatorNameAndType.GetHashCode();
+        hash ^= this.CreatorNameAndType.GetHashCode();
       }
       if (this.Type != 0)
       {
-        num ^= this.Type.GetHashCode();
+        hash ^= this.Type.GetHashCode();
       }
       if (this._unknownFields != null)
       {
-        num ^= this._unknownFields.GetHashCode();
+        hash ^= this._unknownFields.GetHashCode();
       }
-      return num;
+      return hash;
     }
 
     [DebuggerNonUserCode, GeneratedCode("protoc", null)]
@@ -878,96 +878,96 @@ namespace VallaVo
     [DebuggerNonUserCode, GeneratedCode("protoc", null)]
     public int CalculateSize()
     {
-      int num = 0;
+      int size = 0;
       if (this.Guid.Length != 0)
       {
-        num += 1 + CodedOutputStream.ComputeStringSize(this.Guid);
+        size += 1 + CodedOutputStream.ComputeStringSize(this.Guid);
       }
       if (this.date_ != null)
       {
-        num += 1 + CodedOutputStream.ComputeMessageSize(this.Date);
+        size += 1 + CodedOutputStream.ComputeMessageSize(this.Date);
       }
       if (this.Hours != 0)
       {
-        num += 1 + CodedOutputStream.ComputeInt32Size(this.Hours);
+        size += 1 + CodedOutputStream.ComputeInt32Size(this.Hours);
       }
       if (this.Minutes != 0)
       {
-        num += 1 + CodedOutputStream.ComputeInt32Size(this.Minutes);
+        size += 1 + CodedOutputStream.ComputeInt32Size(this.Minutes);
       }
       if (this.Landings != 0)
       {
-        num += 1 + CodedOutputStream.ComputeInt32Size(this.Landings);
+        size += 1 + CodedOutputStream.ComputeInt32Size(this.Landings);
       }
       if (this.Cycle1 != 0f)
       {
-        num += 5;
+        size += 5;
       }
       if (this.Cycle2 != 0f)
       {
-        num += 5;
+        size += 5;
       }
       if (this.Cycle3 != 0f)
       {
-        num += 5;
+        size += 5;
       }
       if (this.Cycle4 != 0f)
       {
-        num += 5;
+        size += 5;
       }
       if (this.Counter1 != 0f)
       {
-        num += 5;
+        size += 5;
       }
       if (this.Counter2 != 0f)
       {
-        num += 5;
+        size += 5;
       }
       if (this.Counter3 != 0f)
       {
-        num += 5;
+        size += 5;
       }
       if (this.Counter4 != 0f)
       {
-        num += 5;
+        size += 5;
       }
       if (this.CreatedBy != 0)
       {
-        num += 1 + CodedOutputStream.ComputeInt32Size(this.CreatedBy);
+        size += 1 + CodedOutputStream.ComputeInt32Size(this.CreatedBy);
       }
       if (this.EditedBy != 0)
       {
-        num += 1 + CodedOutputStream.ComputeInt32Size(this.EditedBy);
+        size += 1 + CodedOutputStream.ComputeInt32Size(this.EditedBy);
       }
       if (this.WasAnnualInspection)
       {
-        num += 3;
+        size += 3;
       }
       if (this.lastEditDate_ != null)
       {
-        num += 2 + CodedOutputStream.ComputeMessageSize(this.LastEditDate);
+        size += 2 + CodedOutputStream.ComputeMessageSize(this.LastEditDate);
       }
       if (this.creationDate_ != null)
       {
-        num += 2 + CodedOutputStream.ComputeMessageSize(this.CreationDate);
+        size += 2 + CodedOutputStream.ComputeMessageSize(this.CreationDate);
       }
       if (this.Id != 0)
       {
-        num += 2 + CodedOutputStream.ComputeInt32Size(this.Id);
+        size += 2 + CodedOutputStream.ComputeInt32Size(this.Id);
       }
       if (this.CreatorNameAndType.Length != 0)
       {
-        num += 2 + CodedOutputStream.ComputeStringSize(this.CreatorNameAndType);
+        size += 2 + CodedOutputStream.ComputeStringSize(this.CreatorNameAndType);
       }
       if (this.Type != 0)
       {
-        num += 2 + CodedOutputStream.ComputeInt32Size(this.Type);
+        size += 2 + CodedOutputStream.ComputeInt32Size(this.Type);
       }
       if (this._unknownFields != null)
       {
-        num += this._unknownFields.CalculateSize();
+        size += this._unknownFields.CalculateSize();
       }
-      return num;
+      return size;
     }
 
     [DebuggerNonUserCode, GeneratedCode("protoc", null)]
@@ -1085,12 +1085,12 @@ namespace VallaVo
     [DebuggerNonUserCode, GeneratedCode("protoc", null)]
     void IBufferMessage.InternalMergeFrom(ref ParseContext input)
     {
-      uint num;
-      while ((num = input.ReadTag()) != 0)
+      uint tag;
+      while ((tag = input.ReadTag()) != 0)
       {
-        if ((num & 7) != 4)
+        if ((tag & 7) != 4)
         {
-          switch (num)
+          switch (tag)
           {
             case 10:
             {
