@@ -72,7 +72,7 @@ namespace VallaVo
       DateTime time;
       if (DateTime.TryParse(stringArray[1], out time))
       {
-        if (AMOfficeShared.GlobalFunctions.IsValidDate(new DateTime?(time)))
+        if (AMOfficeShared.GlobalFunctions.IsValidDate(time))
         {
           Date = ProtoHelper.GetTimestamp(time);
         }
@@ -166,7 +166,7 @@ namespace VallaVo
       }
       string creatorNameAndType = stringArray[19];
       int type = 0;
-      if (creatorNameAndType.Contains("#") && int.TryParse(creatorNameAndType.Split(new char[] { '#' })[1], out type))
+      if (creatorNameAndType.Contains("#") && int.TryParse(creatorNameAndType.Split('#')[1], out type))
       {
         Type = type;
       }
@@ -180,7 +180,7 @@ namespace VallaVo
       }
       try
       {
-        this.Guid = ((AMOfficeShared.Base.BasicObjects.BasicObject)ot).Guid.ToString();
+        this.Guid = ot.Guid.ToString();
         this.Date = ProtoHelper.GetTimestamp(ot.Dated);
         this.Hours = ot.Hours;
         this.Minutes = ot.Minutes;
@@ -196,7 +196,7 @@ namespace VallaVo
         this.CreatedBy = ot.CreatedBy;
         this.EditedBy = ot.EditedBy;
         this.WasAnnualInspection = ot.WasAnnualInspection;
-        this.Id = ((AMOfficeShared.Base.BasicObjects.BasicObject)ot).Id;
+        this.Id = ot.Id;
         this.Type = ot.Type;
       }
       catch (Exception)
