@@ -114,8 +114,8 @@ class Program
             bool helptext = false;
             // Cleanup defaults to analysis only. Only --cleanup switches to the destructive path,
             // which then also needs --force.
-            bool analyzeBool = true;
-            bool pw = false;
+            bool analyze = true;
+            bool askPassword = false;
 
             // An empty command line, or one made only of empty strings, prints the general usage
             // and stops.
@@ -386,13 +386,13 @@ class Program
                         force = true;
                         break;
                     case "--password":
-                        pw = true;
+                        askPassword = true;
                         break;
                     case "--analyze":
-                        analyzeBool = true;
+                        analyze = true;
                         break;
                     case "--cleanup":
-                        analyzeBool = false;
+                        analyze = false;
                         break;
                     // --lang was handled in the first pass. Only its value is skipped here.
                     case "--lang":
@@ -480,7 +480,7 @@ class Program
                     break;
                 case (int)AMOS_FUNCTIONS.AMOS_DBCLEANUP:
                     // Only --cleanup needs --force. Analysis runs without it.
-                    if (analyzeBool == false)
+                    if (analyze == false)
                     {
                         if (!force)
                         {
@@ -631,17 +631,17 @@ class Program
                 case (int)AMOS_FUNCTIONS.AMOS_SET_LICENSE:
                 case (int)AMOS_FUNCTIONS.AMOS_UNLOCK_ALL_WORKSTATIONS:
 
-                    bool conn = false;
+                    bool connected = false;
                     // Any exception from the test counts the same as a failed connection.
                     try
                     {
-                        conn = DBSession.DatabaseConnector.TestServerConnection();
+                        connected = DBSession.DatabaseConnector.TestServerConnection();
                     }
                     catch (Exception)
                     {
                     }
 
-                    if (!conn)
+                    if (!connected)
                     {
                         Console.WriteLine(Resources.PGConnectionNotExists);
                         return;
@@ -671,14 +671,14 @@ class Program
                 // Any -m value given on the command line is discarded. The password for this
                 // command comes only from the interactive prompt.
                 dbOldPwd = string.Empty;
-                if (pw)
+                if (askPassword)
                 {
                     Console.WriteLine(Resources.EnterPassword);
                     dbOldPwd = ReadPassword();
                     Console.WriteLine(string.Empty);
-                    SettingsHelper sh = new SettingsHelper();
+                    SettingsHelper settingsHelper = new SettingsHelper();
                     // A missing stored system password is compared as an empty string.
-                    if (dbOldPwd != (sh.SystemPWD ?? ""))
+                    if (dbOldPwd != (settingsHelper.SystemPWD ?? ""))
                     {
                         Console.WriteLine(Resources.MsgEnterCorrectMasterPassword);
                         return;
@@ -726,7 +726,7 @@ class Program
                         bgWorker.RunWorkerAsync(new object[] { amosFunction, bgWorker, sourceFile });
                         break;
                     case (int)AMOS_FUNCTIONS.AMOS_DBCLEANUP:
-                        bgWorker.RunWorkerAsync(new object[] { amosFunction, bgWorker, analyzeBool });
+                        bgWorker.RunWorkerAsync(new object[] { amosFunction, bgWorker, analyze });
                         break;
                     case (int)AMOS_FUNCTIONS.AMOS_SHOW_LOG:
                         bgWorker.RunWorkerAsync(new object[] { amosFunction, bgWorker });
@@ -968,20 +968,20 @@ class Program
         string pwd = "";
         while (true)
         {
-            ConsoleKeyInfo i = Console.ReadKey(true);
-            if (i.Key == ConsoleKey.Enter)
+            ConsoleKeyInfo key = Console.ReadKey(true);
+            if (key.Key == ConsoleKey.Enter)
             {
                 break;
             }
-            else if (i.Key == ConsoleKey.Backspace && pwd.Length > 0)
+            else if (key.Key == ConsoleKey.Backspace && pwd.Length > 0)
             {
                 pwd = pwd[0..^1];
                 // Moves back, blanks the star, then moves back again.
                 Console.Write("\b \b");
             }
-            else if (!char.IsControl(i.KeyChar))
+            else if (!char.IsControl(key.KeyChar))
             {
-                pwd += i.KeyChar;
+                pwd += key.KeyChar;
                 Console.Write("*");
             }
         }
