@@ -991,7 +991,7 @@ class Program
     #endregion
 
     #region BackgroundWorker Methoden
-    private static bool _bDispose = false;
+    private static bool _stopInfiniteProgress = false;
 
     /// <summary>
     /// Arbeitsthread für AMOS Worker
@@ -1109,7 +1109,7 @@ class Program
                 // The spinner is only started when it is idle, so repeated -7 or -25 reports don't
                 // start it twice; one still stopping keeps running. Each start adds the DoWork
                 // handler again.
-                _bDispose = false;
+                _stopInfiniteProgress = false;
                 if (!bgWorkerInfiniteProgress.IsBusy)
                 {
                     bgWorkerInfiniteProgress.DoWork += BackgroundWorkerInfiniteProgress_DoWork;
@@ -1121,7 +1121,7 @@ class Program
                 if (bgWorkerInfiniteProgress.IsBusy)
                 {
                     // This flag is what stops the spinner and ends its loop; Dispose does not.
-                    _bDispose = true;
+                    _stopInfiniteProgress = true;
                     bgWorkerInfiniteProgress.Dispose();
                 }
                 break;
@@ -1184,15 +1184,15 @@ class Program
     }
 
     /// <summary>
-    /// Alternates two spinner frames every 200 ms on the same line, until _bDispose is set.
+    /// Alternates two spinner frames every 200 ms on the same line, until _stopInfiniteProgress is set.
     /// </summary>
     private static void BackgroundWorkerInfiniteProgress_DoWork(object? sender, DoWorkEventArgs e)
     {
-        while (!_bDispose)
+        while (!_stopInfiniteProgress)
         {
             Task.Delay(200).Wait();
 
-            if (_bDispose)
+            if (_stopInfiniteProgress)
             {
                 continue;
             }
