@@ -1,5 +1,6 @@
 using AMOfficeDBConnector;
 using AMOfficeShared;
+using AMOfficeShared.Enums;
 using static AMOfficeShared.Logging;
 using AMODBServerApps;
 using AMOServerCLI;
@@ -137,7 +138,7 @@ class Program
                     }
                     lang = args[++i];
                     // Only "de" selects German. Any other value selects the other language.
-                    GlobalFunctions.SetLanguage(lang == "de" ? 0 : 1);
+                    GlobalFunctions.SetLanguage(lang == "de" ? (int)Language.German : (int)Language.English);
                 }
             }
 
