@@ -96,12 +96,12 @@ namespace AMOServerCLI
         {
             psi.RedirectStandardOutput = true;
             psi.RedirectStandardError = true;
-            using (Process p = Process.Start(psi))
+            using (Process process = Process.Start(psi))
             {
-                Task<string> error = p.StandardError.ReadToEndAsync();
-                output = p.StandardOutput.ReadToEnd() + error.Result;
-                p.WaitForExit();
-                return p.ExitCode;
+                Task<string> error = process.StandardError.ReadToEndAsync();
+                output = process.StandardOutput.ReadToEnd() + error.Result;
+                process.WaitForExit();
+                return process.ExitCode;
             }
         }
 
