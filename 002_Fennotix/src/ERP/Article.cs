@@ -20,9 +20,9 @@ namespace ERP.Article
         public static Dictionary<Guid, Article> LoadDictionary()
         {
             Dictionary<Guid, Article> articles = new Dictionary<Guid, Article>();
-            foreach (string[] r in Session.DatabaseConnector.GetRowsAsStringList("SELECT id, guid, article_no, description, deactivated FROM erp.article"))
+            foreach (string[] row in Session.DatabaseConnector.GetRowsAsStringList("SELECT id, guid, article_no, description, deactivated FROM erp.article"))
             {
-                Article article = new Article { Id = int.Parse(r[0]), Guid = Guid.Parse(r[1]), ArticleNo = r[2], Description = r[3], Deactivated = bool.Parse(r[4]) };
+                Article article = new Article { Id = int.Parse(row[0]), Guid = Guid.Parse(row[1]), ArticleNo = row[2], Description = row[3], Deactivated = bool.Parse(row[4]) };
                 articles[article.Guid] = article;
             }
             return articles;
@@ -74,16 +74,16 @@ namespace ERP.Article
         public void Load(int aircraftObjectId)
         {
             Clear();
-            foreach (string[] r in Session.DatabaseConnector.GetRowsAsStringList(@"SELECT erp.join_article_aircraft_object.id, erp.article.guid, erp.join_article_aircraft_object.count
+            foreach (string[] row in Session.DatabaseConnector.GetRowsAsStringList(@"SELECT erp.join_article_aircraft_object.id, erp.article.guid, erp.join_article_aircraft_object.count
                 FROM erp.join_article_aircraft_object INNER JOIN erp.article ON erp.article.id = erp.join_article_aircraft_object.article_id
                 WHERE erp.join_article_aircraft_object.aircraft_object_id = @id", aircraftObjectId))
             {
-                if (DictOfArticles == null || !DictOfArticles.TryGetValue(Guid.Parse(r[1]), out Article article) || (_OnlyActive && article.Deactivated))
+                if (DictOfArticles == null || !DictOfArticles.TryGetValue(Guid.Parse(row[1]), out Article article) || (_OnlyActive && article.Deactivated))
                     continue;
                 Article_AircraftObject item = new Article_AircraftObject { Article = article, AircraftObjectId = aircraftObjectId };
-                item.SetId(int.Parse(r[0]));
+                item.SetId(int.Parse(row[0]));
                 item.LockDataChangeEvent = true;
-                item.Count = double.Parse(r[2]);
+                item.Count = double.Parse(row[2]);
                 item.LockDataChangeEvent = false;
                 Add(item);
             }

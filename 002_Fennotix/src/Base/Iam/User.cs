@@ -81,13 +81,13 @@ namespace Fennotix.Base.Iam
             {
                 return null;
             }
-            string[] a = rows[0];
+            string[] row = rows[0];
             User user = new User();
-            int.TryParse(a[0], out user._Id);
-            Guid.TryParse(a[1], out user._Guid);
-            user._Name = a[2];
-            user._FirstName = a[3];
-            user._LastName = a[4];
+            int.TryParse(row[0], out user._Id);
+            Guid.TryParse(row[1], out user._Guid);
+            user._Name = row[2];
+            user._FirstName = row[3];
+            user._LastName = row[4];
             return user;
         }
 

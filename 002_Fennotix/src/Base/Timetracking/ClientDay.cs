@@ -361,23 +361,23 @@ namespace Fennotix.Base.Timetracking
 
 				// Leave stamps are paired in list order: each begin opens a new pair and each end
 				// closes the most recent one; an end before any begin closes nothing.
-				var l = new List<ClientStamp[]>();
+				var leavePairs = new List<ClientStamp[]>();
 
 				for (int i = 0; i < ListOfStamps.Count; i++)
 				{
 					if (ListOfStamps[i].Status == ClientStampStatus.TemporaryLeaveBegin)
-						l.Add([ListOfStamps[i]]);
+						leavePairs.Add([ListOfStamps[i]]);
 
-					if (ListOfStamps[i].Status == ClientStampStatus.TemporaryLeaveEnd && l.Count > 0)
-						l[l.Count - 1] = [l[l.Count - 1][0], ListOfStamps[i]];
+					if (ListOfStamps[i].Status == ClientStampStatus.TemporaryLeaveEnd && leavePairs.Count > 0)
+						leavePairs[leavePairs.Count - 1] = [leavePairs[leavePairs.Count - 1][0], ListOfStamps[i]];
 				}
 
-				var list = new List<TimeSpan>();
-				foreach (var b in l)
-					if (b.Length == 2)
-						list.Add(b[1].StampTime - b[0].StampTime);
+				var durations = new List<TimeSpan>();
+				foreach (var pair in leavePairs)
+					if (pair.Length == 2)
+						durations.Add(pair[1].StampTime - pair[0].StampTime);
 
-				foreach (var span in list)
+				foreach (var span in durations)
 					time += span;
 
 				return time.Add(new TimeSpan(0, 0, 0, 0, -time.Milliseconds, -time.Microseconds));

@@ -136,22 +136,22 @@ namespace Fennotix.Base.Timetracking
             Ipaddress = string.Empty;
         }
 
-        public ClientTimeClock(grpc.TimeClock tc)
+        public ClientTimeClock(grpc.TimeClock timeClock)
         {
-            if (tc != null)
+            if (timeClock != null)
             {
                 // Locked so that filling from a backend message does not mark the clock as
                 // changed.
                 LockDataChangeEvent = true;
 
-                Guid = Guid.Parse(tc.Guid);
-                TimeClockTypeId = Guid.Parse(tc.TimeClockTypeId);
-                Ipaddress = tc.IpAddress;
-                Port = tc.Port;
-                Active = tc.Active;
-                UtcTimezone = tc.UtcTimezone;
-                Name = tc.Name;
-                AndroidId = tc.AndroidId;
+                Guid = Guid.Parse(timeClock.Guid);
+                TimeClockTypeId = Guid.Parse(timeClock.TimeClockTypeId);
+                Ipaddress = timeClock.IpAddress;
+                Port = timeClock.Port;
+                Active = timeClock.Active;
+                UtcTimezone = timeClock.UtcTimezone;
+                Name = timeClock.Name;
+                AndroidId = timeClock.AndroidId;
 
                 LockDataChangeEvent = false;
             }
@@ -194,10 +194,10 @@ namespace Fennotix.Base.Timetracking
             // Message ids are strings, so this clock's own id is lowercased to compare with them;
             // a case mismatch would count the clock against itself.
             string guidAsString = Guid.ToString().ToLower();
-            var t = Session.NetworkClient.GetTimeClocks();
+            var timeClocks = Session.NetworkClient.GetTimeClocks();
             // Names are compared case-insensitively in the current culture, so names that differ
             // only in case count as duplicates.
-            return !t.Any(x => x.Name.Equals(Name, StringComparison.CurrentCultureIgnoreCase) && x.Guid.Equals(guidAsString) == false);
+            return !timeClocks.Any(x => x.Name.Equals(Name, StringComparison.CurrentCultureIgnoreCase) && x.Guid.Equals(guidAsString) == false);
         }
 
         #region Backend Interaction
@@ -209,18 +209,18 @@ namespace Fennotix.Base.Timetracking
         public override void LoadInternal(Guid Guid)
         {
             // When no clock matches, the object is left unchanged without an error.
-            ClientTimeClock tcli = new ListOfTimeClock(true).FirstOrDefault(x => x.Guid == Guid);
+            ClientTimeClock timeClock = new ListOfTimeClock(true).FirstOrDefault(x => x.Guid == Guid);
 
-            if (tcli != null)
+            if (timeClock != null)
             {
-                Guid = tcli.Guid;
-                TimeClockTypeId = tcli.TimeClockTypeId;
-                Ipaddress = tcli.Ipaddress;
-                Port = tcli.Port;
-                Active = tcli.Active;
-                UtcTimezone = tcli.UtcTimezone;
-                Name = tcli.Name;
-                AndroidId = tcli.AndroidId;
+                Guid = timeClock.Guid;
+                TimeClockTypeId = timeClock.TimeClockTypeId;
+                Ipaddress = timeClock.Ipaddress;
+                Port = timeClock.Port;
+                Active = timeClock.Active;
+                UtcTimezone = timeClock.UtcTimezone;
+                Name = timeClock.Name;
+                AndroidId = timeClock.AndroidId;
             }
         }
 

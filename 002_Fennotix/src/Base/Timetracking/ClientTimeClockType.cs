@@ -22,11 +22,11 @@ namespace Fennotix.Base.Timetracking
         /// </summary>
         public string Name { get; set; }
 
-        public ClientTimeClockType(grpc.TimeClockType tct)
+        public ClientTimeClockType(grpc.TimeClockType timeClockType)
         {
-            // tct is not null-checked, so a null message throws here.
-            Guid = Guid.Parse(tct.Guid);
-            Name = tct.Name;
+            // timeClockType is not null-checked, so a null message throws here.
+            Guid = Guid.Parse(timeClockType.Guid);
+            Name = timeClockType.Name;
         }
 
         public override void InsertInternal()

@@ -29,11 +29,11 @@ namespace Fennotix.Base.Timetracking
         {
             try
             {
-                var list = Session.NetworkClient.GetAssignments();
+                var assignments = Session.NetworkClient.GetAssignments();
 
-                foreach (VallaVo.Assignment rmean in list)
+                foreach (VallaVo.Assignment assignment in assignments)
                 {
-                    base.Add(new ClientAssignment(rmean));
+                    base.Add(new ClientAssignment(assignment));
                 }
 
             }

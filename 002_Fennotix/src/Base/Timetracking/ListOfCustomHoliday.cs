@@ -36,9 +36,9 @@ namespace Fennotix.Base.Timetracking
                 return;
             }
 
-            foreach (VallaVo.CustomHoliday rc in Session.NetworkClient.GetCustomHolidays())
+            foreach (VallaVo.CustomHoliday holiday in Session.NetworkClient.GetCustomHolidays())
             {
-                base.Add(new ClientCustomHoliday(rc));
+                base.Add(new ClientCustomHoliday(holiday));
             }
         }
         #endregion

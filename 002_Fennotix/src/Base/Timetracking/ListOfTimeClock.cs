@@ -26,9 +26,9 @@ namespace Fennotix.Base.Timetracking
 
         protected override void LoadInternal(object identifier = null)
         {
-            foreach (VallaVo.TimeClock tc in Session.NetworkClient.GetTimeClocks())
+            foreach (VallaVo.TimeClock timeClock in Session.NetworkClient.GetTimeClocks())
             {
-                base.Add(new ClientTimeClock(tc));
+                base.Add(new ClientTimeClock(timeClock));
             }
         }
 
