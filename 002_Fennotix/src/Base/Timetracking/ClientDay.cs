@@ -797,7 +797,7 @@ namespace Fennotix.Base.Timetracking
 
 			// A description is built only for this one day type; every other type, and a type that
 			// is not in the loaded list, returns an empty string.
-			if (DayType?.Guid.ToString() == "74daf9be-a2c2-4116-96fd-88dcccf10b4c")
+			if (DayType?.Guid == Constants.GUID_DAY_TYPE_WORKDAY)
 			{
 				if (_wtm is null)
 					_wtm = GetWtm();
