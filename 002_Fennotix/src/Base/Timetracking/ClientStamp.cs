@@ -343,8 +343,7 @@ namespace Fennotix.Base.Timetracking
 
         public override void LoadInternal(Guid guid)
         {
-            ClientStamp stampObject = Session.NetworkClient.GetStamp(guid);
-            LoadFromObject(stampObject);
+            LoadFromObject(Session.NetworkClient.GetStamp(guid));
         }
 
         /// <summary>
