@@ -81,7 +81,7 @@ namespace AMOfficeShared
         /// </summary>
         public static void SetLanguage(int language)
         {
-            CultureInfo culture = new CultureInfo(language == 0 ? "de-DE" : "en-US");
+            CultureInfo culture = new CultureInfo(language == (int)Enums.Language.German ? "de-DE" : "en-US");
             CultureInfo.CurrentUICulture = culture;
             CultureInfo.DefaultThreadCurrentUICulture = culture;
         }

@@ -232,7 +232,7 @@ namespace Fennotix.Base.Timetracking
             {
                 // With no day, only ARRIVES (0) or NONE (-1) are accepted; every higher status
                 // means the employee never arrived, unless IsImport is set.
-                if (status > 0 && IsImport == false)
+                if (status > (int)STAMP_STATUS_ENUM.ARRIVES && IsImport == false)
                 {
                     throw new Exception(Resources.MsgNotStampedIn);
                 }
