@@ -94,12 +94,12 @@ namespace Fennotix.AMOffice.Base.Aircraft
         {
             get
             {
-                List<string[]> List = Session.DatabaseConnector.GetRowsAsStringList(string.Format(SQL_SELECT_POSITION_COUNT, Id));
-                if (List.Count == 0)
+                List<string[]> Rows = Session.DatabaseConnector.GetRowsAsStringList(string.Format(SQL_SELECT_POSITION_COUNT, Id));
+                if (Rows.Count == 0)
                     return 0;
                 // The result is one less than the number of position rows, and an aircraft without
                 // rows yields -1.
-                return int.Parse(List[0][0]) - 1;
+                return int.Parse(Rows[0][0]) - 1;
             }
         }
 
@@ -926,17 +926,17 @@ namespace Fennotix.AMOffice.Base.Aircraft
             get
             {
                 if (_OperationTime == null) return false;
-                OperationTime _onlineAircrafOpTime = OnlineAircraftOperationTime;
-                if (_onlineAircrafOpTime == null) return false;
+                OperationTime onlineOpTime = OnlineAircraftOperationTime;
+                if (onlineOpTime == null) return false;
 
                 // The online values count as newer when their operation time is higher, or when
                 // they carry a later day than the local date. The online time of day is removed
                 // before the dates are compared.
-                if (_OperationTime < _onlineAircrafOpTime) return true;
+                if (_OperationTime < onlineOpTime) return true;
 
-                DateTime date = _onlineAircrafOpTime.Dated;
-                DateTime _onlineDate = new DateTime(date.Year, date.Month, date.Day);
-                return _OperationTime.Dated < _onlineDate;
+                DateTime date = onlineOpTime.Dated;
+                DateTime onlineDate = new DateTime(date.Year, date.Month, date.Day);
+                return _OperationTime.Dated < onlineDate;
             }
         }
 
@@ -1207,8 +1207,8 @@ namespace Fennotix.AMOffice.Base.Aircraft
             if (_ListOfOperationTimeRevision.Count > 0)
                 return _ListOfOperationTimeRevision;
 
-            List<string[]> List = Session.DatabaseConnector.GetRowsAsStringList("SELECT aircraft_id, guid, CreationDate, CreatorName, Dated, Hours, Minutes, Landings, Cycle1, WasAnnualInspection, FromOnlineLogbook FROM AircraftOpTimeRevision WHERE Aircraft_id = @id ORDER BY CreationDate DESC", _Id);
-            foreach (string[] Array in List)
+            List<string[]> Rows = Session.DatabaseConnector.GetRowsAsStringList("SELECT aircraft_id, guid, CreationDate, CreatorName, Dated, Hours, Minutes, Landings, Cycle1, WasAnnualInspection, FromOnlineLogbook FROM AircraftOpTimeRevision WHERE Aircraft_id = @id ORDER BY CreationDate DESC", _Id);
+            foreach (string[] Array in Rows)
             {
                 AircraftOpTimeRevision OpTimeRev = new AircraftOpTimeRevision();
                 OpTimeRev.LoadFromArray(Array);
@@ -1612,7 +1612,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
                         "Rad. Altimeter", "WX-Radar", "Autopilot", "TCAS 1", "GPWS", "SSFDR", "SSCVR", "ELT",
                         "Audio/Intercom 1", "Audio/Intercom 2"
             };
-            foreach (string tmpString in DefAvionic)
+            foreach (string avionicName in DefAvionic)
             {
                 AircraftPosition AvionicPosition = new AircraftPosition(_Id, data)
                 {
@@ -1621,7 +1621,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
                     ConsiderInMMReport = true,
                     ConsiderInWorkReport = true,
                     ConsiderInOperationTimeOverview = true,
-                    Description = tmpString,
+                    Description = avionicName,
                     IsDemounted = false,
                     ParentID = AvionicGroup.Id,
                     Type = 2
@@ -1700,18 +1700,18 @@ namespace Fennotix.AMOffice.Base.Aircraft
 
                         string DevName = positionElement.GetProperty("DeviceName").ToString();
                         string position = positionElement.GetProperty("Id").ToString();
-                        string manu = positionElement.GetProperty("Manufacturer").ToString();
+                        string manufacturer = positionElement.GetProperty("Manufacturer").ToString();
                         string year = positionElement.GetProperty("YearOfConstruction").ToString();
                         string serialNo = string.Empty;
                         if (positionElement.TryGetProperty("SerialNo", out JsonElement serialItem))
                             serialNo = serialItem.ToString();
 
                         Device JSONDevice = new Device();
-                        Guid.TryParse(positionElement.GetProperty("DeviceGuid").ToString(), out Guid updDevGuid);
+                        Guid.TryParse(positionElement.GetProperty("DeviceGuid").ToString(), out Guid deviceGuid);
                         // Without a valid DeviceGuid the device is looked up by name. A missing or
                         // "undefined" name, or a name that cannot be found, stops the whole
                         // import.
-                        if (updDevGuid == Guid.Empty)
+                        if (deviceGuid == Guid.Empty)
                         {
                             if (DevName == null)
                                 throw new Exception(Resources.ImportProgressNoDevice);
@@ -1723,7 +1723,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
                                 throw new Exception(Resources.ImportProgressNoDevice);
                             }
                         }
-                        else if (!JSONDevice.LoadByGuid(updDevGuid))
+                        else if (!JSONDevice.LoadByGuid(deviceGuid))
                         {
                             backgroundWorker?.ReportProgress(-1, Resources.ImportProgressNoDevice);
                             throw new Exception(Resources.ImportProgressNoDevice);
@@ -1732,7 +1732,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
                         AircraftPosition ChildPos = new AircraftPosition(-1, null)
                         {
                             Type = 2,
-                            Manufacturer = manu,
+                            Manufacturer = manufacturer,
                             DeviceID = JSONDevice.Id,
                         };
                         int.TryParse(year, out int yearOfConstruction);
@@ -2149,25 +2149,25 @@ namespace Fennotix.AMOffice.Base.Aircraft
 
         protected override void LoadInternal(int AircraftId)
         {
-            List<string[]> List = Session.DatabaseConnector.GetRowsAsStringList(SQL_SELECT_STRING + " WHERE id = " + _Id.ToString());
-            if (List == null)
+            List<string[]> Rows = Session.DatabaseConnector.GetRowsAsStringList(SQL_SELECT_STRING + " WHERE id = " + _Id.ToString());
+            if (Rows == null)
                 return;
-            if (List.Count == 0)
+            if (Rows.Count == 0)
                 return;
 
-            LoadFromArray(List[0]);
+            LoadFromArray(Rows[0]);
         }
 
         public override void LoadInternal(Guid Guid)
         {
-            List<string[]> List = Session.DatabaseConnector.GetRowsAsStringList(SQL_SELECT_STRING + " WHERE guid = @guid",
+            List<string[]> Rows = Session.DatabaseConnector.GetRowsAsStringList(SQL_SELECT_STRING + " WHERE guid = @guid",
                 Guid);
-            if (List == null)
+            if (Rows == null)
                 return;
-            if (List.Count == 0)
+            if (Rows.Count == 0)
                 return;
 
-            LoadFromArray(List[0]);
+            LoadFromArray(Rows[0]);
         }
 
         public override void LoadFromArray(string[] Array)
@@ -2183,15 +2183,15 @@ namespace Fennotix.AMOffice.Base.Aircraft
             _Registration = Array[1].Replace("'", "").Trim();
             _Comment = Array[2];
             _Customer.Id = 0;
-            int.TryParse(Array[3], out int tmpCustomerId);
-            _Customer.Id = tmpCustomerId;
+            int.TryParse(Array[3], out int customerId);
+            _Customer.Id = customerId;
             _MaintenanceProgram = Array[4];
             _MaintenanceProgramIssue = Array[5];
             _MaintenanceProgramDate = default;
             DateTime.TryParse(Array[6], out _MaintenanceProgramDate);
-            int.TryParse(Array[7], out int OT);
-            int.TryParse(Array[8], out int OTAI);
-            int.TryParse(Array[9], out int OTMO);
+            int.TryParse(Array[7], out int opTimeId);
+            int.TryParse(Array[8], out int opTimeAtAIId);
+            int.TryParse(Array[9], out int opTimeSinceMOId);
             _Cycle1Name = Array[10];
             _Cycle2Name = Array[11];
             _Cycle3Name = Array[12];
@@ -2208,7 +2208,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
             _Counter2Unit = Array[23];
             _Counter3Unit = Array[24];
             _Counter4Unit = Array[25];
-            int.TryParse(Array[26], out int LimitId);
+            int.TryParse(Array[26], out int warningLimitId);
             Guid.TryParse(Array[27], out Guid guid);
             Guid = guid;
 
@@ -2223,7 +2223,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
             _CreationDate = default;
             // Column 32 is OpTimeSinceAiId, which sits between AutocheckTCDSNo and CreationDate in
             // the select list, so it is read here out of order with the neighbouring fields.
-            int.TryParse(Array[32], out int OTSAI);
+            int.TryParse(Array[32], out int opTimeSinceAIId);
             DateTime.TryParse(Array[33], out _CreationDate);
             _LastEditDate = default;
             DateTime.TryParse(Array[34], out _LastEditDate);
@@ -2264,16 +2264,16 @@ namespace Fennotix.AMOffice.Base.Aircraft
             // In component-trace loads the warning limit, the operation times and the positions
             // are skipped, and the objects created by the constructor stay in place.
             if (!LoadForComponentTrace)
-                _WarningLimit = new OperationTimeInterval(LimitId);
+                _WarningLimit = new OperationTimeInterval(warningLimitId);
 
             if (!LoadForComponentTrace)
-                _OperationTime.Load(OT);
+                _OperationTime.Load(opTimeId);
             if (!LoadForComponentTrace)
-                _OperationTimeAtAI.Load(OTAI);
+                _OperationTimeAtAI.Load(opTimeAtAIId);
             if (!LoadForComponentTrace)
-                _OperationTimeSinceMO.Load(OTMO);
+                _OperationTimeSinceMO.Load(opTimeSinceMOId);
             if (!LoadForComponentTrace)
-                _OperationTimeSinceAI.Load(OTSAI);
+                _OperationTimeSinceAI.Load(opTimeSinceAIId);
 
             AircraftAcquisitionData aircraftAcquisitionData = new AircraftAcquisitionData(_WarningLimit, _FixedDateWarnLimit, _OperationTime, _ShowNumericTime, DateTime.Now)
             {
@@ -2517,7 +2517,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
 
             if (_OperationTimeAtAI.Hours > 0 && _OperationTimeSinceAI.Hours == 0 && _OperationTimeSinceAI.Landings == 0)
             {
-                DateTime tmpDate = _OperationTimeSinceAI.Dated;
+                DateTime sinceAIDate = _OperationTimeSinceAI.Dated;
                 // When an at-AI reading exists but the since-AI counter is still blank, the
                 // since-AI value is rebuilt as the current total minus the at-AI total, rather
                 // than being stepped forward by the last change. Example: total 1250 h and at-AI
@@ -2527,7 +2527,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
                 _OperationTimeSinceAI = (_OperationTime - _OperationTimeAtAI).ToOperationTime();
                 _OperationTimeSinceAI.LockDataChangeEvent = true;
                 _OperationTimeSinceAI.LockDateChangedEvent = true;
-                _OperationTimeSinceAI.Dated = tmpDate;
+                _OperationTimeSinceAI.Dated = sinceAIDate;
                 _OperationTimeSinceAI.LockDataChangeEvent = false;
                 _OperationTimeSinceAI.LockDateChangedEvent = false;
             }
@@ -2741,8 +2741,8 @@ namespace Fennotix.AMOffice.Base.Aircraft
         {
             List<string> Output = new List<string>();
             string SQLString = "SELECT StartTime, EndTime, AllDay, Subject, Location, Description, Status, Label, ResourceId,\r\nReminderInfo, Guid, LastEditDate, IsDone, Info, CustomerGuid, FormHeaderGuid FROM SchedulerAppointments WHERE FormHeaderGuid IN\r\n(SELECT FormHeader.Guid FROM FormHeader INNER JOIN Aircraft ON FormHeader.AircraftId = Aircraft.id WHERE Aircraft.id = @id)";
-            List<string[]> Array = Session.DatabaseConnector.GetRowsAsStringList(SQLString, _Id);
-            foreach (string[] Row in Array)
+            List<string[]> Rows = Session.DatabaseConnector.GetRowsAsStringList(SQLString, _Id);
+            foreach (string[] Row in Rows)
             {
                 Output.Add("# Starting export sequence of Appointment");
                 Output.Add("# Appointment guid:" + Row[10]);
