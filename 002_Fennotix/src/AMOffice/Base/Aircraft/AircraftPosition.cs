@@ -271,10 +271,10 @@ parentPosition.description as parentFolder, parentPosition.atano as parentATANo 
         {
             get
             {
-                var r = _TCDSNo;
+                var noAndRev = _TCDSNo;
                 if (_TCDSRev > 0)
-                    r = r + "/" + _TCDSRev.ToString();
-                return r;
+                    noAndRev = noAndRev + "/" + _TCDSRev.ToString();
+                return noAndRev;
             }
         }
 
@@ -471,10 +471,10 @@ parentPosition.description as parentFolder, parentPosition.atano as parentATANo 
             }
             set
             {
-                var fATANo = Fennotix.AMOffice.Base.ATANo.ATANo.FormatATANo(value);
-                if (_ATANo != fATANo)
+                var formattedATANo = Fennotix.AMOffice.Base.ATANo.ATANo.FormatATANo(value);
+                if (_ATANo != formattedATANo)
                 {
-                    _ATANo = fATANo;
+                    _ATANo = formattedATANo;
                     DataChange();
                 }
             }
@@ -1178,24 +1178,24 @@ parentPosition.description as parentFolder, parentPosition.atano as parentATANo 
                 switch (TimeLimitsSelection)
                 {
                     case 1: //Calendar time
-                        var tmpIntervalCalendar = NextIntervalByDate;
-                        if (tmpIntervalCalendar != null)
-                            return tmpIntervalCalendar.ViewMaturity;
+                        var calendarInterval = NextIntervalByDate;
+                        if (calendarInterval != null)
+                            return calendarInterval.ViewMaturity;
                         break;
                     case 2: //Operation time in hours
-                        var tmpIntervalHours = NextIntervalByHours;
-                        if (tmpIntervalHours != null)
-                            return tmpIntervalHours.ViewMaturity;
+                        var hoursInterval = NextIntervalByHours;
+                        if (hoursInterval != null)
+                            return hoursInterval.ViewMaturity;
                         break;
                     case 3: //Landings
-                        var tmpIntervalLandings = NextIntervalByLandings;
-                        if (tmpIntervalLandings != null)
-                            return tmpIntervalLandings.ViewMaturity;
+                        var landingsInterval = NextIntervalByLandings;
+                        if (landingsInterval != null)
+                            return landingsInterval.ViewMaturity;
                         break;
                     case 4: //Cycles
-                        var tmpIntervalCycles = NextIntervalByCycles;
-                        if (tmpIntervalCycles != null)
-                            return tmpIntervalCycles.ViewMaturity;
+                        var cyclesInterval = NextIntervalByCycles;
+                        if (cyclesInterval != null)
+                            return cyclesInterval.ViewMaturity;
                         break;
                 }
 
@@ -1212,19 +1212,19 @@ parentPosition.description as parentFolder, parentPosition.atano as parentATANo 
         {
             get
             {
-                MaintenanceInterval res = null;
+                MaintenanceInterval next = null;
                 foreach (var i in Intervals)
                     if (i.IsDateRelated)
                     {
                         // The earliest maturity date, margin included, wins. When dates are equal,
                         // the first interval in the list is kept.
-                        if (res == null)
-                            res = i;
-                        else if (res.MaturityWithMargin.Dated > i.MaturityWithMargin.Dated)
-                            res = i;
+                        if (next == null)
+                            next = i;
+                        else if (next.MaturityWithMargin.Dated > i.MaturityWithMargin.Dated)
+                            next = i;
                     }
 
-                return res;
+                return next;
             }
         }
 
@@ -1235,17 +1235,17 @@ parentPosition.description as parentFolder, parentPosition.atano as parentATANo 
         {
             get
             {
-                MaintenanceInterval res = null;
+                MaintenanceInterval next = null;
                 foreach (var i in Intervals)
                     if ((i.Type == (int) MaintenanceInterval.IntervalTypes.HOURS) && (i.MaturityWithMargin.Hours > 0))
                     {
-                        if (res == null)
-                            res = i;
-                        else if (res.MaturityWithMargin.Hours > i.MaturityWithMargin.Hours)
-                            res = i;
+                        if (next == null)
+                            next = i;
+                        else if (next.MaturityWithMargin.Hours > i.MaturityWithMargin.Hours)
+                            next = i;
                     }
 
-                return res;
+                return next;
             }
         }
 
@@ -1256,17 +1256,17 @@ parentPosition.description as parentFolder, parentPosition.atano as parentATANo 
         {
             get
             {
-                MaintenanceInterval res = null;
+                MaintenanceInterval next = null;
                 foreach (var i in Intervals)
                     if ((i.Type == (int) MaintenanceInterval.IntervalTypes.LANDINGS) && (i.MaturityWithMargin.Landings > 0))
                     {
-                        if (res == null)
-                            res = i;
-                        else if (res.MaturityWithMargin.Landings > i.MaturityWithMargin.Landings)
-                            res = i;
+                        if (next == null)
+                            next = i;
+                        else if (next.MaturityWithMargin.Landings > i.MaturityWithMargin.Landings)
+                            next = i;
                     }
 
-                return res;
+                return next;
             }
         }
 
@@ -1277,18 +1277,18 @@ parentPosition.description as parentFolder, parentPosition.atano as parentATANo 
         {
             get
             {
-                MaintenanceInterval res = null;
+                MaintenanceInterval next = null;
                 foreach (var i in Intervals)
                     // Types from CYCLES1 on are the cycle and counter intervals.
                     if (i.Type >= (int) MaintenanceInterval.IntervalTypes.CYCLES1)
                     {
-                        if (res == null)
-                            res = i;
-                        else if (res.RemainingTime > i.RemainingTime)
-                            res = i;
+                        if (next == null)
+                            next = i;
+                        else if (next.RemainingTime > i.RemainingTime)
+                            next = i;
                     }
 
-                return res;
+                return next;
             }
         }
 
@@ -1296,9 +1296,9 @@ parentPosition.description as parentFolder, parentPosition.atano as parentATANo 
         {
             get
             {
-                var m = NextIntervalByDate;
-                if (m != null)
-                    return m.MaturityWithMargin.Dated;
+                var next = NextIntervalByDate;
+                if (next != null)
+                    return next.MaturityWithMargin.Dated;
                 // MaxValue means there is no such interval, so positions without one sort last.
                 return DateTime.MaxValue;
             }
@@ -1308,9 +1308,9 @@ parentPosition.description as parentFolder, parentPosition.atano as parentATANo 
         {
             get
             {
-                var m = NextIntervalByHours;
-                if (m != null)
-                    return m.MaturityWithMargin.Hours;
+                var next = NextIntervalByHours;
+                if (next != null)
+                    return next.MaturityWithMargin.Hours;
                 return int.MaxValue;
             }
         }
@@ -1319,9 +1319,9 @@ parentPosition.description as parentFolder, parentPosition.atano as parentATANo 
         {
             get
             {
-                var m = NextIntervalByLandings;
-                if (m != null)
-                    return m.MaturityWithMargin.Landings;
+                var next = NextIntervalByLandings;
+                if (next != null)
+                    return next.MaturityWithMargin.Landings;
                 return int.MaxValue;
             }
         }
@@ -1330,9 +1330,9 @@ parentPosition.description as parentFolder, parentPosition.atano as parentATANo 
         {
             get
             {
-                var m = NextIntervalByCycles;
-                if (m != null)
-                    return m.RemainingTime;
+                var next = NextIntervalByCycles;
+                if (next != null)
+                    return next.RemainingTime;
                 return int.MaxValue;
             }
         }
@@ -1416,17 +1416,17 @@ parentPosition.description as parentFolder, parentPosition.atano as parentATANo 
         {
             get
             {
-                var ret = 0;
+                var state = 0;
                 // Returns 0 when no interval is critical, 1 when all are, and 2 when only some
                 // are.
                 var countCriticalTasks = Intervals.Where(x => x.CriticalTask).Count();
                 if (countCriticalTasks > 0)
                 {
-                    ret = 2;
-                    if (countCriticalTasks == Intervals.Count) ret = 1;
+                    state = 2;
+                    if (countCriticalTasks == Intervals.Count) state = 1;
                 }
 
-                return ret;
+                return state;
             }
         }
 
@@ -1475,7 +1475,7 @@ parentPosition.description as parentFolder, parentPosition.atano as parentATANo 
         /// </summary>
         public AircraftPosition Clone(bool isCopy, bool copySettings, bool copyPartNo)
         {
-            var r = new AircraftPosition(-1, _AircraftAcquisitionData)
+            var clone = new AircraftPosition(-1, _AircraftAcquisitionData)
              {
                 Id = -1,
                 WasClonedFromId = _Id,
@@ -1510,31 +1510,31 @@ parentPosition.description as parentFolder, parentPosition.atano as parentATANo 
                 // documents are copied for a true clone (!isCopy) or whenever copySettings is set.
                 if (!isCopy | copySettings)
                 {
-                    r.ConsiderInADSBOverview = _ConsiderInADSBOverview;
-                    r.ConsiderInWorkReport = _ConsiderInWorkReport;
-                    r.ConsiderInOperationTimeOverview = _ConsiderInOperationTimeOverview;
-                    r.ConsiderInMMReport = _ConsiderInMMReport;
-                    r.IgnoreMaturityByCustomerWish = _IgnoreMaturityByCustomerWish;
-                    r.ADSelectionSetting = _ADSelectionSetting;
+                    clone.ConsiderInADSBOverview = _ConsiderInADSBOverview;
+                    clone.ConsiderInWorkReport = _ConsiderInWorkReport;
+                    clone.ConsiderInOperationTimeOverview = _ConsiderInOperationTimeOverview;
+                    clone.ConsiderInMMReport = _ConsiderInMMReport;
+                    clone.IgnoreMaturityByCustomerWish = _IgnoreMaturityByCustomerWish;
+                    clone.ADSelectionSetting = _ADSelectionSetting;
 
-                    r.ListOfAircraftPositionDocument.Clear();
-                    r.ListOfAircraftPositionDocument.AddRange(
-                        ListOfAircraftPositionDocument.Clone(r));
+                    clone.ListOfAircraftPositionDocument.Clear();
+                    clone.ListOfAircraftPositionDocument.AddRange(
+                        ListOfAircraftPositionDocument.Clone(clone));
                 }
 
                 if (isCopy & copyPartNo)
-                    r.PartNo = PartNo;
+                    clone.PartNo = PartNo;
 
                 // Values that identify one physical item (serial number, certificate, year and
                 // part number) carry over only on a true clone. A plain copy gets the part number
                 // only when copyPartNo is set.
                 if (!isCopy)
                 {
-                    r.YearOfConstruction = _YearOfConstruction;
-                    r.PartNo = PartNo;
-                    r.SerialNo = _SerialNo;
-                    r.SerialNoPrintout = _SerialNoPrintout;
-                    r.CertificateNo = _CertificateNo;
+                    clone.YearOfConstruction = _YearOfConstruction;
+                    clone.PartNo = PartNo;
+                    clone.SerialNo = _SerialNo;
+                    clone.SerialNoPrintout = _SerialNoPrintout;
+                    clone.CertificateNo = _CertificateNo;
                 }
 
                 if (Session.IsERPLicensed)
@@ -1548,17 +1548,17 @@ parentPosition.description as parentFolder, parentPosition.atano as parentATANo 
                         if (!item.Article.Deactivated)
                         {
                             item.AircraftObjectId = -1;
-                            r.ERP_ListOfArticle_AircraftObject.Add(item);
+                            clone.ERP_ListOfArticle_AircraftObject.Add(item);
                         }
                 }
 
                 foreach (var i in Intervals)
                 {
-                    var c = i.Clone();
+                    var intervalClone = i.Clone();
                     // Cloned intervals always start active again, even when the source interval
                     // was performed and disabled.
-                    c.PerformedAndDisabled = false;
-                    r.Intervals.Add(c);
+                    intervalClone.PerformedAndDisabled = false;
+                    clone.Intervals.Add(intervalClone);
                 }
 
                 if (_DeviceID > 0)
@@ -1569,8 +1569,8 @@ parentPosition.description as parentFolder, parentPosition.atano as parentATANo 
                     // revision is newer. A lower device revision is left as it is.
                     if ((!Device.TcdsNo.Trim().Equals(_TCDSNo.Trim())) || (Device.TcdsRev > _TCDSRev))
                     {
-                        r.TCDSNo = Device.TcdsNo.Trim();
-                        r.TCDSRev = Device.TcdsRev;
+                        clone.TCDSNo = Device.TcdsNo.Trim();
+                        clone.TCDSRev = Device.TcdsRev;
                     }
                 }
             }
@@ -1579,7 +1579,7 @@ parentPosition.description as parentFolder, parentPosition.atano as parentATANo 
                 AMOLogger.Fatal(GlobalFunctions.GetCompleteExceptionMessage(ex));
             }
 
-            return r;
+            return clone;
         }
 
         public MaintenanceInterval GetIntervalById(int IntId)
@@ -1651,20 +1651,20 @@ parentPosition.description as parentFolder, parentPosition.atano as parentATANo 
         {
             Intervals.Clear();
             _RemovedIntervals.Clear();
-            var m = new MaintenanceInterval();
+            var emptyInterval = new MaintenanceInterval();
             // The query is parameterized with this position's id. With no rows, the interval list
             // stays empty.
-            var r = Session.DatabaseConnector.GetRowsAsStringList(m.GetSelectString + " WHERE AircraftPositionId = @AircraftPositionId", new object[] { _Id });
-            if (r == null) return;
-            if (r.Count == 0) return;
-            foreach (var s in r)
+            var rows = Session.DatabaseConnector.GetRowsAsStringList(emptyInterval.GetSelectString + " WHERE AircraftPositionId = @AircraftPositionId", new object[] { _Id });
+            if (rows == null) return;
+            if (rows.Count == 0) return;
+            foreach (var row in rows)
             {
                 // Each interval gets this position's acquisition data and description, and is
                 // hooked so that its changes mark this position as changed.
-                var i = new MaintenanceInterval(_AircraftAcquisitionData, _Description);
-                i.LoadFromArray(s);
-                i.DataHasChanged += DataChange;
-                Intervals.Add(i);
+                var interval = new MaintenanceInterval(_AircraftAcquisitionData, _Description);
+                interval.LoadFromArray(row);
+                interval.DataHasChanged += DataChange;
+                Intervals.Add(interval);
             }
         }
 
@@ -1860,11 +1860,11 @@ WHERE ADSBOverviewPosition.Type=@Type AND
             // SQL_SELECT_STRING has no FROM clause. Replacing "LEFT" inserts " FROM
             // AircraftPosition " just before the parent join, which turns the select into a
             // complete query.
-            var r = Session.DatabaseConnector.GetRowsAsStringList(
+            var rows = Session.DatabaseConnector.GetRowsAsStringList(
                 string.Format(SQL_SELECT_STRING.Replace("LEFT", " FROM AircraftPosition LEFT ") + " WHERE AircraftPosition.id = {0}", ID));
-            if (r == null) return;
-            if (r.Count == 0) return;            
-            LoadFromArray(r[0]);            
+            if (rows == null) return;
+            if (rows.Count == 0) return;            
+            LoadFromArray(rows[0]);            
         }
 
         /// <summary>
@@ -1898,19 +1898,19 @@ WHERE ADSBOverviewPosition.Type=@Type AND
             bool.TryParse(r[16], out _DeactivateOverAllOpTimeCalc);
             bool.TryParse(r[17], out _IsDemounted);
             int.TryParse(r[18], out _EditedBy);
-            Guid tmpGuid;
-            Guid.TryParse(r[19], out tmpGuid);
-            Guid = tmpGuid;
+            Guid guid;
+            Guid.TryParse(r[19], out guid);
+            Guid = guid;
             int removalOpTimeId;
             int.TryParse(r[20], out removalOpTimeId);
             int overAllOpTimeId;
             int.TryParse(r[21], out overAllOpTimeId);
-            int tmpAircraftId;
-            int.TryParse(r[22], out tmpAircraftId);
-            AircraftId = tmpAircraftId;
-            int tmpSpecialFolderType;
-            int.TryParse(r[23], out tmpSpecialFolderType);
-            SpecialFolderType = tmpSpecialFolderType;
+            int aircraftId;
+            int.TryParse(r[22], out aircraftId);
+            AircraftId = aircraftId;
+            int specialFolderType;
+            int.TryParse(r[23], out specialFolderType);
+            SpecialFolderType = specialFolderType;
             _MaintenanceManual = r[24];
             DateTime.TryParse(r[25], out _MaintenanceManualDate);
             _MaintenanceManualWebsite = r[26];
@@ -2241,28 +2241,28 @@ ConsiderInADSBOverview, ConsiderInWorkReport, ConsiderInOperationTimeOverview, C
                 {
                     BasicObject possibleParentDevice = new Device();
                     possibleParentDevice.Load(possibleParentId);
-                    foreach(var ec in possibleParentDevice.CreateExportCode())
-                        exportCode.Add(ec);
+                    foreach(var line in possibleParentDevice.CreateExportCode())
+                        exportCode.Add(line);
                 }
 
                 foreach (var possibleParentId in devicePossibleParentIdList)
                 {
                     var possibleParentDevice = new Device();
                     possibleParentDevice.Load(possibleParentId);
-                    foreach (var ec in possibleParentDevice.CreateExportCodeForParentIdOnly())
-                        exportCode.Add(ec);
+                    foreach (var line in possibleParentDevice.CreateExportCodeForParentIdOnly())
+                        exportCode.Add(line);
                 }
             }
     
 
-            foreach (var ec in _OpTimeAtRemoval.CreateExportCode())
-                exportCode.Add(ec);
+            foreach (var line in _OpTimeAtRemoval.CreateExportCode())
+                exportCode.Add(line);
     
-            foreach (var ec in _OverallOpTime.CreateExportCode())
-                exportCode.Add(ec);
+            foreach (var line in _OverallOpTime.CreateExportCode())
+                exportCode.Add(line);
 
-            foreach (var ec in _OperationTimeSinceMO.CreateExportCode())
-                exportCode.Add(ec);
+            foreach (var line in _OperationTimeSinceMO.CreateExportCode())
+                exportCode.Add(line);
 
             var DispYearOfConstAtADOverview = false;
             var DispSerialNoAtADOverview = false;
@@ -2342,8 +2342,8 @@ ConsiderInADSBOverview, ConsiderInWorkReport, ConsiderInOperationTimeOverview, C
 
             // Intervals are exported after the position row they belong to.
             foreach (var i in Intervals)
-              foreach(var ec in i.CreateExportCode())
-                exportCode.Add(ec);
+              foreach(var line in i.CreateExportCode())
+                exportCode.Add(line);
 
             exportCode.Add("# End of export sequence of AircraftPosition");
             return exportCode;
