@@ -229,16 +229,16 @@ namespace Fennotix.AMOffice.Base.Document
         {
             get
             {
-                var res = new List<MaintenanceInterval>();
+                var intervals = new List<MaintenanceInterval>();
                 foreach (Compliance comp in this.Compliances)
                 {
                     // ToMaintenanceInterval is called twice for each compliance, so each call may
                     // build a new object.
                     if (comp.ToMaintenanceInterval() != null)
-                        res.Add(comp.ToMaintenanceInterval());
+                        intervals.Add(comp.ToMaintenanceInterval());
                 }
 
-                return res;
+                return intervals;
             }
         }
 
@@ -275,26 +275,26 @@ namespace Fennotix.AMOffice.Base.Document
         {
             get
             {
-                var resString = String.Empty;
+                var referenceNames = String.Empty;
                 foreach (Reference reference in this.References)
                 {
                     if (GlobalFunctions.IsValidDate(reference.Dated))
                     {
-                        resString += reference.DocumentName + " (" + reference.Dated.ToShortDateString() + "); ";
+                        referenceNames += reference.DocumentName + " (" + reference.Dated.ToShortDateString() + "); ";
                     }
                     else
                     {
-                        resString += reference.DocumentName + "; ";
+                        referenceNames += reference.DocumentName + "; ";
                     }
                 }
 
                 // Removes the trailing "; " separator. An empty list gives an empty string.
-                if (resString.Length > 2)
+                if (referenceNames.Length > 2)
                 {
-                    resString = resString.Substring(0, resString.Length - 2);
+                    referenceNames = referenceNames.Substring(0, referenceNames.Length - 2);
                 }
 
-                return resString;
+                return referenceNames;
             }
         }
 
@@ -659,20 +659,20 @@ namespace Fennotix.AMOffice.Base.Document
                 // its last valid successor, and that successor is added without the name check, so
                 // it can appear twice. Foreign references are deduplicated separately by
                 // ParentDocumentName. Entries with an empty name are skipped.
-                var lRefs = new ListOfReference();
+                var distinctReferences = new ListOfReference();
                 HashSet<string> loadedSet = new HashSet<string>();
                 foreach (var item in this.References)
                 {
                     if (!string.IsNullOrEmpty(item.DocumentName) && !loadedSet.Contains(item.DocumentName))
                     {
-                        lRefs.Add(item);
+                        distinctReferences.Add(item);
                         loadedSet.Add(item.DocumentName);
 
                         if (item.Invalid)
                         {
                             var last = item.GetLastValidDocument(_Description1);
                             if (last != null)
-                                lRefs.Add(last);
+                                distinctReferences.Add(last);
                         }
                     }
 
@@ -683,13 +683,13 @@ namespace Fennotix.AMOffice.Base.Document
                     if (!string.IsNullOrEmpty(r.ParentDocumentName) && !loadedSet.Contains(r.ParentDocumentName))
                     {
 
-                        lRefs.Add(r);
+                        distinctReferences.Add(r);
                         loadedSet.Add(r.ParentDocumentName);
                     }
                 }
 
 
-                return lRefs;
+                return distinctReferences;
             }
         }
 
@@ -707,13 +707,13 @@ namespace Fennotix.AMOffice.Base.Document
         {
             get
             {
-                var res = new List<int>();
+                var deviceIds = new List<int>();
                 foreach (var item in this.AllDevicesWithSerials)
                 {
-                    res.Add(item.Key.Id);
+                    deviceIds.Add(item.Key.Id);
                 }
 
-                return res;
+                return deviceIds;
             }
         }
 
@@ -750,56 +750,56 @@ namespace Fennotix.AMOffice.Base.Document
 
         public string GetDocumentSummaryText(bool IsAnonym)
         {
-            var retStr = "Benachrichtigung über Änderung in Dokument" + Environment.NewLine;
+            var summary = "Benachrichtigung über Änderung in Dokument" + Environment.NewLine;
             if (!IsAnonym)
             {
                 // BaseConfiguration is disposable and is used only to read the program version.
                 using (var baseCon = new AMOfficeShared.BaseConfiguration())
                 {
-                    retStr += "Benutzer: " + Session.GetCurrentUser().FullName + Environment.NewLine;
-                    retStr += "Firma: " + Session.CompanyName + Environment.NewLine;
-                    retStr += "Email: " + Session.Settings.EmailAddress + Environment.NewLine;
-                    retStr += "Programmversion: " + baseCon.AMOVersion + Environment.NewLine + Environment.NewLine;
+                    summary += "Benutzer: " + Session.GetCurrentUser().FullName + Environment.NewLine;
+                    summary += "Firma: " + Session.CompanyName + Environment.NewLine;
+                    summary += "Email: " + Session.Settings.EmailAddress + Environment.NewLine;
+                    summary += "Programmversion: " + baseCon.AMOVersion + Environment.NewLine + Environment.NewLine;
                 }
             }
-            retStr += "========================================================================================================" + Environment.NewLine;
-            retStr += "Dokument:     " + Description1 + Environment.NewLine;
-            retStr += "Ausgabedatum: " + IssueDateAsString + Environment.NewLine;
-            retStr += "========================================================================================================" + Environment.NewLine;
-            retStr += "ALLE ÄNDERUNGEN (ÜBERSICHT):" + Environment.NewLine;
+            summary += "========================================================================================================" + Environment.NewLine;
+            summary += "Dokument:     " + Description1 + Environment.NewLine;
+            summary += "Ausgabedatum: " + IssueDateAsString + Environment.NewLine;
+            summary += "========================================================================================================" + Environment.NewLine;
+            summary += "ALLE ÄNDERUNGEN (ÜBERSICHT):" + Environment.NewLine;
             foreach (var item in _Changes)
             {
-                retStr += "=> " + item + Environment.NewLine;
+                summary += "=> " + item + Environment.NewLine;
             }
-            retStr += Environment.NewLine + Environment.NewLine + Environment.NewLine;
+            summary += Environment.NewLine + Environment.NewLine + Environment.NewLine;
 
-            retStr += "========================================================================================================" + Environment.NewLine;
-            retStr += "Alle aktuellen Daten des Dokuments" + Environment.NewLine;
-            retStr += "========================================================================================================" + Environment.NewLine;
-            retStr += "Betreff:      " + Subject + Environment.NewLine;
-            retStr += "Frist:        " + ComplianceText + Environment.NewLine;
-            retStr += "--------------------------------------------------------------------------------------------------------" + Environment.NewLine;
-            retStr += "Ungültig:     ";
-            if (IsInvalid) retStr += "X";
-            retStr += Environment.NewLine;
+            summary += "========================================================================================================" + Environment.NewLine;
+            summary += "Alle aktuellen Daten des Dokuments" + Environment.NewLine;
+            summary += "========================================================================================================" + Environment.NewLine;
+            summary += "Betreff:      " + Subject + Environment.NewLine;
+            summary += "Frist:        " + ComplianceText + Environment.NewLine;
+            summary += "--------------------------------------------------------------------------------------------------------" + Environment.NewLine;
+            summary += "Ungültig:     ";
+            if (IsInvalid) summary += "X";
+            summary += Environment.NewLine;
 
-            retStr += "Immer gültig: ";
-            if (IsAlwaysValid) retStr += "X";
-            retStr += Environment.NewLine;
+            summary += "Immer gültig: ";
+            if (IsAlwaysValid) summary += "X";
+            summary += Environment.NewLine;
 
-            retStr += "--------------------------------------------------------------------------------------------------------" + Environment.NewLine;
-            retStr += "ATA Nummer:   " + this.ATANo + Environment.NewLine;
-            retStr += "Planzeit:     " + this.PlannedTime.ToString(CultureInfo.InvariantCulture) + Environment.NewLine;
-            retStr += "Kommentar:    " + Comment + Environment.NewLine;
-            retStr += "--------------------------------------------------------------------------------------------------------" + Environment.NewLine;
-            retStr += "Intervalle:" + Environment.NewLine;
+            summary += "--------------------------------------------------------------------------------------------------------" + Environment.NewLine;
+            summary += "ATA Nummer:   " + this.ATANo + Environment.NewLine;
+            summary += "Planzeit:     " + this.PlannedTime.ToString(CultureInfo.InvariantCulture) + Environment.NewLine;
+            summary += "Kommentar:    " + Comment + Environment.NewLine;
+            summary += "--------------------------------------------------------------------------------------------------------" + Environment.NewLine;
+            summary += "Intervalle:" + Environment.NewLine;
             foreach (var item in this.Intervals)
             {
                 if (item != null)
-                    retStr += "Intervall:    " + $"{item.ViewInterval} (Beginnt: {item.ViewIntervalBegin})" + Environment.NewLine;
+                    summary += "Intervall:    " + $"{item.ViewInterval} (Beginnt: {item.ViewIntervalBegin})" + Environment.NewLine;
             }
-            retStr += "--------------------------------------------------------------------------------------------------------" + Environment.NewLine;
-            retStr += "Geräte/Werknummern:" + Environment.NewLine;
+            summary += "--------------------------------------------------------------------------------------------------------" + Environment.NewLine;
+            summary += "Geräte/Werknummern:" + Environment.NewLine;
             foreach (KeyValuePair<Device, List<Serial>> keyValue in DevicesAndSerials.GetAllDevicesWithSerials())
             {
                 Device device = keyValue.Key;
@@ -810,18 +810,18 @@ namespace Fennotix.AMOffice.Base.Document
                     serialsAsString += serial.GetFormattedSerial;
                 }
                 if (serialsAsString.Length == 0) { serialsAsString = "Alle Wnr"; }
-                retStr += device.Name + " (" + serialsAsString + ")" + Environment.NewLine;
+                summary += device.Name + " (" + serialsAsString + ")" + Environment.NewLine;
             }
-            retStr += "--------------------------------------------------------------------------------------------------------" + Environment.NewLine;
-            retStr += "Referenzen:" + Environment.NewLine;
+            summary += "--------------------------------------------------------------------------------------------------------" + Environment.NewLine;
+            summary += "Referenzen:" + Environment.NewLine;
             foreach (Reference refer in this.References)
             {
                 if (refer != null)
-                    retStr += refer.TypeAsString + ": " + refer.DocumentName; if (GlobalFunctions.IsValidDate(refer.Dated))
-                { retStr += " (vom " + refer.Dated.ToShortDateString() + ")"; }
-                retStr += Environment.NewLine;
+                    summary += refer.TypeAsString + ": " + refer.DocumentName; if (GlobalFunctions.IsValidDate(refer.Dated))
+                { summary += " (vom " + refer.Dated.ToShortDateString() + ")"; }
+                summary += Environment.NewLine;
             }
-            return retStr;
+            return summary;
         }
 
         /// <summary>
@@ -906,12 +906,12 @@ namespace Fennotix.AMOffice.Base.Document
             if (r == null) return;
 
             //Wurd eie Referenz zu der gelöschten hinzugefügt aber noch nicht abgespeichert dann reicht es sie einfnah aus der Liste der zu hinzufügen Referenzen zu entfernen
-            Reference tempAddedReferences = this.GetReferenceByGuid(r.Guid, this._AddedReferences);
+            Reference addedReference = this.GetReferenceByGuid(r.Guid, this._AddedReferences);
             // A reference that was added but never saved is only dropped from the pending
             // additions. A saved one is queued so the next save deletes it from the database.
-            if (tempAddedReferences != null)
+            if (addedReference != null)
             {
-                _AddedReferences.Remove(tempAddedReferences);
+                _AddedReferences.Remove(addedReference);
             }
             else
             {
@@ -938,10 +938,10 @@ namespace Fennotix.AMOffice.Base.Document
             if (removedCompliancelistIndex > -1)
             {
                 //wurd eine Liste zu der gelöschten hinzugefügt aber noch nicht abgespeichert dann reicht es sie einfnah aus der Liste der hinzu zu fügenden zu entfernen
-                var tempAddedCompliances = this.GetComplianceListIndex(c.Guid, this._AddedCompliances);
-                if (tempAddedCompliances > -1)
+                var addedComplianceIndex = this.GetComplianceListIndex(c.Guid, this._AddedCompliances);
+                if (addedComplianceIndex > -1)
                 {
-                    _AddedCompliances.RemoveAt(tempAddedCompliances);
+                    _AddedCompliances.RemoveAt(addedComplianceIndex);
                 }
                 else
                 {
@@ -1026,10 +1026,10 @@ namespace Fennotix.AMOffice.Base.Document
             foreach (String[] row in Session.DatabaseConnector.GetRowsAsStringList("SELECT id FROM Compliance WHERE Document_id = " + this._Id.ToString()))
             {
                 Compliance compliance = new Compliance();
-                int tempint;
+                int complianceId;
                 // A failed parse leaves id 0, which is passed to Load.
-                int.TryParse(row[0], out tempint);
-                compliance.Load(tempint);
+                int.TryParse(row[0], out complianceId);
+                compliance.Load(complianceId);
                 // A Type of -1 after loading is treated as an unusable record and deleted from the
                 // database while loading.
                 if (compliance.Type == -1)
@@ -1195,12 +1195,12 @@ namespace Fennotix.AMOffice.Base.Document
             DateTime.TryParse(Array[11], out _LastEditDate);
             Boolean.TryParse(Array[12], out _Deleted);
             _Language = DocumentLanguage.Unknown;
-            int tempLang;
-            Int32.TryParse(Array[13], out tempLang);
-            _Language = (DocumentLanguage)tempLang;
-            Guid tempGuid;
-            Guid.TryParse(Array[14], out tempGuid);
-            this.Guid = tempGuid;
+            int languageId;
+            Int32.TryParse(Array[13], out languageId);
+            _Language = (DocumentLanguage)languageId;
+            Guid guid;
+            Guid.TryParse(Array[14], out guid);
+            this.Guid = guid;
             Single.TryParse(Array[15], out _PlannedTime);
             _ATANo = Array[16];
 
@@ -1282,8 +1282,8 @@ namespace Fennotix.AMOffice.Base.Document
         public override void InsertInternal()
         {
             // Without a user logged on (amos imports base data) the document has no creator.
-            String tempName = Session.GetCurrentUser()?.GetUserNameForDB;
-            int? tempById = Session.GetCurrentUser()?.Id;
+            String creatorName = Session.GetCurrentUser()?.GetUserNameForDB;
+            int? createdById = Session.GetCurrentUser()?.Id;
             this._CreationDate = DateTime.Now;
 
             // Values go in through the property getters, so empty texts are written as null and a
@@ -1291,7 +1291,7 @@ namespace Fennotix.AMOffice.Base.Document
             _Id = Session.DatabaseConnector.GetInt("INSERT INTO Document (document_type_id, description1, description2, release_date, subject, compliance_text, comment, invalid, always_valid, deleted, language_id, guid, creationdate, CreatedBy, CreatorName, PlannedTime, ATANo) " +
                 "VALUES (@Type,@desc1,@desc2,@reldate,@subj,@compltext,@comm,@inval,@alwval,@deleted,@lang,@guid, @creationdate, @cby, @cna, @PlannedTime, @ATANo)",
                 this.DocumentTypeId, this.Description1, this.Description2, this.IssueDate, this.Subject, this.ComplianceText, this.Comment,
-                this.IsInvalid, this.IsAlwaysValid, this.Deleted, this.Language, this.Guid, _CreationDate, tempById, tempName, _PlannedTime, _ATANo);
+                this.IsInvalid, this.IsAlwaysValid, this.Deleted, this.Language, this.Guid, _CreationDate, createdById, creatorName, _PlannedTime, _ATANo);
 
             // With RetrieveBaseDataOnly the children are not saved, because they were never loaded
             // and saving them would overwrite stored data with empty lists.
@@ -1357,14 +1357,14 @@ namespace Fennotix.AMOffice.Base.Document
         private int GetComplianceListIndex(Guid Guid, List<Compliance> ListOfCompliances = null)
         {
             if (ListOfCompliances == null) { ListOfCompliances = this.Compliances; }
-            int cC = 0;
+            int index = 0;
             foreach (Compliance comp in ListOfCompliances)
             {
                 if (comp.Guid == Guid)
                 {
-                    return cC;
+                    return index;
                 }
-                cC++;
+                index++;
             }
 
             return -1;
