@@ -71,15 +71,15 @@ namespace Fennotix.AMOffice.Base.Aircraft
         {
             get
             {
-                int cnt = 0;
+                int count = 0;
                 foreach (AircraftPosition position in this)
                 {
                     if (position.AnyWarningLimitExceeded && !position.IgnoreMaturityByCustomerWish && (position.IsNotDemounted))
-                        cnt += 1;
+                        count += 1;
                 }
                 // If a matured position has not tripped its warning limit, this result can come
                 // out lower than the number of positions that are only warned.
-                return cnt - this.CountPositionsExceedingMaturity;
+                return count - this.CountPositionsExceedingMaturity;
             }
         }
 
@@ -91,13 +91,13 @@ namespace Fennotix.AMOffice.Base.Aircraft
         {
             get
             {
-                int cnt = 0;
+                int count = 0;
                 foreach (AircraftPosition position in this)
                 {
                     if (position.AnyMaturityExceeded && !position.IgnoreMaturityByCustomerWish && (position.IsNotDemounted))
-                        cnt += 1;
+                        count += 1;
                 }
-                return cnt;
+                return count;
             }
         }
 
@@ -399,9 +399,9 @@ namespace Fennotix.AMOffice.Base.Aircraft
                     if (sublist == null || sublist.Count == 0) continue;
                     int anyMaturityExceededCounter = 0, anyMaturityExceededButInMarginCounter = 0, anyWarningLimitExceededCounter = 0;
                     int atLeastOneDisabledCounter = 0, allDisabledCounter = 0;
-                    foreach (AircraftPosition ap in sublist)
+                    foreach (AircraftPosition subPosition in sublist)
                     {
-                        if (ap.AnyMaturityExceeded)
+                        if (subPosition.AnyMaturityExceeded)
                         {
                             anyMaturityExceededCounter += 1;
                             // The first matured child decides the top flag, so the rest of the
@@ -412,13 +412,13 @@ namespace Fennotix.AMOffice.Base.Aircraft
 
                         // The chain is exclusive. Each child adds to its most severe category
                         // only.
-                        if (ap.AnyMaturityExceededButInMargin)
+                        if (subPosition.AnyMaturityExceededButInMargin)
                             anyMaturityExceededButInMarginCounter += 1;
-                        else if (ap.AnyWarningLimitExceeded)
+                        else if (subPosition.AnyWarningLimitExceeded)
                             anyWarningLimitExceededCounter += 1;
-                        else if (ap.AtLeastOneIntervalDisabled)
+                        else if (subPosition.AtLeastOneIntervalDisabled)
                             atLeastOneDisabledCounter += 1;
-                        else if (ap.AllIntervalsDisabled)
+                        else if (subPosition.AllIntervalsDisabled)
                             allDisabledCounter += 1;
                     }
 
@@ -481,9 +481,9 @@ namespace Fennotix.AMOffice.Base.Aircraft
             // A position that was only added and never saved is dropped from AddedPositions, so it
             // is neither inserted nor deleted. A position that was already saved is queued for
             // deletion.
-            ListOfAircraftPosition tmpPosList = new ListOfAircraftPosition();
-            tmpPosList.AddRange(AddedPositions);
-            if (GetPositionByGUID(PositionGuid, tmpPosList) != null)
+            ListOfAircraftPosition addedPositionList = new ListOfAircraftPosition();
+            addedPositionList.AddRange(AddedPositions);
+            if (GetPositionByGUID(PositionGuid, addedPositionList) != null)
             {
                 this.AddedPositions.Remove(position);
             }
@@ -659,15 +659,15 @@ namespace Fennotix.AMOffice.Base.Aircraft
 
         private int GetPositionCountByType(int type)
         {
-            int cnt = 0;
+            int count = 0;
             foreach (AircraftPosition position in this)
             {
                 if (position.Type == type)
                 {
-                    cnt += 1;
+                    count += 1;
                 }
             }
-            return cnt;
+            return count;
         }
 
         private AircraftPosition GetParent(AircraftPosition Position)
@@ -881,17 +881,17 @@ namespace Fennotix.AMOffice.Base.Aircraft
             // cannot be found leaves the path as it is and still uses up one of the 10 steps.
             while (parentPos > 0 && posCounter < 10)
             {
-                AircraftPosition AircraftPos = null;
+                AircraftPosition parent = null;
 
                 if (this.GetItem(parentPos) != null)
                 {
-                    AircraftPos = this.GetItem(parentPos);
+                    parent = this.GetItem(parentPos);
                 }
 
-                if (AircraftPos != null)
+                if (parent != null)
                 {
-                    parentPos = AircraftPos.ParentID;
-                    posPath = AircraftPos.Description + " / " + posPath;
+                    parentPos = parent.ParentID;
+                    posPath = parent.Description + " / " + posPath;
                 }
                 posCounter++;
             }
@@ -908,33 +908,33 @@ namespace Fennotix.AMOffice.Base.Aircraft
         private void AddMember2List(int parentId, ListOfAircraftPosition listOfPosition)
         {
             if (parentId < 0) return;
-            SortedDictionary<float, List<AircraftPosition>> list = new SortedDictionary<float, List<AircraftPosition>>();
+            SortedDictionary<float, List<AircraftPosition>> positionsByOrder = new SortedDictionary<float, List<AircraftPosition>>();
             foreach (AircraftPosition pos in this)
             {
                 if (pos.ParentID == parentId)
                 {
-                    List<AircraftPosition> l;
-                    if (list.TryGetValue(pos.OrderID, out l))
+                    List<AircraftPosition> group;
+                    if (positionsByOrder.TryGetValue(pos.OrderID, out group))
                     {
-                        l.Add(pos);
+                        group.Add(pos);
                     }
                     else
                     {
-                        List<AircraftPosition> l2 = new List<AircraftPosition> { pos };
-                        list.Add((float)pos.OrderID, l2);
+                        List<AircraftPosition> newGroup = new List<AircraftPosition> { pos };
+                        positionsByOrder.Add((float)pos.OrderID, newGroup);
                     }
                 }
             }
-            foreach (float f in list.Keys)
+            foreach (float orderId in positionsByOrder.Keys)
             {
                 // The lookup uses the key converted to int, so it only finds a group when the
                 // OrderID has no fraction.
-                int f2 = (int)f;
-                List<AircraftPosition> l3 = list[f2];
-                if (l3 != null)
+                int orderKey = (int)orderId;
+                List<AircraftPosition> group = positionsByOrder[orderKey];
+                if (group != null)
                 {
-                    listOfPosition.AddRange(l3);
-                    foreach (AircraftPosition pos in l3)
+                    listOfPosition.AddRange(group);
+                    foreach (AircraftPosition pos in group)
                     {
                         if (pos.Type == (int)AircraftFolder.PositionType.Aircraft || pos.Type == (int)AircraftFolder.PositionType.Folder)
                         {
@@ -1095,22 +1095,22 @@ FROM OperationTime".Replace("SELECT ", "").Replace("FROM OperationTime", ",").Re
         {
             lock (this.RemovedPositions)
             {
-                foreach (AircraftPosition opt in this.RemovedPositions)
+                foreach (AircraftPosition removedPosition in this.RemovedPositions)
                 {
-                    opt.Delete();
+                    removedPosition.Delete();
                 }
             }
 
             // Maps each temporary id of an added position to its Guid. Children that still point
             // to a negative ParentID can find their saved parent through it.
-            Dictionary<int, Guid> newPosList = new Dictionary<int, Guid>();
+            Dictionary<int, Guid> newPositionGuids = new Dictionary<int, Guid>();
             lock (this.AddedPositions)
             {
                 foreach (AircraftPosition pos in AddedPositions)
                 {
-                    if (!newPosList.ContainsKey(pos.Id))
+                    if (!newPositionGuids.ContainsKey(pos.Id))
                     {
-                        newPosList.Add(pos.Id, pos.Guid);
+                        newPositionGuids.Add(pos.Id, pos.Guid);
                     }
                 }
             }
@@ -1139,26 +1139,26 @@ FROM OperationTime".Replace("SELECT ", "").Replace("FROM OperationTime", ",").Re
                         // that are not in the map give Guid.Empty and leave the link unchanged.
                         if (position.ParentID < 0)
                         {
-                            Guid qqq;
-                            newPosList.TryGetValue(position.ParentID, out qqq);
-                            AircraftPosition pos2 = this.GetPositionByGUID(qqq);
-                            if (pos2 != null)
+                            Guid parentGuid;
+                            newPositionGuids.TryGetValue(position.ParentID, out parentGuid);
+                            AircraftPosition savedParent = this.GetPositionByGUID(parentGuid);
+                            if (savedParent != null)
                             {
-                                position.ParentID = pos2.Id;
+                                position.ParentID = savedParent.Id;
                             }
                         }
 
                         if (position.ParentID > 0)
                         {
-                            AircraftPosition AircraftPos = this.GetParent(position);
-                            if (AircraftPos != null)
+                            AircraftPosition parent = this.GetParent(position);
+                            if (parent != null)
                             {
                                 // The stored parent name and ATA number are copied only when the
                                 // parent's description has changed.
-                                if ((position.ParentFolderName ?? "") != (AircraftPos.Description ?? ""))
+                                if ((position.ParentFolderName ?? "") != (parent.Description ?? ""))
                                 {
-                                    position.ParentFolderName = AircraftPos.Description;
-                                    position.ParentFolderATANo = AircraftPos.ATANo;
+                                    position.ParentFolderName = parent.Description;
+                                    position.ParentFolderATANo = parent.ATANo;
                                 }
                             }
                         }
