@@ -24,15 +24,15 @@ namespace Fennotix.AMOffice.Base.Aircraft
         {
             get
             {
-                int i = 0;
+                int count = 0;
                 foreach (Aircraft airc in this)
                 {
                     if (airc.IsSelected)
                     {
-                        i += 1;
+                        count += 1;
                     }
                 }
-                return i;
+                return count;
             }
         }
         public string CommaSeparatedQuotedRegistrationList
@@ -269,9 +269,9 @@ namespace Fennotix.AMOffice.Base.Aircraft
 
         public bool HasAttachments()
         {
-            foreach (Aircraft ai in this)
+            foreach (Aircraft aircraft in this)
             {
-                if (ai.HasAttachments())
+                if (aircraft.HasAttachments())
                 {
                     return true;
                 }
@@ -280,9 +280,9 @@ namespace Fennotix.AMOffice.Base.Aircraft
         }
         public bool HasAppointments()
         {
-            foreach (Aircraft ai in this)
+            foreach (Aircraft aircraft in this)
             {
-                if (ai.HasAppointments())
+                if (aircraft.HasAppointments())
                 {
                     return true;
                 }

@@ -119,15 +119,15 @@ namespace Fennotix.AMOffice.Forms.Base
                     "Join_Form_AircraftPosition.Position,Join_Form_AircraftPosition.guid,\r\nJoin_Form_AircraftPosition.dated, Join_Form_AircraftPosition.hour, Join_Form_AircraftPosition.minute, Join_Form_AircraftPosition.landings,\r\nJoin_Form_AircraftPosition.SerialNo, Join_Form_AircraftPosition.PartNo\r\nFROM AircraftPosition LEFT JOIN AircraftPosition as parentPosition ON parentPosition.id = aircraftposition.parentid INNER JOIN Join_Form_AircraftPosition ON Join_Form_AircraftPosition.AircraftPositionId = AircraftPosition.id \r\nWHERE Join_Form_AircraftPosition.FormHeaderId = @id";
 
             var positions = Session.DatabaseConnector.GetRowsAsStringList(fullQuery, Id);
-            foreach (string[] one in positions)
+            foreach (string[] row in positions)
             {
                 ExistsCoversheet = true;
 
                 AircraftPosition pos = new();
-                pos.LoadFromArray(one);
+                pos.LoadFromArray(row);
                 pos.Aircraft = _aircraft;
                 // find this element of the list
-                int.TryParse(one[^8], out int currentPosition);
+                int.TryParse(row[^8], out int currentPosition);
                 // An unparsable Position gives 0, so such a row lands in the first slot; a value
                 // outside 0..9 is dropped by AddPosition.
                 AddPosition(pos, currentPosition);
@@ -137,21 +137,21 @@ namespace Fennotix.AMOffice.Forms.Base
                 {
                     // Only the first guid seen for a position id is kept, so a position placed
                     // twice on one form exports the same guid for both rows.
-                    _dictGuids.Add(pos.Id, new Guid(one[^7]));
+                    _dictGuids.Add(pos.Id, new Guid(row[^7]));
                 }
 
                 // now fill in the position times
-                DateTime.TryParse(one[^6], out DateTime dated);
-                int.TryParse(one[^5], out int hour);
-                int.TryParse(one[^4], out int min);
-                int.TryParse(one[^3], out int ldgs);
+                DateTime.TryParse(row[^6], out DateTime dated);
+                int.TryParse(row[^5], out int hour);
+                int.TryParse(row[^4], out int minute);
+                int.TryParse(row[^3], out int landings);
 
                 if (pos.OverallOpTime != null)
                 {
                     pos.OverallOpTime.Dated = dated;
                     pos.OverallOpTime.Hours = hour;
-                    pos.OverallOpTime.Minutes = min;
-                    pos.OverallOpTime.Landings = ldgs;
+                    pos.OverallOpTime.Minutes = minute;
+                    pos.OverallOpTime.Landings = landings;
                 }
             }
 
@@ -159,10 +159,10 @@ namespace Fennotix.AMOffice.Forms.Base
             if (ExistsCoversheet)
             {
                 // set header, too
-                string sz = Session.DatabaseConnector.GetString($"SELECT CoversheetHeader FROM FormHeader WHERE Id={Id}");
-                if (!string.IsNullOrEmpty(sz))
+                string coversheetHeader = Session.DatabaseConnector.GetString($"SELECT CoversheetHeader FROM FormHeader WHERE Id={Id}");
+                if (!string.IsNullOrEmpty(coversheetHeader))
                 {
-                    Header = sz;
+                    Header = coversheetHeader;
                 }
             }
         }
@@ -259,24 +259,24 @@ namespace Fennotix.AMOffice.Forms.Base
                 }
 
                 // load fresh result (refresh operation time!)
-                AircraftPosition tmp = new();
+                AircraftPosition reloaded = new();
                 // Reloads the position by id so the copied form gets current operation times,
                 // serial and part number rather than those stored with the source form.
-                tmp.Load(pos.Id);
-                tmp.Aircraft = _aircraft;
+                reloaded.Load(pos.Id);
+                reloaded.Aircraft = _aircraft;
 
-                if (pos.OverallOpTime != null && tmp.OverallOpTime != null)
+                if (pos.OverallOpTime != null && reloaded.OverallOpTime != null)
                 {
                     // only overwrite values from parent class...
-                    pos.OverallOpTime.Dated = tmp.OverallOpTime.Dated;
-                    pos.OverallOpTime.Hours = tmp.OverallOpTime.Hours;
-                    pos.OverallOpTime.Minutes = tmp.OverallOpTime.Minutes;
-                    pos.OverallOpTime.Landings = tmp.OverallOpTime.Landings;
+                    pos.OverallOpTime.Dated = reloaded.OverallOpTime.Dated;
+                    pos.OverallOpTime.Hours = reloaded.OverallOpTime.Hours;
+                    pos.OverallOpTime.Minutes = reloaded.OverallOpTime.Minutes;
+                    pos.OverallOpTime.Landings = reloaded.OverallOpTime.Landings;
                 }
 
                 // then also the position specific serial and part numbers
-                pos.SerialNo = tmp.SerialNo;
-                pos.PartNo = tmp.PartNo;
+                pos.SerialNo = reloaded.SerialNo;
+                pos.PartNo = reloaded.PartNo;
 
                 // Keeps the source slot index, so the copy has the same layout as the source form.
                 AddPosition(pos, index);
@@ -285,20 +285,20 @@ namespace Fennotix.AMOffice.Forms.Base
 
         public override List<string> CreateExportCode(object header = null)
         {
-            List<string> ls = new();
+            List<string> exportCode = new();
             // the join to formheader
             string strGuidJoinFormHeader = ExportBasicObject.GetGuidByColumnReference("Join_Form_AircraftPosition", "FormHeaderId", _formHeaderId, base.Guid);
 
-            int ind = -1;
+            int index = -1;
             foreach (AircraftPosition pos in ListOfPositions)
             {
-                ind++;
+                index++;
 
                 // The start marker is added for the first slot even when empty; if all slots are
                 // empty the end marker is still added because the list is non-empty.
-                if (ind == 0)
+                if (index == 0)
                 {
-                    ls.Add("# Starting export sequence of CoverSheet");
+                    exportCode.Add("# Starting export sequence of CoverSheet");
                 }
 
                 // for all positions
@@ -324,16 +324,16 @@ namespace Fennotix.AMOffice.Forms.Base
 
                 // Fields and values are separated by ♥ and table, fields and values by ♠; the
                 // order of the values must match the field list.
-                ls.Add(ExportBasicObject.FillExportCodeWithValues(table + "♠" + fields + "♠" + values,
-                    strGuidJoinFormHeader, strGuidPosition, ind.ToString(), guid.ToEmptyString()));
+                exportCode.Add(ExportBasicObject.FillExportCodeWithValues(table + "♠" + fields + "♠" + values,
+                    strGuidJoinFormHeader, strGuidPosition, index.ToString(), guid.ToEmptyString()));
             }
 
-            if (ls.Count > 0)
+            if (exportCode.Count > 0)
             {
-                ls.Add("# End of export sequence of CoverSheet");
+                exportCode.Add("# End of export sequence of CoverSheet");
             }
 
-            return ls;
+            return exportCode;
         }
 
         /// <summary>
