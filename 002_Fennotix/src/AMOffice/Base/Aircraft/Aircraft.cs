@@ -1018,7 +1018,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
 
                     // Type 2 positions are always included. Type 3 positions are included only
                     // when they have intervals, and demounted positions never are.
-                    if ((Pos.Type == 2) || ((Pos.Type == 3) && (Pos.Intervals != null && Pos.Intervals.Count > 0)))
+                    if ((Pos.Type == (int)AircraftFolder.PositionType.Device) || ((Pos.Type == (int)AircraftFolder.PositionType.Measure) && (Pos.Intervals != null && Pos.Intervals.Count > 0)))
                     {
                         PositionList.Add(Pos);
                     }
@@ -1223,7 +1223,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
             foreach (AircraftPosition Pos in _ListOfAircraftPosition)
             {
                 // Types 3 and 4 are skipped.
-                if (Pos.Type != 3 && Pos.Type != 4 && Pos.CorrectTCDSNo())
+                if (Pos.Type != (int)AircraftFolder.PositionType.Measure && Pos.Type != (int)AircraftFolder.PositionType.Folder && Pos.CorrectTCDSNo())
                     PosList += Pos.Description + ", ";
             }
             // The trailing ", " is removed from the list.
@@ -1539,8 +1539,8 @@ namespace Fennotix.AMOffice.Base.Aircraft
                     // Intervals of types 8 to 15 start with an empty last performance. All other
                     // types take this aircraft's current operation time, dated now, as their last
                     // performance.
-                    if ((Interval.Type == 12) || (Interval.Type == 13) || (Interval.Type == 14) || (Interval.Type == 15) ||
-                        (Interval.Type == 8) || (Interval.Type == 9) || (Interval.Type == 10) || (Interval.Type == 11))
+                    if ((Interval.Type == MaintenanceIntervalType.counter1) || (Interval.Type == MaintenanceIntervalType.counter2) || (Interval.Type == MaintenanceIntervalType.counter3) || (Interval.Type == MaintenanceIntervalType.counter4) ||
+                        (Interval.Type == MaintenanceIntervalType.cyclic1) || (Interval.Type == MaintenanceIntervalType.cyclic2) || (Interval.Type == MaintenanceIntervalType.cyclic3) || (Interval.Type == MaintenanceIntervalType.cyclic4))
                     {
                         Interval.LastPerformance = new OperationTime();
                         Interval.AcquisitionData = GetAcquisitionData(null);
@@ -1599,7 +1599,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
             // this is called.
             AircraftPosition AvionicGroup = new AircraftPosition(_Id, data)
             {
-                Type = 4,
+                Type = (int)AircraftFolder.PositionType.Folder,
                 Description = "Avionic",
                 SpecialFolderType = 1,
                 ATANo = "39-00-00",
@@ -1624,7 +1624,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
                     Description = avionicName,
                     IsDemounted = false,
                     ParentID = AvionicGroup.Id,
-                    Type = 2
+                    Type = (int)AircraftFolder.PositionType.Device
                 };
                 _ListOfAircraftPosition.AddPosition(AvionicPosition, true);
             }
@@ -1641,7 +1641,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
                 _ListOfAircraftPosition.AddPosition(Pos, true);
             }
             // The model is always type 1 at the root, with order 0.
-            Pos.Type = 1;
+            Pos.Type = (int)AircraftFolder.PositionType.Aircraft;
             Pos.ParentID = 0;
             Pos.OrderID = 0;
             if (string.IsNullOrEmpty(Pos.Description))
@@ -1680,7 +1680,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
 
             foreach (AircraftPosition ChildPos in EngineList)
             {
-                ChildPos.Type = 4;
+                ChildPos.Type = (int)AircraftFolder.PositionType.Folder;
                 ChildPos.SetId(Randomizer.GetRandomPositionId());
                 ChildPos.SetGuid(Guid.NewGuid());
             }
@@ -1731,7 +1731,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
 
                         AircraftPosition ChildPos = new AircraftPosition(-1, null)
                         {
-                            Type = 2,
+                            Type = (int)AircraftFolder.PositionType.Device,
                             Manufacturer = manufacturer,
                             DeviceID = JSONDevice.Id,
                         };
@@ -1764,7 +1764,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
                                     _ListOfAircraftPosition.AddedPositions.Clear();
                                 }
 
-                                POSAircraft.Type = 1;
+                                POSAircraft.Type = (int)AircraftFolder.PositionType.Aircraft;
                                 POSAircraft.Manufacturer = ChildPos.Manufacturer;
                                 POSAircraft.DeviceID = ChildPos.DeviceID;
                                 POSAircraft.YearOfConstruction = ChildPos.YearOfConstruction;

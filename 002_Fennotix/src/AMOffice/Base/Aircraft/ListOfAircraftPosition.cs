@@ -147,7 +147,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
                 {
                     if (!position.IsDemounted)
                     {
-                        if (position.Type == 2 || position.Type == 3)
+                        if (position.Type == (int)AircraftFolder.PositionType.Device || position.Type == (int)AircraftFolder.PositionType.Measure)
                         {
                             if (position.Intervals.Count > 0)
                             {
@@ -188,7 +188,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
                 {
                     if (!position.IsDemounted)
                     {
-                        if (position.Type == 2 || position.Type == 3)
+                        if (position.Type == (int)AircraftFolder.PositionType.Device || position.Type == (int)AircraftFolder.PositionType.Measure)
                         {
                             if (position.Intervals.Count > 0)
                             {
@@ -222,7 +222,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
                 {
                     if (!position.IsDemounted)
                     {
-                        if (position.Type == 2 || position.Type == 3)
+                        if (position.Type == (int)AircraftFolder.PositionType.Device || position.Type == (int)AircraftFolder.PositionType.Measure)
                         {
                             if (position.Intervals.Count != 0)
                             {
@@ -253,7 +253,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
                 {
                     if (!position.IsDemounted)
                     {
-                        if (position.Type == 2 || position.Type == 3)
+                        if (position.Type == (int)AircraftFolder.PositionType.Device || position.Type == (int)AircraftFolder.PositionType.Measure)
                         {
                             if (position.Intervals.Count != 0)
                             {
@@ -284,7 +284,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
                 {
                     if (!position.IsDemounted)
                     {
-                        if (position.Type == 2 || position.Type == 3)
+                        if (position.Type == (int)AircraftFolder.PositionType.Device || position.Type == (int)AircraftFolder.PositionType.Measure)
                         {
                             if (position.Intervals.Count != 0)
                             {
@@ -702,7 +702,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
         {
             if (position == null) return;
             position.ConsiderInADSBOverview = c;
-            if (position.Type == 4) //Folder
+            if (position.Type == (int)AircraftFolder.PositionType.Folder)
             {
                 foreach (AircraftPosition pos in this)
                 {
@@ -718,7 +718,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
         {
             if (position == null) return;
             position.ConsiderInMMReport = c;
-            if (position.Type == 4) //Folder
+            if (position.Type == (int)AircraftFolder.PositionType.Folder)
             {
                 foreach (AircraftPosition pos in this)
                 {
@@ -734,7 +734,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
         {
             if (position == null) return;
             position.ConsiderInOperationTimeOverview = c;
-            if (position.Type == 4) //Folder
+            if (position.Type == (int)AircraftFolder.PositionType.Folder)
             {
                 foreach (AircraftPosition pos in this)
                 {
@@ -750,7 +750,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
         {
             if (position == null) return;
             position.ConsiderInWorkReport = c;
-            if (position.Type == 4) //Folder
+            if (position.Type == (int)AircraftFolder.PositionType.Folder)
             {
                 foreach (AircraftPosition pos in this)
                 {
@@ -770,7 +770,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
         {
             if (position == null) return;
             position.IsDemounted = c;
-            if (position.Type == 4) //Folder
+            if (position.Type == (int)AircraftFolder.PositionType.Folder)
             {
                 foreach (AircraftPosition pos in this)
                 {
@@ -821,7 +821,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
             ListOfAircraftPosition list = new ListOfAircraftPosition();
             foreach (AircraftPosition pos in this)
             {
-                if (pos.Type != 3)
+                if (pos.Type != (int)AircraftFolder.PositionType.Measure)
                 {
                     pos.SetIndependentTime = false;
                     pos.SetOperationTime = false;
