@@ -1877,7 +1877,6 @@ WHERE ADSBOverviewPosition.Type=@Type AND
             if (r == null) return;
             int.TryParse(r[0], out _OrderID);
             int.TryParse(r[1], out _ParentID);
-            if (_ParentID == 0) _ParentID = 0;
             int.TryParse(r[2], out _Type);
             _DeviceID = -1;
             int.TryParse(r[3], out _DeviceID);

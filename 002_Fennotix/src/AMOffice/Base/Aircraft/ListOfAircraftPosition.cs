@@ -921,7 +921,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
                     else
                     {
                         List<AircraftPosition> newGroup = new List<AircraftPosition> { pos };
-                        positionsByOrder.Add((float)pos.OrderID, newGroup);
+                        positionsByOrder.Add(pos.OrderID, newGroup);
                     }
                 }
             }

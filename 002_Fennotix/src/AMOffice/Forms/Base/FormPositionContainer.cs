@@ -89,8 +89,7 @@ namespace Fennotix.AMOffice.Forms.Base
                 return;
             }
 
-            var str = $"DELETE FROM Join_Form_AircraftPosition WHERE FormHeaderId={_formHeaderId}";
-            Session.DatabaseConnector.Exec(str);
+            Session.DatabaseConnector.Exec($"DELETE FROM Join_Form_AircraftPosition WHERE FormHeaderId={_formHeaderId}");
         }
 
         protected override void LoadInternal(int Id)
