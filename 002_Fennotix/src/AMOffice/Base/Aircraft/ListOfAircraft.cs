@@ -16,7 +16,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
         /// added another way are missing from it, and duplicate registrations collapse to one
         /// entry.
         /// </summary>
-        private readonly HashSet<string> _hsRegistration = new HashSet<string>();
+        private readonly HashSet<string> _Registrations = new HashSet<string>();
 
         public bool ShowAllAircraft { get; set; }
 
@@ -59,7 +59,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
 
         public bool ContainsRegistration(string registration)
         {
-            return _hsRegistration.Contains(registration);
+            return _Registrations.Contains(registration);
         }
         public Aircraft? GetAircraft(string registration)
         {
@@ -78,7 +78,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
             // Both the list and the registration index are cleared first so a reload never keeps
             // aircraft from an earlier load.
             Clear();
-            _hsRegistration.Clear();
+            _Registrations.Clear();
 
             var customerFields = "Customer.firstname, Customer.lastname, Customer.customer_no, " +
                 "Customer.street, customer.postalcode, customer.city, customer.country";
@@ -129,7 +129,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
         public void LoadForLogbook()
         {
             Clear();
-            _hsRegistration.Clear();
+            _Registrations.Clear();
             // Columns 11 to 14 are read by index below, so they must stay after the eleven columns
             // that LoadFromListArrayRedux reads.
             var dataList = Session.DatabaseConnector.GetRowsAsStringList("SELECT Aircraft.id, Aircraft.Registration, Aircraft.IsDeactivated, Aircraft.IsLimitedEdition, Aircraft.is_visible_for_all_users," +
@@ -197,7 +197,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
         public void LoadByCustomer(int customerId)
         {
             Clear();
-            _hsRegistration.Clear();
+            _Registrations.Clear();
             // Ids of zero or below return an empty list without querying the database.
             if (customerId <= 0) return;
             var dataList = Session.DatabaseConnector.GetRowsAsStringList("SELECT Aircraft.id, Aircraft.Registration, Aircraft.IsDeactivated, Aircraft.IsLimitedEdition, Aircraft.is_visible_for_all_users," +
@@ -223,7 +223,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
         public void Add(Aircraft? aircraft)
         {
             if (aircraft == null) return;
-            _hsRegistration.Add(aircraft.Registration);
+            _Registrations.Add(aircraft.Registration);
             base.Add(aircraft);
         }
 
