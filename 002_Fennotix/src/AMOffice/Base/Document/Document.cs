@@ -814,11 +814,11 @@ namespace Fennotix.AMOffice.Base.Document
             }
             summary += "--------------------------------------------------------------------------------------------------------" + Environment.NewLine;
             summary += "Referenzen:" + Environment.NewLine;
-            foreach (Reference refer in this.References)
+            foreach (Reference reference in this.References)
             {
-                if (refer != null)
-                    summary += refer.TypeAsString + ": " + refer.DocumentName; if (GlobalFunctions.IsValidDate(refer.Dated))
-                { summary += " (vom " + refer.Dated.ToShortDateString() + ")"; }
+                if (reference != null)
+                    summary += reference.TypeAsString + ": " + reference.DocumentName; if (GlobalFunctions.IsValidDate(reference.Dated))
+                { summary += " (vom " + reference.Dated.ToShortDateString() + ")"; }
                 summary += Environment.NewLine;
             }
             return summary;
@@ -834,8 +834,8 @@ namespace Fennotix.AMOffice.Base.Document
             // name".
             try
             {
-                Regex rg = new Regex(REGEX_ALL_DOC, RegexOptions.IgnoreCase);
-                return rg.Match(documentName).Success;
+                Regex regex = new Regex(REGEX_ALL_DOC, RegexOptions.IgnoreCase);
+                return regex.Match(documentName).Success;
             }
             catch (Exception) { return false; }
         }
