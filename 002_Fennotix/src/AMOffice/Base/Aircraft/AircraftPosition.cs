@@ -18,7 +18,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
 {
     public class AircraftPosition : BasicObjectExtended
     {
-        private int _Type = 2;
+        private int _Type = (int)AircraftFolder.PositionType.Device;
         private string _Model = "";
         private string _Manufacturer = "";
         private string _Description = "";
