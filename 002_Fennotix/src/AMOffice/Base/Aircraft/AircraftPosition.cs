@@ -377,11 +377,11 @@ parentPosition.description as parentFolder, parentPosition.atano as parentATANo 
             {
                 switch (_ADSelectionSetting)
                 {
-                    case 1:
+                    case (int)ADSelectionSettingNumbers.YearOfConstDeactivated:
                         return Color.LightYellow;
-                    case 2:
+                    case (int)ADSelectionSettingNumbers.SerialNumberDeactivated:
                         return Color.LightYellow;
-                    case 3:
+                    case (int)ADSelectionSettingNumbers.YearOfConstAndSerialDeactivated:
                         return Color.MistyRose;
                     default:
                         return Color.White;
@@ -395,11 +395,11 @@ parentPosition.description as parentFolder, parentPosition.atano as parentATANo 
             {
                 switch (_ADSelectionSetting)
                 {
-                    case 1:
+                    case (int)ADSelectionSettingNumbers.YearOfConstDeactivated:
                         return Resources.ADSettingYearOfConstDeactivated;
-                    case 2:
+                    case (int)ADSelectionSettingNumbers.SerialNumberDeactivated:
                         return Resources.ADSettingSerialNumberDeactivated;
-                    case 3:
+                    case (int)ADSelectionSettingNumbers.YearOfConstAndSerialDeactivated:
                         return Resources.ADSettingYearOfConstAndSerialDeactivated;
                     default:
                         return Resources.ADSettingAllActive;
@@ -411,9 +411,9 @@ parentPosition.description as parentFolder, parentPosition.atano as parentATANo 
         {
             get
             {
-                if (_ADSelectionSetting == 3)
+                if (_ADSelectionSetting == (int)ADSelectionSettingNumbers.YearOfConstAndSerialDeactivated)
                     return false;
-                if (_ADSelectionSetting == 1)
+                if (_ADSelectionSetting == (int)ADSelectionSettingNumbers.YearOfConstDeactivated)
                     return false;
                 return true;
             }
@@ -423,11 +423,9 @@ parentPosition.description as parentFolder, parentPosition.atano as parentATANo 
         {
             get
             {
-                // The enum value 2 is compared here, while the other branches compare the literal
-                // numbers.
                 if (_ADSelectionSetting == (int)ADSelectionSettingNumbers.SerialNumberDeactivated)
                     return false;
-                if (_ADSelectionSetting == 3)
+                if (_ADSelectionSetting == (int)ADSelectionSettingNumbers.YearOfConstAndSerialDeactivated)
                     return false;
                 return true;
             }
@@ -1493,7 +1491,7 @@ parentPosition.description as parentFolder, parentPosition.atano as parentATANo 
                 Comment = Comment,
                 TCDSNo = TCDSNo,
                 TCDSRev = TCDSRev,
-                ADSelectionSetting = 0,
+                ADSelectionSetting = (int)ADSelectionSettingNumbers.AllActive,
                 ATANo = ATANo,
                 DeactivateOverAllOpTimeCalc = DeactivateOverAllOpTimeCalc,
                 IsDemounted = IsDemounted,
