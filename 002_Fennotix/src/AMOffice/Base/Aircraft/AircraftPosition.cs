@@ -239,15 +239,15 @@ parentPosition.description as parentFolder, parentPosition.atano as parentATANo 
         {
             get
             {
-                if (_Type == 1)
+                if (_Type == (int)AircraftFolder.PositionType.Aircraft)
                     return AMOfficeClassLibrary.Resources.Resources.airplane_16;
-                else if (_Type == 2)
+                else if (_Type == (int)AircraftFolder.PositionType.Device)
                     return AMOfficeClassLibrary.Resources.Resources.component_16;
-                else if (_Type == 4 && SpecialFolderType != 1)
+                else if (_Type == (int)AircraftFolder.PositionType.Folder && SpecialFolderType != 1)
                     return AMOfficeClassLibrary.Resources.Resources.Open_16x16;
-                else if (_Type == 3)
+                else if (_Type == (int)AircraftFolder.PositionType.Measure)
                     return AMOfficeClassLibrary.Resources.Resources.measure_16;
-                else if (_Type == 4 && SpecialFolderType == 1)
+                else if (_Type == (int)AircraftFolder.PositionType.Folder && SpecialFolderType == 1)
                     return AMOfficeClassLibrary.Resources.Resources.folder_bug;
                 else
                     return null;
@@ -787,7 +787,7 @@ parentPosition.description as parentFolder, parentPosition.atano as parentATANo 
         {
             get
             {
-                if ((SpecialFolderType == 1) && (_Type == 4)) return 5;
+                if ((SpecialFolderType == 1) && (_Type == (int)AircraftFolder.PositionType.Folder)) return 5;
                 return _Type;
             }
         }
