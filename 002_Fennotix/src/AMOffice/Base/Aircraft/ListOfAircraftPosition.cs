@@ -1070,7 +1070,7 @@ FROM OperationTime".Replace("SELECT ", "").Replace("FROM OperationTime", ",").Re
                 _AircraftId);
             if (rows == null)
                 return;
-            List<AircraftPosition> List = new List<AircraftPosition>();
+            List<AircraftPosition> Positions = new List<AircraftPosition>();
             foreach (string[] row in rows)
             {
                 // Each position gets the current acquisition data and reports its changes through
@@ -1078,11 +1078,11 @@ FROM OperationTime".Replace("SELECT ", "").Replace("FROM OperationTime", ",").Re
                 AircraftPosition pos = new AircraftPosition(this._AcquisitionData);
                 pos.LoadFromArray(row);
                 pos.DataHasChanged += RaiseDataChange;
-                List.Add(pos);
+                Positions.Add(pos);
             }
             // The positions are first sorted by OrderID, then the folder flags are computed over
             // the full set.
-            OrderAndAssignList(List);
+            OrderAndAssignList(Positions);
             this.SetExceededParentFolders(this.ToList());
         }
 
