@@ -1208,10 +1208,10 @@ namespace Fennotix.AMOffice.Base.Aircraft
                 return _ListOfOperationTimeRevision;
 
             List<string[]> Rows = Session.DatabaseConnector.GetRowsAsStringList("SELECT aircraft_id, guid, CreationDate, CreatorName, Dated, Hours, Minutes, Landings, Cycle1, WasAnnualInspection, FromOnlineLogbook FROM AircraftOpTimeRevision WHERE Aircraft_id = @id ORDER BY CreationDate DESC", _Id);
-            foreach (string[] Array in Rows)
+            foreach (string[] Row in Rows)
             {
                 AircraftOpTimeRevision OpTimeRev = new AircraftOpTimeRevision();
-                OpTimeRev.LoadFromArray(Array);
+                OpTimeRev.LoadFromArray(Row);
                 _ListOfOperationTimeRevision.Add(OpTimeRev);
             }
             return _ListOfOperationTimeRevision;
@@ -1911,9 +1911,9 @@ namespace Fennotix.AMOffice.Base.Aircraft
             if (query.Count == 0)
                 return result;
 
-            foreach (string[] Array in query)
+            foreach (string[] Row in query)
             {
-                result.Add(int.Parse(Array[0]));
+                result.Add(int.Parse(Row[0]));
             }
             return result;
         }
