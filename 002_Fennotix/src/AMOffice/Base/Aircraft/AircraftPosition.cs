@@ -1888,10 +1888,10 @@ WHERE ADSBOverviewPosition.Type=@Type AND
             int.TryParse(r[11], out _TCDSRev);
             _ATANo = r[12];
             _Comment = r[13];
-            bool DispYearOfConstAtADOverview;
-            bool.TryParse(r[14], out DispYearOfConstAtADOverview);
-            bool DispSerialNoAtADOverview;
-            bool.TryParse(r[15], out DispSerialNoAtADOverview);
+            bool yearOfConstDeactivated;
+            bool.TryParse(r[14], out yearOfConstDeactivated);
+            bool serialNoDeactivated;
+            bool.TryParse(r[15], out serialNoDeactivated);
             bool.TryParse(r[16], out _DeactivateOverAllOpTimeCalc);
             bool.TryParse(r[17], out _IsDemounted);
             int.TryParse(r[18], out _EditedBy);
@@ -1935,14 +1935,13 @@ WHERE ADSBOverviewPosition.Type=@Type AND
             ParentFolderName = r[40];
             ParentFolderATANo = r[41];
 
-            // Rebuilds the single AD selection setting from the two stored flags. The flag names
-            // say "Disp", but the columns they come from are the Deactivate columns, so true means
-            // hidden in the overview.
-            if (!DispYearOfConstAtADOverview && !DispSerialNoAtADOverview)
+            // Rebuilds the single AD selection setting from the two stored Deactivate flags, where
+            // true means hidden in the overview.
+            if (!yearOfConstDeactivated && !serialNoDeactivated)
                 _ADSelectionSetting = (int)ADSelectionSettingNumbers.AllActive;
-            else if (DispSerialNoAtADOverview && !DispYearOfConstAtADOverview)
+            else if (serialNoDeactivated && !yearOfConstDeactivated)
                 _ADSelectionSetting = (int)ADSelectionSettingNumbers.SerialNumberDeactivated;
-            else if (!DispSerialNoAtADOverview)
+            else if (!serialNoDeactivated)
                 _ADSelectionSetting = (int)ADSelectionSettingNumbers.YearOfConstDeactivated;
             else
                 _ADSelectionSetting = (int)ADSelectionSettingNumbers.YearOfConstAndSerialDeactivated;
@@ -2034,16 +2033,16 @@ WHERE ADSBOverviewPosition.Type=@Type AND
 
             // This is the reverse of the mapping in LoadFromArray. Setting 2 sets only the serial
             // flag, setting 1 only the year flag, setting 3 both, and setting 0 neither.
-            var DispYearOfConstAtADOverview = false;
-            var DispSerialNoAtADOverview = false;
+            var yearOfConstDeactivated = false;
+            var serialNoDeactivated = false;
             if (_ADSelectionSetting == (int) ADSelectionSettingNumbers.SerialNumberDeactivated)
-                DispSerialNoAtADOverview = true;
+                serialNoDeactivated = true;
             else if (_ADSelectionSetting == (int) ADSelectionSettingNumbers.YearOfConstDeactivated)
-                DispYearOfConstAtADOverview = true;
+                yearOfConstDeactivated = true;
             else if (_ADSelectionSetting == (int) ADSelectionSettingNumbers.YearOfConstAndSerialDeactivated)
             {
-                DispSerialNoAtADOverview = true;
-                DispYearOfConstAtADOverview = true;
+                serialNoDeactivated = true;
+                yearOfConstDeactivated = true;
             }
 
             if (_Id > 0)
@@ -2065,7 +2064,7 @@ ConsiderInADSBOverview=@ConsiderInADSBOverview, ConsiderInWorkReport=@ConsiderIn
 maintenance_manual_show_on_footer=@maintenance_manual_show_on_footer WHERE id = @id",
                     _OrderID, _Type, DeviceID > 0 ? DeviceID : (object) null, _Model, _Description, _SerialNo, _PartNo,
                     _Manufacturer, _YearOfConstruction, _TCDSNo, _TCDSRev, _ATANo, _Comment,
-                    DispYearOfConstAtADOverview, DispSerialNoAtADOverview, _DeactivateOverAllOpTimeCalc,
+                    yearOfConstDeactivated, serialNoDeactivated, _DeactivateOverAllOpTimeCalc,
                     _IsDemounted, _EditedBy, Guid,
                     _OpTimeAtRemoval.Id > 0 ? _OpTimeAtRemoval.Id : (object) null,
                     _OverallOpTime.Id > 0 ? _OverallOpTime.Id : (object) null,
@@ -2120,8 +2119,8 @@ ConsiderInADSBOverview, ConsiderInWorkReport, ConsiderInOperationTimeOverview, C
                     _TCDSRev,
                     _ATANo,
                     _Comment,
-                    DispYearOfConstAtADOverview,
-                    DispSerialNoAtADOverview,
+                    yearOfConstDeactivated,
+                    serialNoDeactivated,
                     _DeactivateOverAllOpTimeCalc,
                     _IsDemounted,
                     Guid,
@@ -2261,16 +2260,16 @@ ConsiderInADSBOverview, ConsiderInWorkReport, ConsiderInOperationTimeOverview, C
             foreach (var line in _OperationTimeSinceMO.CreateExportCode())
                 exportCode.Add(line);
 
-            var DispYearOfConstAtADOverview = false;
-            var DispSerialNoAtADOverview = false;
+            var yearOfConstDeactivated = false;
+            var serialNoDeactivated = false;
             if (_ADSelectionSetting == (int) ADSelectionSettingNumbers.SerialNumberDeactivated)
-                DispSerialNoAtADOverview = true;
+                serialNoDeactivated = true;
             else if (_ADSelectionSetting == (int) ADSelectionSettingNumbers.YearOfConstDeactivated)
-                DispYearOfConstAtADOverview = true;
+                yearOfConstDeactivated = true;
             else if (_ADSelectionSetting == (int) ADSelectionSettingNumbers.YearOfConstAndSerialDeactivated)
             {
-                DispSerialNoAtADOverview = true;
-                DispYearOfConstAtADOverview = true;
+                serialNoDeactivated = true;
+                yearOfConstDeactivated = true;
             }
 
             // Non-fixed devices are exported with device id 0.
@@ -2320,8 +2319,8 @@ ConsiderInADSBOverview, ConsiderInWorkReport, ConsiderInOperationTimeOverview, C
                         _TCDSRev.ToString(),
                         _ATANo,
                         _Comment,
-                        DispYearOfConstAtADOverview.ToString(),
-                        DispSerialNoAtADOverview.ToString(),
+                        yearOfConstDeactivated.ToString(),
+                        serialNoDeactivated.ToString(),
                         _DeactivateOverAllOpTimeCalc.ToString(),
                         _IsDemounted.ToString(),
                         _IgnoreMaturityByCustomerWish.ToString(),
