@@ -216,7 +216,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
             _ListOfAircraftPosition.LoadWithSerialNotation(this, data);
 
             DataHasChanged += DataChangeInternal;
-            _ListOfAircraftPosition.DataHasChanged += PosContDataChange;
+            _ListOfAircraftPosition.DataHasChanged += ListOfAircraftPosition_DataHasChanged;
             _OperationTime.OperationTimeChanged += OperationTime_OperationTimeChanged;
             _OperationTimeAtAI.OperationTimeChanged += OperationTimeAtAI_OperationTimeChanged;
             _OperationTimeSinceMO.OperationTimeChanged += OperationTimeSinceMo_OperationTimeChanged;
@@ -2127,7 +2127,7 @@ namespace Fennotix.AMOffice.Base.Aircraft
             ResetAcquisitionData();
         }
 
-        private void PosContDataChange()
+        private void ListOfAircraftPosition_DataHasChanged()
         {
             DataChange();
         }
